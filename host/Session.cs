@@ -1,0 +1,148 @@
+// The host's verbs: what a player types, turned into engine input and frames.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using AM.UI;
+
+namespace Host
+{
+    public static class Session
+    {
+        public const float Frame = 1f / 60f;
+
+        /// <summary>Starts the engine and builds the boot scene, as Unity does when the game starts.</summary>
+        public static void Start()
+        {
+            Scenes.Boot();
+            Step(1);
+        }
+
+        public static void Step(int frames)
+        {
+            for (int i = 0; i < frames && !Engine.quitRequested; i++)
+                Engine.Step(Frame);
+        }
+
+        public static void Wait(float seconds)
+        {
+            Step(Mathf.Max(1, Mathf.RoundToInt(seconds / Frame)));
+        }
+
+        /// <summary>Runs one typed line and returns what it prints; every line advances a frame.</summary>
+        public static string Run(string line)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                Step(1);
+                return string.Empty;
+            }
+            string rest = string.Join(" ", words.Skip(1));
+            switch (words[0])
+            {
+                case "click":
+                    return Click(rest);
+                case "key":
+                    Input.PressKey(Key(words[1]));
+                    Step(1);
+                    return string.Empty;
+                case "hold":
+                    KeyCode held = Key(words[1]);
+                    Input.SetKey(held, true);
+                    Wait(Number(words[2]));
+                    Input.SetKey(held, false);
+                    Step(1);
+                    return string.Empty;
+                case "mouse":
+                    Input.PressKey(KeyCode.Mouse0 + int.Parse(words[1], CultureInfo.InvariantCulture));
+                    Step(1);
+                    return string.Empty;
+                case "look":
+                    Input.SetAxis("Mouse X", Number(words[1]));
+                    Input.SetAxis("Mouse Y", Number(words[2]));
+                    Step(1);
+                    Input.SetAxis("Mouse X", 0);
+                    Input.SetAxis("Mouse Y", 0);
+                    return string.Empty;
+                case "wait":
+                    Wait(Number(words[1]));
+                    return string.Empty;
+                case "screen":
+                    Step(1);
+                    return Screen();
+                default:
+                    string answer = ConsoleCommandsRepository.Instance.ExecuteCommand(line.Trim());
+                    Step(1);
+                    return answer;
+            }
+        }
+
+        static float Number(string word)
+        {
+            return float.Parse(word, CultureInfo.InvariantCulture);
+        }
+
+        static KeyCode Key(string word)
+        {
+            return (KeyCode)Enum.Parse(typeof(KeyCode), word, true);
+        }
+
+        /// <summary>The pointer moves onto the button with that label or object name, and clicks it.</summary>
+        static string Click(string label)
+        {
+            GameObject target = Object.FindObjectsOfType<EventTrigger>().Select(t => t.gameObject)
+                .Concat(Object.FindObjectsOfType<UnityEngine.UI.Selectable>().Select(s => s.gameObject))
+                .FirstOrDefault(g => Named(g, label));
+            if (target == null)
+            {
+                Step(1);
+                return "No button \"" + label + "\" on screen.";
+            }
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+            Step(1);
+            return string.Empty;
+        }
+
+        static bool Named(GameObject g, string label)
+        {
+            if (!g.activeInHierarchy)
+                return false;
+            if (string.Equals(g.name, label, StringComparison.OrdinalIgnoreCase))
+                return true;
+            return g.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => string.Equals(t.text?.Trim(), label, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>What a player would see: visible texts and panels, dials, crosshair, the view.</summary>
+        public static string Screen()
+        {
+            StringBuilder s = new StringBuilder();
+            foreach (TMPro.TextMeshProUGUI t in Object.FindObjectsOfType<TMPro.TextMeshProUGUI>())
+                if (!string.IsNullOrEmpty(t.text) && t.enabled)
+                    s.AppendLine("text  " + t.name + ": " + t.text);
+            foreach (UnityEngine.UI.Text t in Object.FindObjectsOfType<UnityEngine.UI.Text>())
+                if (!string.IsNullOrEmpty(t.text) && t.enabled)
+                    s.AppendLine("text  " + t.name + ": " + t.text);
+            foreach (UnityEngine.UI.Image i in Object.FindObjectsOfType<UnityEngine.UI.Image>())
+                if (i.enabled && i.fillAmount < 1)
+                    s.AppendLine("dial  " + i.name + ": " + i.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            foreach (CanvasGroup g in Object.FindObjectsOfType<CanvasGroup>())
+                s.AppendLine("panel " + g.name + " alpha " + g.alpha.ToString("0.00", CultureInfo.InvariantCulture));
+            foreach (Crosshair c in Object.FindObjectsOfType<Crosshair>())
+                s.AppendLine("crosshair " + c.state);
+            if (PlayerProxy.motor != null)
+            {
+                Transform p = PlayerProxy.motor.transform;
+                s.AppendLine("player at " + p.position + " facing " + p.eulerAngles.y.ToString("0", CultureInfo.InvariantCulture)
+                    + (PlayerProxy.camera != null ? " pitch " + PlayerProxy.camera.transform.localEulerAngles.x.ToString("0", CultureInfo.InvariantCulture) : ""));
+            }
+            s.AppendLine("time scale " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
+            return s.ToString().TrimEnd();
+        }
+    }
+}

@@ -1,0 +1,193 @@
+// Fills the inspector references a scene file would hold, the way Unity's serializer leaves a
+// scene: a reference to a game class the scene holds once points at that object, any other unset
+// reference gets a new object named after its field, an unset string gets its field name, arrays
+// get one element, serializable classes and UnityEvents are created.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    public static class Wiring
+    {
+        const int MaxDepth = 3;
+        const int MaxNest = 7;
+        static readonly Assembly s_game = typeof(AM.DaySystem.Day).Assembly;
+
+        /// <summary>Fills the objects of a scene; new objects go to the scene's root.</summary>
+        public static void FillScene(IEnumerable<GameObject> roots)
+        {
+            new Filler(roots.ToList(), null).Run();
+        }
+
+        /// <summary>Fills a prefab; new objects become its children, so they are cloned with it.</summary>
+        public static void FillPrefab(GameObject prefab)
+        {
+            new Filler(new List<GameObject> { prefab }, prefab.transform).Run();
+        }
+
+        class Filler
+        {
+            readonly List<GameObject> m_roots;
+            readonly Transform m_parent;
+            readonly Dictionary<string, GameObject> m_made = new Dictionary<string, GameObject>();
+            readonly Queue<(Component, int)> m_work = new Queue<(Component, int)>();
+            List<Component> m_all;
+            int m_nest;
+
+            public Filler(List<GameObject> roots, Transform parent)
+            {
+                m_roots = roots;
+                m_parent = parent;
+            }
+
+            public void Run()
+            {
+                m_all = m_roots.SelectMany(r => r.GetComponentsInChildren<Component>(true)).ToList();
+                foreach (Component c in m_all.ToList())
+                    m_work.Enqueue((c, 0));
+                while (m_work.Count > 0)
+                {
+                    (Component c, int depth) = m_work.Dequeue();
+                    if (c.GetType().Assembly == s_game)
+                        FillFields(c, c.GetType(), depth);
+                }
+            }
+
+            void FillFields(object target, Type type, int depth)
+            {
+                foreach (FieldInfo f in SerializedFields(type))
+                {
+                    object value = f.GetValue(target);
+                    object filled = Fill(f.FieldType, value, f.Name, depth);
+                    if (!ReferenceEquals(filled, value))
+                        f.SetValue(target, filled);
+                }
+            }
+
+            object Fill(Type t, object value, string name, int depth)
+            {
+                if (t == typeof(string))
+                    return string.IsNullOrEmpty((string)value) ? name : value;
+                if (typeof(Object).IsAssignableFrom(t))
+                    return (value as Object) != null ? value : Resolve(t, name, depth);
+                if (t.IsArray)
+                {
+                    Array a = (Array)value;
+                    Type e = t.GetElementType();
+                    if (a == null || a.Length == 0)
+                    {
+                        a = Array.CreateInstance(e, 1);
+                        a.SetValue(Fill(e, null, name, depth), 0);
+                        return a;
+                    }
+                    for (int i = 0; i < a.Length; i++)
+                        if (Fillable(e) && !typeof(Object).IsAssignableFrom(e) && e != typeof(string))
+                            a.SetValue(Fill(e, a.GetValue(i), name, depth), i);
+                    return a;
+                }
+                if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    IList l = (IList)value ?? (IList)Activator.CreateInstance(t);
+                    Type e = t.GetGenericArguments()[0];
+                    if (l.Count == 0 && Fillable(e))
+                        l.Add(Fill(e, null, name, depth));
+                    return l;
+                }
+                if (typeof(UnityEventBase).IsAssignableFrom(t) || t == typeof(AnimationCurve))
+                    return value ?? Activator.CreateInstance(t);
+                if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t))
+                {
+                    if (value == null)
+                    {
+                        if (t.GetConstructor(Type.EmptyTypes) == null)
+                            return null;
+                        value = Activator.CreateInstance(t);
+                    }
+                    if (t.Assembly == s_game && m_nest < MaxNest)
+                    {
+                        m_nest++;
+                        FillFields(value, t, depth);
+                        m_nest--;
+                    }
+                    return value;
+                }
+                return value;
+            }
+
+            static bool Fillable(Type e)
+            {
+                return e == typeof(string) || typeof(Object).IsAssignableFrom(e)
+                    || (e.IsClass && e.IsDefined(typeof(SerializableAttribute), false) && e.GetConstructor(Type.EmptyTypes) != null);
+            }
+
+            object Resolve(Type t, string name, int depth)
+            {
+                if (t.Assembly == s_game && typeof(Component).IsAssignableFrom(t))
+                {
+                    List<Component> held = m_all.Where(c => t.IsInstanceOfType(c)).ToList();
+                    if (held.Count == 1)
+                        return held[0];
+                }
+                if (depth >= MaxDepth)
+                    return null;
+
+                string key = name + ":" + t.FullName;
+                if (!m_made.TryGetValue(key, out GameObject go))
+                {
+                    if (typeof(Component).IsAssignableFrom(t) && t.IsAbstract)
+                        return null;
+                    if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject) && t != typeof(Object))
+                        return MakeAsset(t, name);
+                    go = new GameObject(name);
+                    if (m_parent != null)
+                        go.transform.SetParent(m_parent, false);
+                    m_made[key] = go;
+                    if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform))
+                    {
+                        Component c = go.AddComponent(t);
+                        m_all.Add(c);
+                        m_work.Enqueue((c, depth + 1));
+                    }
+                }
+                if (t == typeof(GameObject) || t == typeof(Object))
+                    return go;
+                return go.GetComponent(t);
+            }
+
+            static object MakeAsset(Type t, string name)
+            {
+                if (t.IsAbstract)
+                    return null;
+                object asset;
+                if (typeof(ScriptableObject).IsAssignableFrom(t))
+                    asset = ScriptableObject.CreateInstance(t);
+                else if (t.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null) != null)
+                    asset = Activator.CreateInstance(t, true);
+                else
+                    return null;
+                ((Object)asset).name = name;
+                return asset;
+            }
+        }
+
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (Type t = type; t != null && t.Assembly == s_game; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false))
+                        continue;
+                    if (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                        yield return f;
+                }
+            }
+        }
+    }
+}
