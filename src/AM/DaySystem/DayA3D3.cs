@@ -234,9 +234,8 @@ namespace AM.DaySystem
         
         void DoPostVillas()
         {
-            // Kara moves to the lobby spot with her lobby conversation but keeps her starting
-            // animation. _karaLobbyRelocateAnimation is not used here.
-            _kara.Set(_karaLobbyRelocate, _karaLobbyConversation, _karaAnimation);
+            // Kara moves to the lobby spot with her lobby conversation and lobby animation.
+            _kara.Set(_karaLobbyRelocate, _karaLobbyConversation, _karaLobbyRelocateAnimation);
         }
         
         //==============================

@@ -76,8 +76,8 @@ namespace AM.DaySystem
             }
                 // Waits about three seconds of scaled time before saving the camera pose, so the
                 // sitdown animation has moved the mounted camera before it is captured.
-                m_cameraPosition = PlayerProxy.camera.transform.position;
-                m_cameraRotation = PlayerProxy.camera.transform.rotation;
+                m_cameraPosition = PlayerProxy.camera.transform.localPosition;
+                m_cameraRotation = PlayerProxy.camera.transform.localRotation;
 
             // The player is seated and the camera is already parented to the mount, so the
             // conversation starts without the look-at turn.
@@ -139,8 +139,7 @@ namespace AM.DaySystem
         public void EndGame()
         {
             PlayerProxy.motor.freeze = true;
-            // Restores the world pose captured after the sitdown, but writes it as a local pose
-            // under the sitdown mount.
+            // Restores the local pose under the sitdown mount captured after the sitdown.
             PlayerProxy.camera.transform.localPosition = m_cameraPosition;
             PlayerProxy.camera.transform.localRotation = m_cameraRotation;
 

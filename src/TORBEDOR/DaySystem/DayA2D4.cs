@@ -443,7 +443,7 @@ namespace TORBEDOR.DaySystem {
 			// Do the fourth blackout.
 			StartCoroutine(SylviaBlackout());
 			// Wait on Elevator End.
-			while (Time.time < time4) { yield return null; }
+			while (Time.time < time5) { yield return null; }
 			// Keep the player frozen.
 			PlayerProxy.motor.freeze = true;
 			// Deactivate Sylvia's salt.
@@ -1190,6 +1190,7 @@ namespace TORBEDOR.DaySystem {
 			repository.RegisterCommand("Day.A2D4.CantHandbag", DebugCantHandbag);
 			repository.RegisterCommand("Day.A2D4.FirstHandbagShudder", DebugFirstHandbagShudder);
 			repository.RegisterCommand("Day.A2D4.FirstHandbagShudderRelocate", DebugFirstHandbagShudderRelocate);
+			repository.RegisterCommand("Day.A2D4.SylviaElevatorEnter", DebugSylviaElevatorEnter);
 			repository.RegisterCommand("Day.A2D4.HaroldTrigger", DebugHaroldTrigger);
 			repository.RegisterCommand("Day.A2D4.BettyTrigger", DebugBettyTrigger);
 			repository.RegisterCommand("Day.A2D4.BunkTrigger", DebugBunkTrigger);
@@ -1200,10 +1201,12 @@ namespace TORBEDOR.DaySystem {
 			repository.RegisterCommand("Day.A2D4.SylviaLedger", DebugSylviaLedger);
 			repository.RegisterCommand("Day.A2D4.BunkGoesIdle", DebugBunkGoesIdle);
 			repository.RegisterCommand("Day.A2D4.SylviaGoesIdle", DebugSylviaGoesIdle);
+			repository.RegisterCommand("Day.A2D4.LedgerInteract", DebugLedgerInteract);
 			repository.RegisterCommand("Day.A2D4.HaroldLuggage", DebugHaroldLuggage);
 			repository.RegisterCommand("Day.A2D4.BettyLuggage", DebugBettyLuggage);
-			repository.RegisterCommand("Day.A2D4.BunkLugggage", DebugBunkLuggage);
+			repository.RegisterCommand("Day.A2D4.BunkLuggage", DebugBunkLuggage);
 			repository.RegisterCommand("Day.A2D4.SylviaLuggage", DebugSylviaLuggage);
+			repository.RegisterCommand("Day.A2D4.ConciergeArgument", DebugConciergeArgument);
 			repository.RegisterCommand("Day.A2D4.ConciergeSequenceEnds", DebugConciergeSequenceEnds);
 			repository.RegisterCommand("Day.A2D4.AfterConcierge", DebugAfterConcierge);
 			repository.RegisterCommand("Day.A2D4.PickupRevolver", DebugPickupRevolver);
@@ -1212,6 +1215,7 @@ namespace TORBEDOR.DaySystem {
 			repository.RegisterCommand("Day.A2D4.Aftermath", DebugAftermath);
 			repository.RegisterCommand("Day.A2D4.OpenCarparkDoor", DebugOpenCarparkDoor);
 			repository.RegisterCommand("Day.A2D4.CarparkTentacles", DebugCarparkTentacles);
+			repository.RegisterCommand("Day.A2D4.EndDay", DebugEndDay);
 		}
 	}
 }
