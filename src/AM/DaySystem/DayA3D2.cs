@@ -481,6 +481,7 @@ namespace AM.DaySystem
         private void DoPrimeBettyCocktails()
         {
             _mixingSetpieceInteractive.enabled = true;
+            _mixingSetpieceInteractive.interactive.enabled = true;
         }
 
 
@@ -541,6 +542,7 @@ namespace AM.DaySystem
         private void DoResetBettyCocktails()
         {
             _mixingSetpieceInteractive.enabled = true;
+            _mixingSetpieceInteractive.interactive.enabled = true;
         }
 
 

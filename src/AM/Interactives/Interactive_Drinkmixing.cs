@@ -210,11 +210,14 @@ namespace AM.Interactives
 
         private void LookAtMixing()
         {
-            // Freezes the player and saves the camera pose so Exit can put it back exactly.
+            // Freezes the player and saves the camera and drink poses so Exit can put them back
+            // exactly.
             PlayerProxy.motor.freeze = true;
 
             m_cameraStartingPosition = PlayerProxy.camera.transform.position;
             m_cameraStartingRotation = PlayerProxy.camera.transform.rotation;
+            m_startingPosition = _activeItem.position;
+            m_startingRotation = _activeItem.rotation;
 
             StartCoroutine(OnLookAt());
         }
@@ -894,7 +897,8 @@ namespace AM.Interactives
 
             AM.Audio.Stings.Play(Audio.Sting.A3D2MixingEnd);
 
-            // Disabling the interactive makes this station a one-time use after completion.
+            // Disabling the interactive ends this use of the station; a day's Prime or Reset turns
+            // it on again.
             m_interactive.enabled = false;
 
             Exit();
@@ -902,7 +906,7 @@ namespace AM.Interactives
 
         /// <summary>
         /// Also the panel's close path, so it must work before any mixing has started;
-        /// m_startingPosition is set only by Pickup.
+        /// m_startingPosition is set by LookAtMixing and again by Pickup.
         /// </summary>
         private void Exit()
         {

@@ -293,11 +293,10 @@ namespace AM.Interactives
 		{
 			Complete();
 
-			// The item is put back where it was picked up and left active, so it sits in the box
-			// again after completion.
+			// The item is put back where it was picked up and hidden, as it has been collected.
 			_item.position = m_startingPosition;
 			_item.rotation = m_startingRotation;
-			_item.gameObject.SetActive(true);
+			_item.gameObject.SetActive(false);
 
 			// Later interactions offer only the empty open path.
 			m_itemTaken = true;

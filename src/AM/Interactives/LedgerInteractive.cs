@@ -430,8 +430,9 @@ namespace AM.Interactives{
 			case "4.1":
 					m_panelProxy.Prime(this, m_optionA4D1Daily);
 					break;
-			// No case exists for "4.3", so its daily option is never offered even though it is
-			// built in Awake.
+			case "4.3":
+					m_panelProxy.Prime(this, m_optionA4D3Daily);
+					break;
 			default:
 				Debug.LogError("ERROR: " + DayManager.currentDay);
 				break;
