@@ -130,8 +130,8 @@ namespace AM.DaySystem
             s_instance.DoEndDay();
         }
         /// <summary>
-        /// Console hook, though RegisterDebug below registers no commands for this day. It needs
-        /// s_instance, so it only works after DoInitializeDay has run.
+        /// Console hook, registered by RegisterDebug below. It needs s_instance, so it only works
+        /// after DoInitializeDay has run.
         /// </summary>
         private static string DebugEndDay(params string[] args)
         {
@@ -304,7 +304,7 @@ namespace AM.DaySystem
             return "KaraJump2";
         }
         /// <summary>
-        /// Same two-hop pattern as jump 1, ending at the kara3 positions.
+        /// Same two-hop pattern as jump 1, ending at the kara3 positions with _kara3Animation.
         /// </summary>
         private void DoKaraJump2()
         {
@@ -330,7 +330,7 @@ namespace AM.DaySystem
             Stings.Play(Sting.A3D1KaraJump);
             PlayerProxy.cameraProxy.Whiteout();
             _kara.SetLocation(_kara3aPosition);
-            _kara.SetAnimation(_kara2Animation);
+            _kara.SetAnimation(_kara3Animation);
         }
 
         // Kara jumps 3
@@ -442,13 +442,21 @@ namespace AM.DaySystem
 
 
         /// <summary>
-        /// Runs at load, before any day instance exists. It only fetches the repository here and
-        /// registers no console commands.
+        /// Runs at load, before any day instance exists, so the commands only work once this day
+        /// has initialized.
         /// </summary>
         [RuntimeInitializeOnLoadMethod]
         public static void RegisterDebug ()
         {
             ConsoleCommandsRepository repo = ConsoleCommandsRepository.Instance;
+            repo.RegisterCommand("Day.A3D1.PrimeKaraAppearance", DebugPrimeKaraAppearance);
+            repo.RegisterCommand("Day.A3D1.ShowKara", DebugShowKara);
+            repo.RegisterCommand("Day.A3D1.KaraGoesToUmbillical", DebugKaraGoesToUmbillical);
+            repo.RegisterCommand("Day.A3D1.KaraJump1", DebugKaraJump1);
+            repo.RegisterCommand("Day.A3D1.KaraJump2", DebugKaraJump2);
+            repo.RegisterCommand("Day.A3D1.KaraJump3", DebugKaraJump3);
+            repo.RegisterCommand("Day.A3D1.StartConversation", DebugStartConversation);
+            repo.RegisterCommand("Day.A3D1.EndDay", DebugEndDay);
         }
     }
 }

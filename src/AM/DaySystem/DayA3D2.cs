@@ -633,8 +633,11 @@ namespace AM.DaySystem
             repo.RegisterCommand("Day.A3D2.StartKaraConversation", DebugStartKaraConversation);
             repo.RegisterCommand("Day.A3D2.KaraShudderOut", DebugKaraShudderOut);
             repo.RegisterCommand("Day.A3D2.RemoveKara", DebugRemoveKara);
+            repo.RegisterCommand("Day.A3D2.MSpaceMotif", DebugMSpaceMotif);
             repo.RegisterCommand("Day.A3D2.PlayerToLobby", DebugPlayerToLobby);
+            repo.RegisterCommand("Day.A3D2.ConciergeRestriction", DebugConciergeRestriction);
             repo.RegisterCommand("Day.A3D2.HaroldToBetty", DebugHaroldToBetty);
+            repo.RegisterCommand("Day.A3D2.GetHaroldBookQuest", DebugGetHaroldBookQuest);
             repo.RegisterCommand("Day.A3D2.CollectBookA", DebugCollectBookA);
             repo.RegisterCommand("Day.A3D2.CollectBookB", DebugCollectBookB);
             repo.RegisterCommand("Day.A3D2.PrimeBettyCocktails", DebugPrimeBettyCocktails);

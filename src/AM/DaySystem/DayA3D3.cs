@@ -764,6 +764,8 @@ namespace AM.DaySystem
             repo.RegisterCommand("Day.A3D3.DeliverWrongLuggage", DebugDeliverWrongLuggage);
             repo.RegisterCommand("Day.A3D3.CompleteBunkLuggage", DebugCompleteBunkLuggage);
 
+            repo.RegisterCommand("Day.A3D3.PostVillas", DebugPostVillas);
+            repo.RegisterCommand("Day.A3D3.KaraLobbyRelocate", DebugKaraLobbyRelocate);
             repo.RegisterCommand("Day.A3D3.PrimeSylviaPackage", DebugPrimeSylviaPackage);
             repo.RegisterCommand("Day.A3D3.SylviaPackageInteract", DebugSylviaPackageInteract);
             
@@ -774,6 +776,7 @@ namespace AM.DaySystem
             
             repo.RegisterCommand("Day.A3D3.InitializeCourtyardConversation", DebugInitializeCourtyardConversation);
             repo.RegisterCommand("Day.A3D3.StartCourtyardConversation", DebugStartCourtyardConversation);
+            repo.RegisterCommand("Day.A3D3.CourtyardSting", DebugCourtyardSting);
             repo.RegisterCommand("Day.A3D3.EndDay", DebugEndDay);
         }
     }

@@ -189,8 +189,14 @@ public class DayA3D4 : Day
 		repo.RegisterCommand("Day.A3D4.GetTowel", DebugGetTowel);
 		repo.RegisterCommand("Day.A3D4.PrimeSylviaKeycard", DebugPrimeSylviaKeycard);
 		repo.RegisterCommand("Day.A3D4.CollectSylviaKeycard", DebugCollectSylviaKeycard);
+		repo.RegisterCommand("Day.A3D4.NeedDrinks", DebugNeedDrinks);
+		repo.RegisterCommand("Day.A3D4.GetDrinks", DebugGetDrinks);
+		repo.RegisterCommand("Day.A3D4.EnterBar", DebugEnterBar);
+		repo.RegisterCommand("Day.A3D4.ExitBar", DebugExitBar);
 		repo.RegisterCommand("Day.A3D4.PrimeBottle", DebugPrimeBottle);
 		repo.RegisterCommand("Day.A3D4.UseBottle", DebugUseBottle);
+		repo.RegisterCommand("Day.A3D4.EndDrinks", DebugEndDrinks);
+		repo.RegisterCommand("Day.A3D4.ChamberClick", DebugChamberClick);
 		repo.RegisterCommand("Day.A3D4.GiveBullet", DebugGiveBullet);
 		repo.RegisterCommand("Day.A3D4.EndDay", DebugEndDay);
 	}

@@ -155,10 +155,14 @@ namespace AM.DaySystem
             consoleCommandRepository.RegisterCommand("Day.A4D2.Flit1", DebugFlit1);
             consoleCommandRepository.RegisterCommand("Day.A4D2.Flit2", DebugFlit2);
             consoleCommandRepository.RegisterCommand("Day.A4D2.Flit3", DebugFlit3);
+            consoleCommandRepository.RegisterCommand("Day.A4D2.Flit4", DebugFlit4);
             consoleCommandRepository.RegisterCommand("Day.A4D2.StartHaroldEntry", DebugStartHaroldEntry);
             consoleCommandRepository.RegisterCommand("Day.A4D2.EnterHarold", DebugEnterHarold);
             consoleCommandRepository.RegisterCommand("Day.A4D2.BecomeHarold", DebugBecomeHarold);
             consoleCommandRepository.RegisterCommand("Day.A4D2.HaroldStumble", DebugHaroldStumble);
+            consoleCommandRepository.RegisterCommand("Day.A4D2.Standoff", DebugStandoff);
+            consoleCommandRepository.RegisterCommand("Day.A4D2.GetShot", DebugGetShot);
+            consoleCommandRepository.RegisterCommand("Day.A4D2.StartMeal", DebugStartMeal);
             consoleCommandRepository.RegisterCommand("Day.A4D2.EndDay", DebugEndDay);
         }
         static string DebugFlit1(params string[] args)
@@ -721,9 +725,7 @@ namespace AM.DaySystem
 
         static string DebugEndDay(params string[] args)
         {
-            // The debug command calls CloseDay and not EndDay, so it follows a different path from
-            // the in-scene EndDay.
-            s_instance.CloseDay();
+            s_instance.EndDay();
             return "EndDay";
         }
 

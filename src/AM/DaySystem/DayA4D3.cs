@@ -920,6 +920,8 @@ namespace AM.DaySystem
 			repo.RegisterCommand("Day.A4D3.BettyOffersDrinks", DebugBettyOffersDrinks );
 			repo.RegisterCommand("Day.A4D3.TakeDrink", DebugTakeDrink );
 			repo.RegisterCommand("Day.A4D3.SitDown", DebugSitDown );
+			repo.RegisterCommand("Day.A4D3.GoDown", DebugGoDown );
+			repo.RegisterCommand("Day.A4D3.GoUp", DebugGoUp );
 			repo.RegisterCommand("Day.A4D3.GetGun", DebugGetGun );
             repo.RegisterCommand("Day.A4D3.DoGun", DebugRaiseGun );
 			repo.RegisterCommand("Day.A4D3.ShootingConversation", DebugShootingConversation );

@@ -659,8 +659,7 @@ namespace AM.DaySystem
 			repo.RegisterCommand("Day.A5D1.PrimePyre", DebugPrimePyre);
 			repo.RegisterCommand("Day.A5D1.PreDoomDialogue", DebugPreDoomDialogue);
 			repo.RegisterCommand("Day.A5D1.Doom", DebugDoom);
-			// Command names are matched as typed, so this one needs the lower-case "d1".
-			repo.RegisterCommand("Day.A5d1.PostDoom", DebugPostDoom);
+			repo.RegisterCommand("Day.A5D1.PostDoom", DebugPostDoom);
 			repo.RegisterCommand("Day.A5D1.EndPostDoomConversation", DebugEndPostDoomConversation);
 			repo.RegisterCommand("Day.A5D1.LobbyRelocate", DebugLobbyRelocate);
 			repo.RegisterCommand("Day.A5D1.EndDay", DebugEndDay);

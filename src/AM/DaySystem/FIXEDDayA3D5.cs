@@ -1660,9 +1660,7 @@ namespace AM.DaySystem
             // s_instance and throws if no instance has initialized yet.
             ConsoleCommandsRepository repo = ConsoleCommandsRepository.Instance;
 
-            // No commands are registered for the drink-mixing steps, Fetch6GetKeys, or the two
-            // finale choices, even though DebugFinaleBegin, DebugFinaleThrowKeys and
-            // DebugFinaleDontThrow exist.
+            // No commands are registered for the drink-mixing steps or Fetch6GetKeys.
             repo.RegisterCommand("Day.A3D5.RelocateKara", DebugRelocateKara);
             repo.RegisterCommand("Day.A3D5.PostPoison", DebugPostPoison);
             repo.RegisterCommand("Day.A3D5.Fetch1Begin", DebugFetch1Begin);
@@ -1697,6 +1695,9 @@ namespace AM.DaySystem
             repo.RegisterCommand("Day.A3D5.Fetch5End", DebugFetch5End);
             repo.RegisterCommand("Day.A3D5.Fetch6Begin", DebugFetch6Begin);
             repo.RegisterCommand("Day.A3D5.Fetch6Goto", DebugFetch6Goto);
+            repo.RegisterCommand("Day.A3D5.FinaleBegin", DebugFinaleBegin);
+            repo.RegisterCommand("Day.A3D5.FinaleThrowKeys", DebugFinaleThrowKeys);
+            repo.RegisterCommand("Day.A3D5.FinaleDontThrow", DebugFinaleDontThrow);
         }
     }
 }

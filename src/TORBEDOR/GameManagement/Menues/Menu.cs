@@ -1052,8 +1052,8 @@ namespace TORBEDOR.GameManagement.Menues
 		// ---------------------------------------------------------------------
 		public void SetResolution(TextMeshProUGUI text)
 		{
-			// The resolution value is hidden while windowed.
-			if(!Screen.fullScreen)
+			// The resolution value is shown only while windowed, the one mode that uses it.
+			if(Screen.fullScreen)
 				text.gameObject.SetActive(false);
 			else
 				text.gameObject.SetActive(true);
