@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Pushes the rigidbody back and forth along world X each physics step, reversing when its Z
+/// Pushes the rigidbody back and forth along world Z each physics step, reversing when its Z
 /// position passes zHigh or zLow.
 /// </summary>
 public class PlatformMove : MonoBehaviour
@@ -21,9 +21,7 @@ public class PlatformMove : MonoBehaviour
 	}
 
 	void FixedUpdate() {
-		// The push is along X but the limits are checked on Z, so the direction only flips if the
-		// body also moves in Z.
-		m_Rigidbody.AddForce(Vector3.right * speed * Time.deltaTime * (goingForwards ? -1 : 1), ForceMode.Impulse);
+		m_Rigidbody.AddForce(Vector3.back * speed * Time.deltaTime * (goingForwards ? -1 : 1), ForceMode.Impulse);
 		if(goingForwards) {
 			if( transform.position.z >= zHigh ) {
 				goingForwards = false;

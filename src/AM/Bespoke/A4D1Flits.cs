@@ -113,7 +113,7 @@ namespace AM.Bespoke
                     _startFlitAudio.Play();
             }
             
-            StartCoroutine(PlayFlit("Default", animator));
+            StartCoroutine(PlayFlit("Default", animator, onSequence));
         }
 
         private System.Collections.IEnumerator PlayFlit(string trigger, Animator animator, bool isSequenced=false)
@@ -164,10 +164,9 @@ namespace AM.Bespoke
             
             if (isSequenced)
                 m_nextFlitTime = Time.time + _sequenceGap;
-            
-            // This always overwrites the sequenced gap set just above, so every flit waits a
-            // random time between _flitTimeRange.x and .y.
-            m_nextFlitTime = Time.time + Random.Range(_flitTimeRange.x, _flitTimeRange.y);
+            else
+                // Outside the sequence every flit waits a random time between _flitTimeRange.x and .y.
+                m_nextFlitTime = Time.time + Random.Range(_flitTimeRange.x, _flitTimeRange.y);
             
             _bunk.gameObject.SetActive(false);
             _sylvia.gameObject.SetActive(false);    

@@ -140,6 +140,7 @@ namespace AM.Utilities
 			if (_targetInteraction != null)
 			{
 				_targetInteraction.RemoteInteract();
+				s_onJump = false;
 			}
 			else if (_secondJump != null)
 			{
@@ -153,8 +154,8 @@ namespace AM.Utilities
 					PlayerProxy.motor.properties.locomotion.moveDirection = _target.forward;
 				}
 
-				// Only the plain branch unfreezes and clears s_onJump; the second jump's own chain
-				// does it, and the remote interaction branch leaves both set.
+				// The plain branch unfreezes and clears s_onJump; the second jump's own chain does it,
+				// and in the remote interaction branch RemoteInteract unfreezes.
 				PlayerProxy.motor.freeze = false;
 				s_onJump = false;
 			}

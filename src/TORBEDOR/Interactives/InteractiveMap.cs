@@ -184,16 +184,13 @@ namespace TORBEDOR.Interactives
                     break;
                 
                 default:
-                    // In the default case the reverse item is taken when the player is behind, the
-                    // opposite pairing from every day case above.
-                    m_currentitem = playerInFront ? _defaultItem : _defaultItemReverse;
+                    m_currentitem = playerInFront ? _defaultItemReverse : _defaultItem;
                     break;
             }
 
             MessagePanel.ShowMessage(m_currentitem._name, true);
-            // Always starts the move from _cameraTarget, whichever side the camera actually looked
-            // from.
-            StartCoroutine(ChangeSelection(_cameraTarget, m_currentitem._cameraTarget));
+            // Starts the move from the side the camera looked from.
+            StartCoroutine(ChangeSelection(playerInFront ? _cameraTargetReverse : _cameraTarget, m_currentitem._cameraTarget));
         }
 
         private void Update()
