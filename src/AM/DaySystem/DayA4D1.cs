@@ -658,10 +658,9 @@ namespace AM.DaySystem {
 			PlayerProxy.motor.freeze = true;
 
 			Vector3 start = PlayerProxy.motor.transform.position;
-			// The end point is exactly one unit from the start toward _enterTarget, whatever the
-			// real distance; _enterDistance plays no part in it. E.g. start (0,0,0), target
-			// (0,0,5) gives end (0,0,1).
-			Vector3 end = start + Vector3.Normalize(_enterTarget.position - start);
+			// The end point is _enterDistance short of _enterTarget on the line from the start. E.g.
+			// start (0,0,0), target (0,0,5) and distance 1 give end (0,0,4).
+			Vector3 end = _enterTarget.position - Vector3.Normalize(_enterTarget.position - start) * _enterDistance;
 
 			// Sound
 			Stings.Play(Sting.A4D1GovEnterGovernor);

@@ -589,16 +589,15 @@ namespace AM.DaySystem
 
 		private IEnumerator WaitForShoot()
 		{
-			// Three frames pass before holding interact is read. This keeps the same press that
-			// ended WaitForPlayerInput from firing the shot straight after "Aim".
+			// Three frames pass before a new interact press is read, so the press that ended
+			// WaitForPlayerInput does not fire the shot straight after "Aim".
 			yield return null;
 			yield return null;
 			yield return null;
 			while ( true )
 			{
-				// This checks the held state, not the press edge, so any frame with interact down
-				// fires the shot.
-				if ( GlobalInput.interact )
+				// Only a new press fires the shot, not the held state.
+				if ( GlobalInput.interactDown )
 					break;
 				yield return null;
 			}

@@ -1266,14 +1266,13 @@ namespace AM.DaySystem
         }
 
         /// <summary>
-        /// Waits for the Fetch4 begin delay, not the Fetch5 one, so changing _fetch5BeginDelay does
-        /// not affect this path.
+        /// Waits for the Fetch5 begin delay.
         /// </summary>
         IEnumerator Fetch5DelayedConversation()
         {
             // Delay.
             float t = 0f;
-            while (t < _fetch4BeginDelay)
+            while (t < _fetch5BeginDelay)
             {
                 yield return null;
                 t += Time.deltaTime;
@@ -1286,7 +1285,7 @@ namespace AM.DaySystem
 
         /// <summary>
         /// Holds the manuscript shot for 3 seconds, restores the player's camera, then waits
-        /// _fetch5BeginDelay before Bunk speaks. This wait is used only on the accept path.
+        /// _fetch5BeginDelay before Bunk speaks. This coroutine runs only on the accept path.
         /// </summary>
         IEnumerator Fetch5ManuscriptCamera()
         {
@@ -1408,9 +1407,9 @@ namespace AM.DaySystem
         {
             PlayerProxy.cameraProxy.Whiteout();
             PlayerProxy.motor.SetLocation(_fetch5RejectRelocateLobby);
-            // Unlike the force teleports in Fetch1 to Fetch4, this one unfreezes the player before
+            // Like the force teleports in Fetch1 to Fetch4, this one keeps the player frozen while
             // the pickup runs.
-            PlayerProxy.motor.freeze = false;
+            PlayerProxy.motor.freeze = true;
             StartCoroutine(Fetch5PickupAction());
         }
         IEnumerator Fetch5PickupAction()
@@ -1480,7 +1479,7 @@ namespace AM.DaySystem
 
         /// <summary>
         /// Shows the package and keys before the camera cut so they are already in the shot. The
-        /// hold reuses _fetch5BeginDelay, so changing that field also changes this cut.
+        /// hold lasts _fetch6BeginDelay.
         /// </summary>
         IEnumerator Fetch6PackageCamera()
         {
@@ -1494,7 +1493,7 @@ namespace AM.DaySystem
             PlayerProxy.camera.transform.rotation = _packageCamera.rotation;
 
             float t = 0f;
-            while (t < _fetch5BeginDelay)
+            while (t < _fetch6BeginDelay)
             {
                 yield return null;
                 t += Time.deltaTime;

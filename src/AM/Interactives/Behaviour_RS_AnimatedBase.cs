@@ -104,12 +104,9 @@ namespace AM.Interactives
             // message.
             yield return null;
 
-            // Only the callback path restores the camera and unfreezes the player. With _callEvent
-            // off, both stay as they were after the close-up.
-            if (_callEvent && _interactEvent != null)
-                AM.UI.MessagePanel.ShowMessage(_message, AfterMessageEvent);
-            else
-                AM.UI.MessagePanel.ShowMessage(_message);
+            // The callback restores the camera and unfreezes the player; it calls _interactEvent
+            // only when _callEvent is on.
+            AM.UI.MessagePanel.ShowMessage(_message, AfterMessageEvent);
         }
 
         private void AfterMessageEvent()
@@ -120,7 +117,8 @@ namespace AM.Interactives
             PlayerProxy.camera.transform.position = m_cameraStartingPosition;
             PlayerProxy.motor.freeze = false;
 
-            _interactEvent.Invoke();
+            if (_callEvent && _interactEvent != null)
+                _interactEvent.Invoke();
         }
     }
 }
