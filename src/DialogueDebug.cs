@@ -198,13 +198,12 @@ public class DialogueDebug
     /// <param name="args">Argument.</param>
     public static string SetQuest(params string[] args)
     {
-        // Matching is case sensitive against the enum names, so "active" or any unknown text falls
-        // back to Unassigned.
-        QuestState arg = args[1] == nameof(QuestState.Abandoned) ? QuestState.Abandoned :
-                         args[1] == nameof(QuestState.Active) ? QuestState.Active :
-                         args[1] == nameof(QuestState.Failure) ? QuestState.Failure :
-                         args[1] == nameof(QuestState.Success) ? QuestState.Success :
-                         args[1] == nameof(QuestState.Unassigned) ? QuestState.Unassigned :
+        // Matching ignores case against the enum names; any unknown text falls back to Unassigned.
+        QuestState arg = string.Equals(args[1], nameof(QuestState.Abandoned), System.StringComparison.OrdinalIgnoreCase) ? QuestState.Abandoned :
+                         string.Equals(args[1], nameof(QuestState.Active), System.StringComparison.OrdinalIgnoreCase) ? QuestState.Active :
+                         string.Equals(args[1], nameof(QuestState.Failure), System.StringComparison.OrdinalIgnoreCase) ? QuestState.Failure :
+                         string.Equals(args[1], nameof(QuestState.Success), System.StringComparison.OrdinalIgnoreCase) ? QuestState.Success :
+                         string.Equals(args[1], nameof(QuestState.Unassigned), System.StringComparison.OrdinalIgnoreCase) ? QuestState.Unassigned :
                          QuestState.Unassigned;
 
         QuestLog.SetQuestState(args[0], arg);
@@ -254,7 +253,7 @@ public class DialogueDebug
         bool arg = args[1] == "true" ? true : false;
 
         DialogueLua.SetItemField(args[0], "Is Collected", arg);
-        return "Set " + args[0] + " collected field to " + DialogueLua.GetItemField(args[0], "Is Collected");
+        return "Set " + args[0] + " collected field to " + DialogueLua.GetItemField(args[0], "Is Collected").asString;
     }
 
     /// <summary>
@@ -272,7 +271,7 @@ public class DialogueDebug
         bool arg = args[1] == "true" ? true : false;
 
         DialogueLua.SetItemField(args[0], "Is Consumed", arg);
-        return "Set " + args[0] + " consumed field to " + DialogueLua.GetItemField(args[0], "Is Consumed");
+        return "Set " + args[0] + " consumed field to " + DialogueLua.GetItemField(args[0], "Is Consumed").asString;
     }
 
     /// <summary>

@@ -301,11 +301,13 @@ namespace AM
         {
             // Report...
             if (DayManager.showDebug == true) Debug.Log("Calling A2/D2/UseElevator");
+
+            // Do it...
+            s_instance.DoUseElevator();
         }
 
         /// <summary>
-        /// Console command for the dialogue call. UseElevator only logs and never reaches
-        /// DoUseElevator.
+        /// Console command for the dialogue call.
         /// </summary>
         static string DebugUseElevator(params string[] args)
         {
@@ -317,8 +319,7 @@ namespace AM
         }
 
         /// <summary>
-        /// Nothing shown here calls this. If it runs, it hides the elevator and marks the elevator
-        /// quest failed.
+        /// Hides the elevator and marks the elevator quest failed.
         /// </summary>
         void DoUseElevator()
         {

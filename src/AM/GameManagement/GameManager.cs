@@ -121,11 +121,11 @@ namespace AM.GameManagement
 			{
 				_shaderVariantPacks[i].WarmUp();
 
-				float percent = 0.75f;
+				float percent = 1f;
 				if (_shaderVariantPacks.Length > 1)
 				{
-					// With a single pack, percent stays 0.75, so the dials end at 0.9375 rather
-					// than full; with 4 packs, pack 2 gives 0.75 + 0.5 * 0.25 = 0.875.
+					// With a single pack, percent stays 1, so the dials end full; with 4 packs,
+					// pack 2 gives 0.75 + 0.5 * 0.25 = 0.875.
 					percent = (float)(i + 1) / _shaderVariantPacks.Length;
 				}
 
