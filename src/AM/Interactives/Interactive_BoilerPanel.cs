@@ -556,6 +556,7 @@ namespace AM.Interactives
             _item.position = m_startingPosition;
             _item.rotation = m_startingRotation;
             _item.gameObject.SetActive(false);
+            m_expired = true;
             // Event!!
             _completeEvent?.Invoke();
 

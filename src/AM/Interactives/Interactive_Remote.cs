@@ -13,6 +13,8 @@ namespace AM.Interactives {
 
         public override void Interact ()
         {
+            // Ends the remote's own interactive first, so the remote can be used again.
+            m_interactive.EndInteract();
             _target.Interact();
         }
     }

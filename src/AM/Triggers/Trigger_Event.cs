@@ -49,7 +49,7 @@ namespace AM.Triggers
 		public void OnTriggerExit(Collider other)
 		{
 			if (!enabled) return;
-			if (_enterEvent == null) return;
+			if (_exitEvent == null) return;
 
 			// Recur and EnterOneshot fire the exit event on every exit.
 			switch (_recurMode) {

@@ -191,8 +191,8 @@ namespace AM.Utilities
 			{
 				oldVolume = activeTrigger._postProcessVolume;
 				activeTrigger.CancelActive();
-				activeTrigger = this;
 			}
+			activeTrigger = this;
 
 			if (m_showState == ShowState.Hidden)
 			{

@@ -65,6 +65,7 @@ namespace EVVENEX.Internal
 		public override void Update()
         {
             base.Update();
+            if (!enabled) return;
 
 			switch(m_interactionMode)
 			{

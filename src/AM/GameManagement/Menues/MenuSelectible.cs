@@ -131,7 +131,7 @@ namespace AM.GameManagement.Menues
                         Exit();
                         m_downSelectible.Enter();
                     }
-                    else if (GlobalInput.menuDown)
+                    else if (GlobalInput.menuConfirm)
                     {
                         s_nextInputTime = Time.unscaledTime + DELAY_TIME;
 
