@@ -416,7 +416,7 @@ namespace AM.DaySystem
         // Get Harold's books
         public void GetHaroldBookQUest()
         {
-            if (DayManager.showDebug) Debug.Log("Calling: A2/D1/GetHaroldBookQuest");
+            if (DayManager.showDebug) Debug.Log("Calling: A3/D2/GetHaroldBookQuest");
 
             s_instance.DoGetHaroldBookQuest();
         }

@@ -385,7 +385,7 @@ namespace AM.DaySystem
 		public void NewGhostLine()
 		{
 			if ( DayManager.showDebug )
-				Debug.Log( "Calling: A3/D4/NewGhostLine" );
+				Debug.Log( "Calling: A4/D3/NewGhostLine" );
 			s_instance.DoNewGhostLine();
 		}
 
@@ -402,7 +402,7 @@ namespace AM.DaySystem
 		public void GoDown()
 		{
             if ( DayManager.showDebug )
-                Debug.Log( "Calling: A3/D4/GoDown" );
+                Debug.Log( "Calling: A4/D3/GoDown" );
             s_instance.DoGoDown();
 		}
 
@@ -420,7 +420,7 @@ namespace AM.DaySystem
 		public void GoUp()
 		{
             if ( DayManager.showDebug )
-                Debug.Log( "Calling: A3/D4/GoUp" );
+                Debug.Log( "Calling: A4/D3/GoUp" );
             s_instance.DoGoUp();
 		}
 

@@ -218,7 +218,7 @@ namespace AM.DaySystem
 		public void OpeningConversation() {
 			if(DayManager.showDebug)
 			{
-				Debug.Log("Calling: A4/D3/OpeningConversation");
+				Debug.Log("Calling: A5/D1/OpeningConversation");
 			}
 
 			s_instance.DoOpeningConversation();

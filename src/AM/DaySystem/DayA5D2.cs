@@ -357,7 +357,7 @@ namespace AM.DaySystem
 		{
 			if(DayManager.showDebug)
 			{
-				Debug.Log("Calling: A4/D3/WaitForAnimation");
+				Debug.Log("Calling: A5/D2/WaitForAnimation");
 			}
 
 			// Two frames pass so that enabling the Animator takes effect before its state is read.
