@@ -416,7 +416,7 @@ namespace AM.DaySystem
         // Get Harold's books
         public void GetHaroldBookQUest()
         {
-            if (DayManager.showDebug) Debug.Log("Calling: A2/D1/GetHaroldBookQuest");
+            if (DayManager.showDebug) Debug.Log("Calling: A3/D2/GetHaroldBookQuest");
 
             s_instance.DoGetHaroldBookQuest();
         }
@@ -481,6 +481,7 @@ namespace AM.DaySystem
         private void DoPrimeBettyCocktails()
         {
             _mixingSetpieceInteractive.enabled = true;
+            _mixingSetpieceInteractive.interactive.enabled = true;
         }
 
 
@@ -541,6 +542,7 @@ namespace AM.DaySystem
         private void DoResetBettyCocktails()
         {
             _mixingSetpieceInteractive.enabled = true;
+            _mixingSetpieceInteractive.interactive.enabled = true;
         }
 
 
@@ -631,8 +633,11 @@ namespace AM.DaySystem
             repo.RegisterCommand("Day.A3D2.StartKaraConversation", DebugStartKaraConversation);
             repo.RegisterCommand("Day.A3D2.KaraShudderOut", DebugKaraShudderOut);
             repo.RegisterCommand("Day.A3D2.RemoveKara", DebugRemoveKara);
+            repo.RegisterCommand("Day.A3D2.MSpaceMotif", DebugMSpaceMotif);
             repo.RegisterCommand("Day.A3D2.PlayerToLobby", DebugPlayerToLobby);
+            repo.RegisterCommand("Day.A3D2.ConciergeRestriction", DebugConciergeRestriction);
             repo.RegisterCommand("Day.A3D2.HaroldToBetty", DebugHaroldToBetty);
+            repo.RegisterCommand("Day.A3D2.GetHaroldBookQuest", DebugGetHaroldBookQuest);
             repo.RegisterCommand("Day.A3D2.CollectBookA", DebugCollectBookA);
             repo.RegisterCommand("Day.A3D2.CollectBookB", DebugCollectBookB);
             repo.RegisterCommand("Day.A3D2.PrimeBettyCocktails", DebugPrimeBettyCocktails);

@@ -385,7 +385,7 @@ namespace AM.DaySystem
 		public void NewGhostLine()
 		{
 			if ( DayManager.showDebug )
-				Debug.Log( "Calling: A3/D4/NewGhostLine" );
+				Debug.Log( "Calling: A4/D3/NewGhostLine" );
 			s_instance.DoNewGhostLine();
 		}
 
@@ -402,7 +402,7 @@ namespace AM.DaySystem
 		public void GoDown()
 		{
             if ( DayManager.showDebug )
-                Debug.Log( "Calling: A3/D4/GoDown" );
+                Debug.Log( "Calling: A4/D3/GoDown" );
             s_instance.DoGoDown();
 		}
 
@@ -420,7 +420,7 @@ namespace AM.DaySystem
 		public void GoUp()
 		{
             if ( DayManager.showDebug )
-                Debug.Log( "Calling: A3/D4/GoUp" );
+                Debug.Log( "Calling: A4/D3/GoUp" );
             s_instance.DoGoUp();
 		}
 
@@ -589,16 +589,15 @@ namespace AM.DaySystem
 
 		private IEnumerator WaitForShoot()
 		{
-			// Three frames pass before holding interact is read. This keeps the same press that
-			// ended WaitForPlayerInput from firing the shot straight after "Aim".
+			// Three frames pass before a new interact press is read, so the press that ended
+			// WaitForPlayerInput does not fire the shot straight after "Aim".
 			yield return null;
 			yield return null;
 			yield return null;
 			while ( true )
 			{
-				// This checks the held state, not the press edge, so any frame with interact down
-				// fires the shot.
-				if ( GlobalInput.interact )
+				// Only a new press fires the shot, not the held state.
+				if ( GlobalInput.interactDown )
 					break;
 				yield return null;
 			}
@@ -920,6 +919,8 @@ namespace AM.DaySystem
 			repo.RegisterCommand("Day.A4D3.BettyOffersDrinks", DebugBettyOffersDrinks );
 			repo.RegisterCommand("Day.A4D3.TakeDrink", DebugTakeDrink );
 			repo.RegisterCommand("Day.A4D3.SitDown", DebugSitDown );
+			repo.RegisterCommand("Day.A4D3.GoDown", DebugGoDown );
+			repo.RegisterCommand("Day.A4D3.GoUp", DebugGoUp );
 			repo.RegisterCommand("Day.A4D3.GetGun", DebugGetGun );
             repo.RegisterCommand("Day.A4D3.DoGun", DebugRaiseGun );
 			repo.RegisterCommand("Day.A4D3.ShootingConversation", DebugShootingConversation );
