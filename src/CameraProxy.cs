@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
-using TORBEDOR.Audio;
+using AM.Audio;
 
 /// <summary>
 /// Scene camera effects: post-processing shudders, comedown, whiteout and the wake-up animation.
@@ -24,7 +24,7 @@ public class CameraProxy : MonoBehaviour
         }
     }
 
-    public TORBEDOR.EventBridge _eventBridge;
+    public AM.EventBridge _eventBridge;
 
     [Space]
     public AuraAPI.Aura _aura;

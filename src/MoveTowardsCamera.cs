@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class MoveTowardsCamera : MonoBehaviour
 {
-    public TORBEDOR.EventBridge _eventBridge;
+    public AM.EventBridge _eventBridge;
 
     private const float MOVE_TIME = 0.2f;
 

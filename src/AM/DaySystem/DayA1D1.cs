@@ -3,11 +3,10 @@ using AM.Audio;
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using AM.SinglePlayer;
 using PixelCrushers.DialogueSystem;
-using AM.Progression;
 using AM.Interactives;
 using AM.GameManagement;
+using InputManagement = AM.GameManagement.InputManagement;
 using AM.UI;
 
 namespace AM.DaySystem

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using FMODUnity;
 using PixelCrushers.DialogueSystem;
 using UnityEngine;
-using AM.Quest;
 using AM.Audio;
 using AM.Bespoke;
 using AM.Interactives;
 using AM.RS;
 using AM.UI;
-using AM.Progression;
 
 namespace AM.DaySystem
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using AM.Game;
 using AM.Audio;
 using AM.Interactives;
 using AM.Bespoke;

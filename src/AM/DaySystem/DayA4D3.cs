@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using AM.Audio;
-using AM.DebugManagement;
 using AM.GameManagement.InputManagement;
 using AM.Interactives;
 using AM.UI;

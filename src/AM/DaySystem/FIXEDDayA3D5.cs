@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Timeline;
 using PixelCrushers.DialogueSystem;
 using AM.Audio;
 using AM.Bespoke;

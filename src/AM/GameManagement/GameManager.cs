@@ -2,8 +2,10 @@ using UnityEngine;
 using System.Collections;
 using TMPro;
 using AM.DaySystem;
-using EVVENEX.InteractionsControl;
-using AM.Music;
+using Interactive = EVVENEX.InteractionsControl;
+using Interaction = EVVENEX.Internal.Interaction;
+using Internal = EVVENEX.Internal;
+using PixelCrushers;
 using static AM.DaySystem.DayManager;
 using System.Collections.Generic;
 using AM.Utilities;
@@ -11,7 +13,6 @@ using AM.GameManagement.Menues;
 using UnityEngine.SceneManagement;
 using static AM.Bespoke.TitlecardDisplay;
 using AM.Bespoke;
-using AM.Music.Orchestrations;
 using AM.UI;
 
 namespace AM.GameManagement

@@ -1,11 +1,9 @@
 using AM.Audio;
-using AM.Audio.Emitters;
 using AM.DaySystem;
 using FMODUnity;
 using System;
 using System.Collections;
 using TMPro;
-using UltEvents;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;

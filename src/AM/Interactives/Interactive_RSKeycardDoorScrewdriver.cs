@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using AM.UI;
-using AM.Controls;
 using AM.GameManagement.InputManagement;
 using PixelCrushers.DialogueSystem;
 using System.Collections;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using AM.Audio;
 using AM.GameManagement;
+using InputManagement = AM.GameManagement.InputManagement;
 using AM.UI;
 
 namespace EVVENEX.Internal

@@ -1,6 +1,7 @@
 using UnityEngine;
 using AM;
 using AM.GameManagement;
+using InputManagement = AM.GameManagement.InputManagement;
 
 namespace EVVENEX.Internal {
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using AM.GameManagement;
+using InputManagement = AM.GameManagement.InputManagement;
 using UnityEngine.Events;
 
 namespace EVVENEX.Internal {

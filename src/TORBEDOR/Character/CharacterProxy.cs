@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace TORBEDOR.Character
+namespace AM.Character
 {
     /// <summary>
     /// The override focus wins whenever set; assigning null returns to _conversationFocus.

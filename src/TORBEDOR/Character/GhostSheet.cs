@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace TORBEDOR.Character
+namespace AM.Character
 {
     /// <summary>
     /// Billboard that faces the player on the horizontal plane and flips through five meshes;

@@ -1,7 +1,7 @@
 using UnityEngine;
-using TORBEDOR.GameManagement;
+using AM.GameManagement;
 
-namespace TORBEDOR.Character
+namespace AM.Character
 {
     /// <summary>
     /// Drives Animator look-at IK, blending between a set target and the player camera when the

@@ -2,15 +2,15 @@ using UnityEngine;
 
 using System.Collections;
 
-using TORBEDOR.Audio;
+using AM.Audio;
 
-using TORBEDOR.Bespoke;
+using AM.Bespoke;
 
-using TORBEDOR.Interactives;
+using AM.Interactives;
 
 using PixelCrushers.DialogueSystem;
 
-namespace TORBEDOR.DaySystem {
+namespace AM.DaySystem {
 
 	/// <summary>
 	/// Scripted chapter whose steps are chained by camera animations, dialogue events and
@@ -273,7 +273,7 @@ namespace TORBEDOR.DaySystem {
 		}
 		private void DoSpawnSaltTentacles() {
 			_saltTentacles.SetActive(true);
-			Stings.Play(TORBEDOR.Audio.Sting.A2D4SaltTentaclesAppear);
+			Stings.Play(AM.Audio.Sting.A2D4SaltTentaclesAppear);
 		}
 
 		// Let the player use the crow handbag.
@@ -486,8 +486,8 @@ namespace TORBEDOR.DaySystem {
 		private void DoTrigger(DayItem trigger, System.Action ledger) {
 			// Check for music trigger.
 			if (!m_doneConciergeMotif) {
-				Stings.Stop(TORBEDOR.Audio.Sting.A2D4ConciergePreludeMute);
-				Stings.Play(TORBEDOR.Audio.Sting.A2D4ConciergeStart);
+				Stings.Stop(AM.Audio.Sting.A2D4ConciergePreludeMute);
+				Stings.Play(AM.Audio.Sting.A2D4ConciergeStart);
 				m_doneConciergeMotif = true;
 			}
 			// Deactivate the trigger.
@@ -1154,7 +1154,7 @@ namespace TORBEDOR.DaySystem {
 			// calls back.
 			PlayerProxy.motor.SetLocation(isLeft ? _tentacleTeleportL : _tentacleTeleportR);
 			PlayerProxy.cameraProxy.AnimateGeneric(DoStartCarparkTentacles);
-			Stings.Play(TORBEDOR.Audio.Sting.A2D4Tentacles);
+			Stings.Play(AM.Audio.Sting.A2D4Tentacles);
 		}
 		private void DoStartCarparkTentacles() {
 			_tentacleSequence.SetActive(true);

@@ -1,12 +1,13 @@
 using System.Collections;
 using UnityEngine;
-using TORBEDOR.Audio;
-using TORBEDOR.Character;
-using TORBEDOR.DaySystem;
-using TORBEDOR.GameManagement;
-using TORBEDOR.UI;
+using AM.Audio;
+using AM.Character;
+using AM.DaySystem;
+using AM.GameManagement;
+using InputManagement = AM.GameManagement.InputManagement;
+using AM.UI;
 
-namespace TORBEDOR.Interactives
+namespace AM.Interactives
 {
     /// <summary>
     /// Wall map interaction: eases the camera onto the map, then lets the player step between

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace TORBEDOR.Interactives
+namespace AM.Interactives
 {
     /// <summary>
     /// One node of the map graph; the four links may be left empty to block that direction.

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Timeline;
-using UnityEngine.Playables;
 using UnityEngine.EventSystems;
 
 

@@ -9,7 +9,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-namespace TORBEDOR.GameManagement.Menues
+namespace AM.GameManagement.Menues
 {
 	public class Menu : MonoBehaviour
 	{
