@@ -1,0 +1,100 @@
+// Stand-in for UnityEngine.Debug and Application: logs go to the console and to Application.logMessageReceived.
+using System;
+
+namespace UnityEngine
+{
+    public enum LogType
+    {
+        Error = 0,
+        Assert = 1,
+        Warning = 2,
+        Log = 3,
+        Exception = 4
+    }
+
+    public static class Debug
+    {
+        static void Write(LogType type, string text, string stackTrace)
+        {
+            string prefix = type == LogType.Log ? "" : type + ": ";
+            Console.WriteLine(prefix + text);
+            Application.Raise(text, stackTrace, type);
+        }
+
+        public static void Log(object message)
+        {
+            Write(LogType.Log, message?.ToString() ?? "Null", "");
+        }
+
+        public static void Log(object message, Object context)
+        {
+            Log(message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Write(LogType.Warning, message?.ToString() ?? "Null", "");
+        }
+
+        public static void LogWarning(object message, Object context)
+        {
+            LogWarning(message);
+        }
+
+        public static void LogError(object message)
+        {
+            Write(LogType.Error, message?.ToString() ?? "Null", "");
+        }
+
+        public static void LogError(object message, Object context)
+        {
+            LogError(message);
+        }
+
+        public static void LogFormat(string format, params object[] args)
+        {
+            Log(string.Format(format, args));
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+        }
+
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
+        {
+        }
+
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
+        {
+        }
+    }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        /// <summary>Every Debug log and logged exception (tests can watch for errors here).</summary>
+        public static event LogCallback logMessageReceived;
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        public static bool isEditor
+        {
+            get { return false; }
+        }
+
+        public static void Quit()
+        {
+            Engine.quitRequested = true;
+        }
+
+        internal static void Raise(string condition, string stackTrace, LogType type)
+        {
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+        }
+    }
+}
