@@ -141,3 +141,14 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine.Serialization
+{
+    [System.AttributeUsage(System.AttributeTargets.Field, AllowMultiple = true)]
+    public class FormerlySerializedAsAttribute : System.Attribute
+    {
+        public FormerlySerializedAsAttribute(string oldName)
+        {
+        }
+    }
+}

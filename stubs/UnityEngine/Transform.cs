@@ -42,6 +42,14 @@ namespace UnityEngine
             }
         }
 
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.m_parent)
+                if (t == parent)
+                    return true;
+            return false;
+        }
+
         public int childCount
         {
             get { return m_children.Count; }
