@@ -61,6 +61,11 @@ namespace UnityEngine
             return m_gameObject.GetComponents<T>();
         }
 
+        public T GetComponentInChildren<T>()
+        {
+            return m_gameObject.GetComponentInChildren<T>();
+        }
+
         public T[] GetComponentsInChildren<T>()
         {
             return m_gameObject.GetComponentsInChildren<T>();

@@ -162,6 +162,11 @@ namespace UnityEngine
             return Collect<T>(this, false, false).ToArray();
         }
 
+        public T GetComponentInChildren<T>()
+        {
+            return Collect<T>(this, true, false).FirstOrDefault();
+        }
+
         public T[] GetComponentsInChildren<T>()
         {
             return GetComponentsInChildren<T>(false);

@@ -19,10 +19,38 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public float xMin { get { return x; } }
-        public float yMin { get { return y; } }
-        public float xMax { get { return x + width; } }
-        public float yMax { get { return y + height; } }
+        public float xMin
+        {
+            get { return x; }
+            set
+            {
+                width = x + width - value;
+                x = value;
+            }
+        }
+
+        public float yMin
+        {
+            get { return y; }
+            set
+            {
+                height = y + height - value;
+                y = value;
+            }
+        }
+
+        public float xMax
+        {
+            get { return x + width; }
+            set { width = value - x; }
+        }
+
+        public float yMax
+        {
+            get { return y + height; }
+            set { height = value - y; }
+        }
+
         public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
         public Vector2 size { get { return new Vector2(width, height); } }
 
