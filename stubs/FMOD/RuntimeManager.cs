@@ -83,10 +83,12 @@ namespace FMODUnity
             StudioEventEmitter.ResetShared();
         }
 
+#pragma warning disable CA2255
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void RegisterReset()
         {
             UnityEngine.Engine.onReset += Reset;
         }
+#pragma warning restore CA2255
     }
 }

@@ -88,10 +88,8 @@ namespace FMODUnity
 
         void OnEnable()
         {
-            if (stopOnPlayerEnd)
-            {
-                onPlayerEnd += PlayerEnded;
-            }
+            onPlayerEnd -= PlayerEnded;
+            onPlayerEnd += PlayerEnded;
             HandleGameEvent(EmitterGameEvent.ObjectEnable);
         }
 
@@ -118,7 +116,10 @@ namespace FMODUnity
 
         void PlayerEnded(GameObject player)
         {
-            Stop();
+            if (stopOnPlayerEnd)
+            {
+                Stop();
+            }
         }
 
         void HandleGameEvent(EmitterGameEvent gameEvent)
