@@ -13,6 +13,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
         internal bool done;
+        Coroutine m_waiter;
         object m_wait;
         int m_frame;
         float m_until;
@@ -95,12 +96,24 @@ namespace UnityEngine
                 m_until = Time.time + ws.m_seconds;
             else if (m_wait is IEnumerator nested && !(m_wait is CustomYieldInstruction))
                 m_wait = owner.StartCoroutine(nested);
+            if (m_wait is Coroutine child)
+            {
+                if (child.done)
+                    m_wait = null;
+                else
+                    child.m_waiter = this;
+            }
         }
 
+        /// <summary>Ends the routine; one waiting on it with yield return resumes at once.</summary>
         void Finish()
         {
             done = true;
             owner.m_coroutines.Remove(this);
+            Coroutine waiter = m_waiter;
+            m_waiter = null;
+            if (waiter != null && !waiter.done && waiter.m_wait == this && waiter.owner && waiter.owner.gameObject.activeInHierarchy)
+                waiter.Run();
         }
     }
 

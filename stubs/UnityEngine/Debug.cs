@@ -77,16 +77,6 @@ namespace UnityEngine
         /// <summary>Every Debug log and logged exception (tests can watch for errors here).</summary>
         public static event LogCallback logMessageReceived;
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
         public static void Quit()
         {
             Engine.quitRequested = true;

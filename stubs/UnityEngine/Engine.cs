@@ -79,12 +79,8 @@ namespace UnityEngine
         /// <summary>Runs every static [RuntimeInitializeOnLoadMethod] of the game, stand-in and host assemblies.</summary>
         public static void Start()
         {
-            foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Assembly asm in OurAssemblies())
             {
-                string n = asm.GetName().Name;
-                bool ours = n == "Game" || n == "Stubs" || n == "Host" || asm.GetReferencedAssemblies().Any(r => r.Name == "Stubs");
-                if (!ours)
-                    continue;
                 Type[] types;
                 try
                 {
@@ -108,6 +104,40 @@ namespace UnityEngine
                             }
                         }
             }
+        }
+
+        static bool IsOurs(AssemblyName n, Func<AssemblyName[]> references)
+        {
+            return n.Name == "Game" || n.Name == "Stubs" || n.Name == "Host" || references().Any(r => r.Name == "Stubs");
+        }
+
+        /// <summary>Game, Stubs, Host and every assembly referring to Stubs, loading referenced ones not loaded yet.</summary>
+        static List<Assembly> OurAssemblies()
+        {
+            var found = new Dictionary<string, Assembly>();
+            var todo = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies().Where(a => IsOurs(a.GetName(), a.GetReferencedAssemblies)));
+            while (todo.Count > 0)
+            {
+                Assembly asm = todo.Dequeue();
+                if (found.ContainsKey(asm.GetName().Name))
+                    continue;
+                found[asm.GetName().Name] = asm;
+                foreach (AssemblyName r in asm.GetReferencedAssemblies())
+                {
+                    if (found.ContainsKey(r.Name) || r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft") || r.Name.StartsWith("xunit"))
+                        continue;
+                    try
+                    {
+                        Assembly loaded = Assembly.Load(r);
+                        if (IsOurs(loaded.GetName(), loaded.GetReferencedAssemblies))
+                            todo.Enqueue(loaded);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            }
+            return found.Values.OrderBy(a => a.GetName().Name == "Stubs" ? 0 : a.GetName().Name == "Game" ? 1 : 2).ToList();
         }
 
         /// <summary>Builds a registered scene at once (Awake/OnEnable after the builder returns).</summary>
