@@ -104,7 +104,7 @@ namespace UnityEngine
                 bool stub = t.Assembly == s_stubs;
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsLiteral || f.IsInitOnly)
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsLiteral || f.IsInitOnly)
                         continue;
                     if (!stub && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
                         continue;
@@ -158,7 +158,7 @@ namespace UnityEngine
             }
             if (type.IsValueType && type.Assembly == s_stubs)
                 return v;
-            if ((type.Attributes & TypeAttributes.Serializable) == 0 || type.IsAbstract || type.IsInterface)
+            if (!type.IsDefined(typeof(SerializableAttribute), false) || type.IsAbstract || type.IsInterface)
                 return Skip;
             if (v == null)
                 return null;

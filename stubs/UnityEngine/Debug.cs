@@ -17,7 +17,7 @@ namespace UnityEngine
         static void Write(LogType type, string text, string stackTrace)
         {
             string prefix = type == LogType.Log ? "" : type + ": ";
-            Console.WriteLine(prefix + text);
+            Console.WriteLine(prefix + text + (stackTrace.Length > 0 ? Environment.NewLine + stackTrace : ""));
             Application.Raise(text, stackTrace, type);
         }
 

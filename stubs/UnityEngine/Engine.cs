@@ -73,6 +73,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             PlayerPrefs.Reset();
+            Event.current = null;
             onReset.Run();
         }
 
