@@ -17,7 +17,7 @@ namespace UnityEngine
         static void Write(LogType type, string text, string stackTrace)
         {
             string prefix = type == LogType.Log ? "" : type + ": ";
-            Console.WriteLine(prefix + text);
+            Console.WriteLine(prefix + text + (stackTrace.Length > 0 ? Environment.NewLine + stackTrace : ""));
             Application.Raise(text, stackTrace, type);
         }
 
@@ -76,16 +76,6 @@ namespace UnityEngine
 
         /// <summary>Every Debug log and logged exception (tests can watch for errors here).</summary>
         public static event LogCallback logMessageReceived;
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
-        }
 
         public static void Quit()
         {
