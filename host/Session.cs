@@ -134,7 +134,7 @@ namespace Host
             foreach (CanvasGroup g in Object.FindObjectsOfType<CanvasGroup>())
                 s.AppendLine("panel " + g.name + " alpha " + g.alpha.ToString("0.00", CultureInfo.InvariantCulture));
             foreach (Crosshair c in Object.FindObjectsOfType<Crosshair>())
-                s.AppendLine("crosshair " + c.state);
+                s.AppendLine("crosshair " + (c._crosshair.activeInHierarchy ? "shown" : "hidden") + (c._selected.activeInHierarchy ? ", selected" : ""));
             if (PlayerProxy.motor != null)
             {
                 Transform p = PlayerProxy.motor.transform;

@@ -1,0 +1,388 @@
+// The scenes the game loads, laid out in code the way the scene files would hold them: the boot
+// scene "Menu", and "Systems", "Environment" and "Audio" that GameManager loads additively.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using TMPro;
+using FMODUnity;
+using AM.Audio;
+using AM.Bespoke;
+using AM.DaySystem;
+using AM.GameManagement;
+using AM.GameManagement.InputManagement;
+using AM.GameManagement.Menues;
+using AM.UI;
+using AM.Utilities;
+using EVVENEX;
+
+namespace Host
+{
+    public static class Scenes
+    {
+        /// <summary>Day classes in story order, with their dayIDs.</summary>
+        public static readonly (string id, Type type)[] Days =
+        {
+            ("1.1", typeof(DayA1D1)), ("1.2", typeof(DayA1D2)),
+            ("2.1", typeof(DayA2D1)), ("2.2", typeof(DayA2D2)), ("2.3", typeof(DayA2D3)), ("2.4", typeof(DayA2D4)),
+            ("3.1", typeof(DayA3D1)), ("3.2", typeof(DayA3D2)), ("3.3", typeof(DayA3D3)), ("3.4", typeof(DayA3D4)), ("3.5", typeof(FIXEDDayA3D5)),
+            ("4.1", typeof(DayA4D1)), ("4.2", typeof(DayA4D2)), ("4.3", typeof(DayA4D3)),
+            ("5.1", typeof(DayA5D1)), ("5.2", typeof(DayA5D2)), ("7.1", typeof(DayA7D1)),
+        };
+
+        /// <summary>A new program start: fresh engine and game statics, scenes registered, boot scene built.</summary>
+        public static void Boot()
+        {
+            Engine.Reset();
+            ResetGameStatics();
+            SceneManager.Register("Menu", BuildMenu);
+            SceneManager.Register("Systems", BuildSystems);
+            SceneManager.Register("Environment", BuildEnvironment);
+            SceneManager.Register("Audio", BuildAudio);
+            Engine.Start();
+            Engine.LoadScene("Menu");
+        }
+
+        /// <summary>The game keeps static state; a new start gets it as a fresh process would.</summary>
+        static void ResetGameStatics()
+        {
+            foreach (Type t in typeof(Day).Assembly.GetTypes())
+            {
+                if (t.IsGenericTypeDefinition)
+                    continue;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral && !f.IsInitOnly)
+                        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+                t.TypeInitializer?.Invoke(null, null);
+            }
+        }
+
+        static GameObject Make(string name, Transform parent = null, bool active = true)
+        {
+            GameObject g = new GameObject(name);
+            if (parent != null)
+                g.transform.SetParent(parent, false);
+            g.SetActive(active);
+            return g;
+        }
+
+        static T Make<T>(string name, Transform parent = null, bool active = true) where T : Component
+        {
+            return Make(name, parent, active).AddComponent<T>();
+        }
+
+        static TextMeshProUGUI Label(string name, Transform parent, string text)
+        {
+            TextMeshProUGUI t = Make<TextMeshProUGUI>(name, parent);
+            t.text = text;
+            return t;
+        }
+
+        static void On(EventTrigger trigger, EventTriggerType type, Action<BaseEventData> action)
+        {
+            EventTrigger.Entry entry = new EventTrigger.Entry { eventID = type };
+            entry.callback.AddListener(d => action(d));
+            trigger.triggers.Add(entry);
+        }
+
+        static void FillScene()
+        {
+            Wiring.FillScene(SceneManager.GetActiveScene().GetRootGameObjects());
+        }
+
+        // ---------------------------------------------------------------- Menu (boot scene)
+        static void BuildMenu()
+        {
+            Make<EventSystem>("EventSystem");
+            GameObject input = Make("Input");
+            input.AddComponent<GlobalInput>();
+            input.AddComponent<KeybindManager>();
+            input.AddComponent<SettingManager>();
+            input.AddComponent<ResolutionManager>();
+            Make<PixelCrushers.DialogueSystem.DialogueManager>("Dialogue Manager");
+
+            BuildGameManager();
+            BuildMenuScreens();
+            BuildInterface();
+            FillScene();
+        }
+
+        static void BuildGameManager()
+        {
+            GameManager gm = Make<GameManager>("GameManager");
+            gm._systemsScene = "Systems";
+            gm._worldScene = "Environment";
+            gm._audioScene = "Audio";
+            gm._sceneNames = new[] { "Systems", "Environment", "Audio" };
+            gm._sceneNamesPublic = new[] { gm._systemPublicName, gm._worldPublicName, gm._audioPublicName };
+
+            Transform canvas = Make("Loading", gm.transform, false).transform;
+            gm._loadingCanvas = canvas.gameObject;
+            gm._loadingDialA = Make<Image>("Dial A", canvas);
+            gm._loadingDialB = Make<Image>("Dial B", canvas);
+            gm._loadingText = Make<TextMeshProUGUI>("Loading Text", canvas);
+
+            gm._titlecardDisplay = Make<TitlecardDisplay>("Titlecard", gm.transform, false);
+            gm._whiteFade = Make<CanvasGroup>("White Fade", gm.transform, false);
+            gm._shaderVariantPacks = new[] { new ShaderVariantCollection(), new ShaderVariantCollection() };
+            gm._playerHolder = BuildPlayer();
+        }
+
+        /// <summary>Menu with its screens; the animator's clips switch the screens.</summary>
+        static void BuildMenuScreens()
+        {
+            Menu menu = Make<Menu>("Menu");
+            menu._studioListener = menu.gameObject.AddComponent<StudioListener>();
+            menu._splashAnimator = Make<Animator>("Splash", menu.transform);
+            menu._animator = Make<Animator>("Menu Animator", menu.transform, false);
+            menu._splashAnimator.updateMode = AnimatorUpdateMode.UnscaledTime;
+            menu._animator.updateMode = AnimatorUpdateMode.UnscaledTime;
+            menu._partnerCard1 = Make<Image>("Partner Card 1", menu.transform, false);
+            menu._partnerCard2 = Make<Image>("Partner Card 2", menu.transform, false);
+            menu._titleAudioProxy = Make<MenuAudioProxy>("Title Audio", menu.transform);
+            menu._ingameAudioProxy = Make<MenuAudioProxy>("Ingame Audio", menu.transform);
+            foreach (MenuAudioProxy proxy in new[] { menu._titleAudioProxy, menu._ingameAudioProxy })
+                foreach (FieldInfo f in typeof(MenuAudioProxy).GetFields())
+                    f.SetValue(proxy, Emitter(f.Name, proxy.transform, "event:/Menu/" + f.Name.TrimStart('_')));
+            menu._buttonDefault = Color.white;
+            menu._buttonHighlight = Color.yellow;
+            menu._buttonClick = Color.red;
+
+            Transform screens = menu._animator.transform;
+            Transform main = Make("Main Screen", screens).transform;
+            Transform system = Make("System Screen", screens, false).transform;
+            Transform controls = Make("Controls Screen", screens, false).transform;
+            Transform keybinds = Make("Keybinds Screen", screens, false).transform;
+            Transform exit = Make("Exit Screen", screens, false).transform;
+            menu._allScreens = new[] { main.gameObject, system.gameObject, controls.gameObject, keybinds.gameObject, exit.gameObject };
+
+            menu._continueButton = Button(menu, main, "Continue", _ => menu.FunctionContinue("Continue"));
+            menu._newGameButton = Button(menu, main, "New Game", _ => menu.FunctionPlay("PlayGame"));
+            menu._returnButton = Button(menu, main, "Return", _ => menu.FunctionReturnToGame("GoToReturn"));
+            Button(menu, main, "System", _ => menu.FunctionSetScreen("GoToSystem"));
+            Button(menu, main, "Controls", _ => menu.FunctionSetScreen("GoToControls"));
+            Button(menu, main, "Keybinds", _ => menu.FunctionSetScreen("GoToKeybinds"));
+            menu._exitToMenuButton = Button(menu, main, "Exit to Menu", _ => menu.FunctionReturnToMenu());
+            menu._saveAndQuitButton = Button(menu, main, "Save and Quit", _ => menu.FunctionExit());
+            menu._quitButton = Button(menu, main, "Quit", _ => menu.FunctionSetScreen("GoToExit"));
+
+            Option(menu, system, "Windowed", menu.SetWindowed, _ => menu.FunctionChangeWindowed());
+            Option(menu, system, "Resolution", menu.SetResolution, menu.FunctionChangeResolution);
+            Option(menu, system, "Volume", menu.SetVolume, menu.FunctionVolume);
+            menu._auraLabel = Option(menu, system, "Volumetric Light", menu.SetAura, _ => menu.FunctionAura()).GetComponent<MenuOptionPair>()._label;
+            Button(menu, system, "Back", _ => menu.FunctionSetScreen("ReturnFromSystem"));
+
+            Option(menu, controls, "Invert Mouse", menu.SetInvert, _ => menu.FunctionInvertMouse());
+            Option(menu, controls, "Mouse Sensitivity", menu.SetSensitivity, menu.FunctionMouseSensitivity);
+            Option(menu, controls, "Field of View", menu.SetFov, menu.FunctionFOV);
+            Option(menu, controls, "Toggle Run", menu.SetRunToggle, _ => menu.FunctionToggleRun());
+            Option(menu, controls, "Toggle Crouch", menu.SetCrouchToggle, _ => menu.FunctionToggleCrouch());
+            Button(menu, controls, "Back", _ => menu.FunctionSetScreen("ReturnFromControls"));
+
+            foreach (ActionKey key in Enum.GetValues(typeof(ActionKey)))
+            {
+                KeybindButton button = null;
+                GameObject row = Option(menu, keybinds, key.ToString(), null, _ => menu.FunctionSetKeybind(button));
+                button = row.AddComponent<KeybindButton>();
+                button.actionKey = key;
+                button._menuOptionPair = row.GetComponent<MenuOptionPair>();
+            }
+            Button(menu, keybinds, "Back", _ => menu.FunctionSetScreen("ReturnFromKeybinds"));
+
+            Label("Exit Question", exit, "Quit the game?");
+            Button(menu, exit, "Yes", _ => menu.FunctionExit());
+            Button(menu, exit, "No", _ => menu.FunctionSetScreen("ReturnFromExit"));
+
+            Clips clips = menu._animator.gameObject.AddComponent<Clips>();
+            clips.animator = menu._animator;
+            clips.Screen("GoToSystem", menu._allScreens, system);
+            clips.Screen("GoToControls", menu._allScreens, controls);
+            clips.Screen("GoToKeybinds", menu._allScreens, keybinds);
+            clips.Screen("GoToExit", menu._allScreens, exit);
+            foreach (string back in new[] { "ReturnFromSystem", "ReturnFromControls", "ReturnFromKeybinds", "ReturnFromExit", "Continue", "PlayGame", "GoToReturn", "GoToReturnSilent" })
+                clips.Screen(back, menu._allScreens, main);
+        }
+
+        static StudioEventEmitter Emitter(string name, Transform parent, string path)
+        {
+            StudioEventEmitter e = Make<StudioEventEmitter>(name, parent);
+            e.Event = path;
+            return e;
+        }
+
+        /// <summary>A menu button: its text, hover and click wired to Menu as the scene's EventTrigger does.</summary>
+        static GameObject Button(Menu menu, Transform screen, string label, Action<BaseEventData> click)
+        {
+            TextMeshProUGUI text = Label(label, screen, label);
+            EventTrigger trigger = text.gameObject.AddComponent<EventTrigger>();
+            On(trigger, EventTriggerType.PointerEnter, _ => { menu.AssignText(text); menu.FunctionButtonEnter(text); });
+            On(trigger, EventTriggerType.PointerExit, _ => menu.FunctionButtonExit(text));
+            On(trigger, EventTriggerType.PointerClick, click);
+            MenuSelectible selectible = text.gameObject.AddComponent<MenuSelectible>();
+            selectible._eventTrigger = trigger;
+            return text.gameObject;
+        }
+
+        /// <summary>An option row: a label, a value that the menu writes, and its click.</summary>
+        static GameObject Option(Menu menu, Transform screen, string label, Action<TextMeshProUGUI> show, Action<BaseEventData> click)
+        {
+            GameObject row = Button(menu, screen, label, click);
+            MenuOptionPair pair = row.AddComponent<MenuOptionPair>();
+            pair._label = row.GetComponent<TextMeshProUGUI>();
+            pair._value = Label(label + " Value", row.transform, string.Empty);
+            return row;
+        }
+
+        /// <summary>The UI singletons the game calls statically.</summary>
+        static void BuildInterface()
+        {
+            Transform hud = Make("HUD").transform;
+            Crosshair crosshair = Make<Crosshair>("Crosshair", hud);
+            crosshair._crosshair = Make("Crosshair Dot", crosshair.transform, false);
+            crosshair._selected = Make("Crosshair Selected", crosshair.transform, false);
+            InteractionPanel panel = Make<InteractionPanel>("Interaction Panel", hud);
+            panel._display = Make("Interaction Display", panel.transform, false);
+            panel._title = Make<TextMeshProUGUI>("Interaction Title", panel._display.transform);
+            panel._exitPrompt = Make("Exit Prompt", panel._display.transform);
+            panel._rows = Enumerable.Range(1, 4).Select(i => Make<Button>("Option " + i, panel._display.transform)).ToArray();
+            foreach (Button row in panel._rows)
+                Make<TextMeshProUGUI>(row.name + " Text", row.transform);
+            MessagePanel message = Make<MessagePanel>("Message Panel", hud);
+            message._display = Make("Message Display", message.transform, false);
+            message._text = Make<TextMeshProUGUI>("Message Text", message._display.transform);
+            MixingArrows arrows = Make<MixingArrows>("Mixing Arrows", hud);
+            arrows._holder = Make("Arrows", arrows.transform, false);
+            GameTitle title = Make<GameTitle>("Game Title", hud);
+            title._title = Make("Title", title.transform, false);
+            DialogueCharacterAvatar avatar = Make<DialogueCharacterAvatar>("Character Avatar", hud);
+            avatar._avatar = Make("Avatar", avatar.transform, false);
+            Credits credits = Make<Credits>("Credits", hud);
+            credits._creditsHolder = Make("Credits Holder", credits.transform, false);
+            credits._creditsText = Make<RectTransform>("Credits Text", credits._creditsHolder.transform);
+        }
+
+        // ---------------------------------------------------------------- Player prefab
+        /// <summary>The player prefab: controller, J23Control and its camera, kept out of every scene.</summary>
+        public static GameObject BuildPlayer()
+        {
+            GameObject player = new GameObject("Player").MakePrefab();
+            CharacterController controller = player.AddComponent<CharacterController>();
+            controller.height = 2f;
+            controller.radius = 0.5f;
+            controller.skinWidth = 0.08f;
+            controller.slopeLimit = 45f;
+            controller.stepOffset = 0.3f;
+            J23Control motor = player.AddComponent<J23Control>();
+            GameObject camera = Make("Camera", player.transform);
+            camera.tag = "MainCamera";
+            camera.transform.localPosition = new Vector3(0, 0.8f, 0);
+            camera.AddComponent<Camera>();
+            camera.AddComponent<StudioListener>();
+            motor.cameraProxy = camera.AddComponent<CameraProxy>();
+            motor.properties.character.controller = controller;
+            motor.properties.character.collisionLayers = ~0;
+            EVVENEX.Internal.Properties p = motor.properties;
+            p.slopes._SpeedCurve = new AnimationCurve(new Keyframe(-90, 1), new Keyframe(90, 1));
+            p.fovKick._Curve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.jumpKick._Curve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.viewTilt._Curve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.landingbob._Curve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.crouch._ShiftCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            p.headbob._XCurve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.headbob._YCurve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.headbob._SwingCurve = AnimationCurve.Linear(0, 0, 1, 0);
+            Wiring.FillPrefab(player);
+            return player;
+        }
+
+        // ---------------------------------------------------------------- Systems
+        static void BuildSystems()
+        {
+            DayManager manager = Make<DayManager>("DayManager");
+            Day previous = null;
+            foreach ((string id, Type type) in Days)
+            {
+                Day day = (Day)manager.gameObject.AddComponent(type);
+                day.dayID = id;
+                day._playerSpawn = Make("Spawn " + id).transform;
+                if (previous != null)
+                    NextDayField(previous).SetValue(previous, day);
+                previous = day;
+            }
+            foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
+                f.SetValue(manager, Make(f.Name.TrimStart('_')).transform);
+
+            StingManager stings = Make<StingManager>("StingManager");
+            stings._stings = Enum.GetValues(typeof(Sting)).Cast<Sting>().Select(s => new StingManager.AudioSting
+            {
+                sting = s,
+                eventEmitters = new[] { Emitter(s.ToString(), stings.transform, "event:/Stings/" + s) },
+            }).ToArray();
+
+            BankPreloader banks = Make<BankPreloader>("BankPreloader");
+            banks._preloadBanks = Days.Select(d =>
+            {
+                StudioBankLoader loader = Make<StudioBankLoader>("Bank " + d.id, banks.transform);
+                loader.Banks = new List<string> { "Day " + d.id };
+                return new BankPreloader.BankPreloadItem { dayID = d.id, bank = loader };
+            }).ToArray();
+
+            Make<DefaultEffectsContainer>("DefaultEffects");
+            Make<ConciergeLights>("ConciergeLights");
+            FillScene();
+        }
+
+        static FieldInfo NextDayField(Day day)
+        {
+            return day.GetType().GetFields().Single(f => f.FieldType == typeof(Day));
+        }
+
+        // ---------------------------------------------------------------- Environment, Audio
+        static void BuildEnvironment()
+        {
+            BoxCollider floor = Make<BoxCollider>("Floor");
+            floor.size = new Vector3(400, 1, 400);
+            floor.transform.position = new Vector3(0, -0.5f, 0);
+            FillScene();
+        }
+
+        static void BuildAudio()
+        {
+            Make<Stings>("Stings");
+            FillScene();
+        }
+    }
+
+    /// <summary>Plays the part of the menu's animation clips: a state switches which screen shows.</summary>
+    public class Clips : MonoBehaviour
+    {
+        public Animator animator;
+        readonly Dictionary<string, Action> m_clips = new Dictionary<string, Action>();
+        string m_current;
+
+        public void Screen(string state, GameObject[] screens, Transform shown)
+        {
+            m_clips[state] = () =>
+            {
+                foreach (GameObject s in screens)
+                    s.SetActive(s == shown.gameObject);
+            };
+        }
+
+        void LateUpdate()
+        {
+            foreach (KeyValuePair<string, Action> clip in m_clips)
+            {
+                if (clip.Key != m_current && animator.GetCurrentAnimatorStateInfo(0).IsName(clip.Key))
+                {
+                    m_current = clip.Key;
+                    clip.Value();
+                }
+            }
+        }
+    }
+}
