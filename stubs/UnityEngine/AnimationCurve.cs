@@ -59,11 +59,6 @@ namespace UnityEngine
             get { return m_keys.Length; }
         }
 
-        public Keyframe this[int index]
-        {
-            get { return m_keys[index]; }
-        }
-
         public int AddKey(float time, float value)
         {
             return AddKey(new Keyframe(time, value));

@@ -200,7 +200,6 @@ namespace UnityEngine
     {
         internal float m_progress;
         internal bool m_done;
-        internal Action m_finish;
         internal int m_frames;
 
         public bool isDone
@@ -215,15 +214,10 @@ namespace UnityEngine
 
         public bool allowSceneActivation { get; set; } = true;
 
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed;
-
         internal void Complete()
         {
             m_progress = 1f;
             m_done = true;
-            completed?.Invoke(this);
         }
     }
 }
