@@ -187,11 +187,11 @@ namespace UnityEngine
         internal static List<Collider> LiveColliders()
         {
             List<Collider> live = new List<Collider>();
-            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            foreach (Component c in Engine.s_components)
             {
-                if (c.enabled)
+                if (c is Collider collider && collider.enabled && !c.m_destroyed && c.m_gameObject.live)
                 {
-                    live.Add(c);
+                    live.Add(collider);
                 }
             }
             return live;
