@@ -34,19 +34,22 @@ namespace UnityEngine
         public int pixelHeight { get { return Screen.height; } }
         public float aspect { get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; } }
 
-        // The first enabled camera tagged "MainCamera" on an active object.
+        // The enabled camera tagged "MainCamera" on an active object; with several, the highest
+        // depth, then the newest (so a player camera instantiated while the old player's destroy
+        // is still pending at the end of the frame is already main in its Awake).
         public static Camera main
         {
             get
             {
+                Camera found = null;
                 foreach (Camera camera in Object.FindObjectsOfType<Camera>())
                 {
-                    if (camera.enabled && camera.CompareTag("MainCamera"))
+                    if (camera.enabled && camera.CompareTag("MainCamera") && (found == null || camera.m_Depth >= found.m_Depth))
                     {
-                        return camera;
+                        found = camera;
                     }
                 }
-                return null;
+                return found;
             }
         }
 

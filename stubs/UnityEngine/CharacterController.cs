@@ -58,7 +58,6 @@ namespace UnityEngine
         public float slopeLimit { get { return m_SlopeLimit; } set { m_SlopeLimit = value; } }
         public float stepOffset { get { return m_StepOffset; } set { m_StepOffset = value; } }
         public float skinWidth { get { return m_SkinWidth; } set { m_SkinWidth = value; } }
-        public float minMoveDistance { get { return m_MinMoveDistance; } set { m_MinMoveDistance = value; } }
 
         public CollisionFlags collisionFlags { get { return m_Flags; } }
         public bool isGrounded { get { return (m_Flags & CollisionFlags.Below) != 0; } }

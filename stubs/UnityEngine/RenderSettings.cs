@@ -13,6 +13,7 @@ namespace UnityEngine
         static RenderSettings()
         {
             Engine.onReset.Add(Reset);
+            Reset();
         }
 
         public static Material skybox { get; set; }

@@ -6,11 +6,6 @@ namespace UnityEngine
         public int width { get; set; }
         public int height { get; set; }
         public int refreshRate { get; set; }
-
-        public override string ToString()
-        {
-            return width + " x " + height + " @ " + refreshRate + "Hz";
-        }
     }
 
     public static class Screen
