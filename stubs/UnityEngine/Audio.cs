@@ -18,7 +18,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        private bool m_Playing;
+        [System.NonSerialized] private bool m_Playing;
 
         // Playing from Play until Stop (there are no clips to run out).
         public bool isPlaying { get { return m_Playing; } }

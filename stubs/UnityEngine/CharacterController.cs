@@ -49,8 +49,8 @@ namespace UnityEngine
         [SerializeField] private float m_SkinWidth = 0.08f;
         [SerializeField] private float m_MinMoveDistance = 0.001f;
 
-        private CollisionFlags m_Flags;
-        private Vector3 m_Velocity;
+        [NonSerialized] private CollisionFlags m_Flags;
+        [NonSerialized] private Vector3 m_Velocity;
 
         public float height { get { return m_Height; } set { m_Height = value; } }
         public float radius { get { return m_Radius; } set { m_Radius = value; } }

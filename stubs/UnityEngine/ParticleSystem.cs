@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
-        private bool m_Playing;
+        [System.NonSerialized] private bool m_Playing;
 
         public bool isPlaying { get { return m_Playing; } }
 

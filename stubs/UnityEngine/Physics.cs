@@ -308,9 +308,14 @@ namespace UnityEngine
 
         // Called once a frame by Engine.Step after FixedUpdate: moves rigidbodies, then sends
         // OnTriggerEnter/Stay/Exit to both objects of each trigger pair (disabled scripts too).
+        // Like Unity's physics step it does not run while time stands still (timeScale 0).
         internal static void Simulate()
         {
             float dt = Time.deltaTime;
+            if (dt <= 0f)
+            {
+                return;
+            }
             foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
                 body.Step(dt);

@@ -7,7 +7,7 @@ namespace UnityEngine
         [SerializeField] private Material[] m_Materials = new Material[0];
 
         // Which slots already hold this renderer's own copy (made by the material(s) getters).
-        private Material[] m_Instances = new Material[0];
+        [System.NonSerialized] private Material[] m_Instances = new Material[0];
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 

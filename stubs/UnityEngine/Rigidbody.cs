@@ -15,8 +15,8 @@ namespace UnityEngine
         [SerializeField] private bool m_IsKinematic;
         [SerializeField] private bool m_UseGravity = true;
 
-        private Vector3 m_Velocity;
-        private Vector3 m_Force;
+        [System.NonSerialized] private Vector3 m_Velocity;
+        [System.NonSerialized] private Vector3 m_Force;
 
         public float mass { get { return m_Mass; } set { m_Mass = value; } }
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
