@@ -13,6 +13,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
         internal bool done;
+        Coroutine m_waiter;
         object m_wait;
         int m_frame;
         float m_until;
@@ -95,12 +96,24 @@ namespace UnityEngine
                 m_until = Time.time + ws.m_seconds;
             else if (m_wait is IEnumerator nested && !(m_wait is CustomYieldInstruction))
                 m_wait = owner.StartCoroutine(nested);
+            if (m_wait is Coroutine child)
+            {
+                if (child.done)
+                    m_wait = null;
+                else
+                    child.m_waiter = this;
+            }
         }
 
+        /// <summary>Ends the routine; one waiting on it with yield return resumes at once.</summary>
         void Finish()
         {
             done = true;
             owner.m_coroutines.Remove(this);
+            Coroutine waiter = m_waiter;
+            m_waiter = null;
+            if (waiter != null && !waiter.done && waiter.m_wait == this && waiter.owner && waiter.owner.gameObject.activeInHierarchy)
+                waiter.Run();
         }
     }
 
@@ -187,7 +200,6 @@ namespace UnityEngine
     {
         internal float m_progress;
         internal bool m_done;
-        internal Action m_finish;
         internal int m_frames;
 
         public bool isDone
@@ -202,15 +214,10 @@ namespace UnityEngine
 
         public bool allowSceneActivation { get; set; } = true;
 
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed;
-
         internal void Complete()
         {
             m_progress = 1f;
             m_done = true;
-            completed?.Invoke(this);
         }
     }
 }
