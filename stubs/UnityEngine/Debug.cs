@@ -77,9 +77,14 @@ namespace UnityEngine
         /// <summary>Every Debug log and logged exception (tests can watch for errors here).</summary>
         public static event LogCallback logMessageReceived;
 
+        /// <summary>Sends OnApplicationQuit and sets Engine.quitRequested (the host then ends).</summary>
         public static void Quit()
         {
+            if (Engine.quitRequested)
+                return;
             Engine.quitRequested = true;
+            foreach (Object o in Engine.FindObjects(typeof(Component), false))
+                Messages.Send((Component)o, "OnApplicationQuit", null);
         }
 
         internal static void Raise(string condition, string stackTrace, LogType type)
