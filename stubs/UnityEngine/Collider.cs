@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's colliders (Collider, Box, Sphere, Capsule, Mesh as a box): world-space shapes, no engine.
-
 namespace UnityEngine
 {
     public class Collider : Component
