@@ -6,17 +6,10 @@ namespace BezierSolution
 {
     public class BezierSpline : MonoBehaviour
     {
-        public bool loop = false;
-
         // The spline's end points are its BezierPoint children, in hierarchy order.
         private List<BezierPoint> Points()
         {
             return new List<BezierPoint>(GetComponentsInChildren<BezierPoint>());
-        }
-
-        public Vector3 GetPoint(float normalizedT)
-        {
-            return GetPoint(Points(), normalizedT);
         }
 
         // Samples the spline in steps of 1/accuracy (clamped to 0.001 .. 0.2, as the asset does)
@@ -51,25 +44,18 @@ namespace BezierSolution
             {
                 return points[0].position;
             }
-            if (!loop)
+            if (normalizedT <= 0f)
             {
-                if (normalizedT <= 0f)
-                {
-                    return points[0].position;
-                }
-                if (normalizedT >= 1f)
-                {
-                    return points[points.Count - 1].position;
-                }
+                return points[0].position;
             }
-            else
+            if (normalizedT >= 1f)
             {
-                normalizedT = normalizedT - Mathf.Floor(normalizedT);
+                return points[points.Count - 1].position;
             }
 
-            float t = normalizedT * (loop ? points.Count : (points.Count - 1));
-            int startIndex = (int)t;
-            int endIndex = (startIndex + 1) % points.Count;
+            float t = normalizedT * (points.Count - 1);
+            int startIndex = Mathf.Min((int)t, points.Count - 2);
+            int endIndex = startIndex + 1;
             BezierPoint start = points[startIndex];
             BezierPoint end = points[endIndex];
 
@@ -92,7 +78,6 @@ namespace BezierSolution
         public Vector3 position
         {
             get { return transform.position; }
-            set { transform.position = value; }
         }
 
         public Vector3 precedingControlPointPosition

@@ -31,11 +31,6 @@ namespace InControl
             get { return IsPressed && ValueAt(Time.frameCount - 1) == 0f; }
         }
 
-        public bool WasReleased
-        {
-            get { return !IsPressed && ValueAt(Time.frameCount - 1) != 0f; }
-        }
-
         // Stand-in only: sets the control's raw value (1 or 0 for a button, -1 .. 1 for an axis).
         public void SetValue(float value)
         {
@@ -81,7 +76,6 @@ namespace InControl
         public InputControl Action1 { get; } = new InputControl();
         public InputControl Action2 { get; } = new InputControl();
         public InputControl Action3 { get; } = new InputControl();
-        public InputControl Action4 { get; } = new InputControl();
         public InputControl DPadUp { get; } = new InputControl();
         public InputControl DPadDown { get; } = new InputControl();
         public InputControl DPadLeft { get; } = new InputControl();
@@ -98,7 +92,7 @@ namespace InControl
             foreach (OneAxisInputControl control in new OneAxisInputControl[]
             {
                 LeftStickX, LeftStickY, RightStickX, RightStickY, LeftStickButton, RightStickButton,
-                Action1, Action2, Action3, Action4, DPadUp, DPadDown, DPadLeft, DPadRight, Command
+                Action1, Action2, Action3, DPadUp, DPadDown, DPadLeft, DPadRight, Command
             })
             {
                 control.Clear();

@@ -26,27 +26,13 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        [SerializeField]
-        private GameObject m_FirstSelected;
-
         private GameObject m_CurrentSelected;
 
         private bool m_SelectionGuard;
 
-        public GameObject firstSelectedGameObject
-        {
-            get { return m_FirstSelected; }
-            set { m_FirstSelected = value; }
-        }
-
         public GameObject currentSelectedGameObject
         {
             get { return m_CurrentSelected; }
-        }
-
-        public bool alreadySelecting
-        {
-            get { return m_SelectionGuard; }
         }
 
         public void SetSelectedGameObject(GameObject selected)

@@ -27,8 +27,7 @@ namespace UnityEngine.EventSystems
     }
 
     public class EventTrigger : MonoBehaviour,
-        IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler,
-        ISubmitHandler, ISelectHandler, IDeselectHandler, IUpdateSelectedHandler
+        IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -83,21 +82,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             Execute(EventTriggerType.PointerClick, eventData);
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Execute(EventTriggerType.Submit, eventData);
-        }
-
-        public virtual void OnSelect(BaseEventData eventData)
-        {
-            Execute(EventTriggerType.Select, eventData);
-        }
-
-        public virtual void OnDeselect(BaseEventData eventData)
-        {
-            Execute(EventTriggerType.Deselect, eventData);
         }
 
         public virtual void OnUpdateSelected(BaseEventData eventData)

@@ -38,16 +38,11 @@ namespace UnityEngine.EventSystems
         void OnDeselect(BaseEventData eventData);
     }
 
-    public interface IUpdateSelectedHandler : IEventSystemHandler
-    {
-        void OnUpdateSelected(BaseEventData eventData);
-    }
-
     public static class ExecuteEvents
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        public static T ValidateEventData<T>(BaseEventData data) where T : class
+        private static T ValidateEventData<T>(BaseEventData data) where T : class
         {
             if ((data as T) == null)
             {
@@ -73,9 +68,6 @@ namespace UnityEngine.EventSystems
 
         public static EventFunction<IDeselectHandler> deselectHandler { get; } =
             (handler, eventData) => handler.OnDeselect(eventData);
-
-        public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } =
-            (handler, eventData) => handler.OnUpdateSelected(eventData);
 
         // Unity's rule: components of the target implementing T, Behaviours only when active and
         // enabled; a handler's exception is logged and the rest still run. True if any handled it.
