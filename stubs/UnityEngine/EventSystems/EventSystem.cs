@@ -45,7 +45,7 @@ namespace UnityEngine.EventSystems
         {
             if (m_SelectionGuard)
             {
-                Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+                Debug.LogError("Attempting to select " + selected + " while already selecting an object.");
                 return;
             }
             m_SelectionGuard = true;
