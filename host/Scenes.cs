@@ -103,7 +103,6 @@ namespace Host
             input.AddComponent<KeybindManager>();
             input.AddComponent<SettingManager>();
             input.AddComponent<ResolutionManager>();
-            Make<PixelCrushers.DialogueSystem.DialogueManager>("Dialogue Manager");
 
             BuildGameManager();
             BuildMenuScreens();
@@ -149,7 +148,7 @@ namespace Host
                 foreach (FieldInfo f in typeof(MenuAudioProxy).GetFields())
                     f.SetValue(proxy, Emitter(f.Name, proxy.transform, "event:/Menu/" + f.Name.TrimStart('_')));
             menu._buttonDefault = Color.white;
-            menu._buttonHighlight = Color.yellow;
+            menu._buttonHighlight = new Color(1, 1, 0);
             menu._buttonClick = Color.red;
 
             Transform screens = menu._animator.transform;
@@ -317,7 +316,7 @@ namespace Host
                 f.SetValue(manager, Make(f.Name.TrimStart('_')).transform);
 
             StingManager stings = Make<StingManager>("StingManager");
-            stings._stings = Enum.GetValues(typeof(Sting)).Cast<Sting>().Select(s => new StingManager.AudioSting
+            stings._audioStings = Enum.GetValues(typeof(Sting)).Cast<Sting>().Select(s => new StingManager.AudioSting
             {
                 sting = s,
                 eventEmitters = new[] { Emitter(s.ToString(), stings.transform, "event:/Stings/" + s) },

@@ -7,6 +7,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using AM.UI;
+using Object = UnityEngine.Object;
 
 namespace Host
 {

@@ -165,9 +165,7 @@ namespace Host
                 if (t.IsAbstract)
                     return null;
                 object asset;
-                if (typeof(ScriptableObject).IsAssignableFrom(t))
-                    asset = ScriptableObject.CreateInstance(t);
-                else if (t.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null) != null)
+                if (t.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null) != null)
                     asset = Activator.CreateInstance(t, true);
                 else
                     return null;
