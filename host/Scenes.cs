@@ -47,18 +47,39 @@ namespace Host
             Engine.LoadScene("Menu");
         }
 
+        static List<(FieldInfo field, object value)> s_initialStatics;
+
         /// <summary>The game keeps static state; a new start gets it as a fresh process would.</summary>
         static void ResetGameStatics()
         {
-            foreach (Type t in typeof(Day).Assembly.GetTypes())
+            if (s_initialStatics == null)
             {
-                if (t.IsGenericTypeDefinition)
-                    continue;
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly)
-                        f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                t.TypeInitializer?.Invoke(null, null);
+                s_initialStatics = typeof(Day).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+                    .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    .Where(f => !f.IsLiteral && !f.IsInitOnly)
+                    .Select(f => (f, Copy(f.GetValue(null), 0))).ToList();
+                return;
             }
+            foreach ((FieldInfo field, object value) in s_initialStatics)
+                field.SetValue(null, Copy(value, 0));
+        }
+
+        static object Copy(object value, int depth)
+        {
+            if (value == null || value is string || value is Delegate || value is Type || value.GetType().IsValueType || depth > 8)
+                return value;
+            if (value is Array array)
+            {
+                Array copy = (Array)array.Clone();
+                for (int i = 0; i < copy.Length; i++)
+                    copy.SetValue(Copy(array.GetValue(i), depth + 1), i);
+                return copy;
+            }
+            object clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+            for (Type t = value.GetType(); t != null; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    f.SetValue(clone, Copy(f.GetValue(value), depth + 1));
+            return clone;
         }
 
         static GameObject Make(string name, Transform parent = null, bool active = true)
