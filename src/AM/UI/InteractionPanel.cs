@@ -83,7 +83,7 @@ namespace AM.UI
             {
                 _rows[i].gameObject.SetActive(i < options.Length);
                 if (i < options.Length)
-                    _rows[i].GetComponentInChildren<TextMeshProUGUI>().text = options[i].text;
+                    _rows[i].GetComponentsInChildren<TextMeshProUGUI>(true)[0].text = options[i].text;
             }
         }
 
