@@ -9,6 +9,11 @@ namespace PixelCrushers.DialogueSystem
         static Transform s_conversant;
         static int s_startFrame;
 
+        static DialogueManager()
+        {
+            Engine.onReset.Add(Reset);
+        }
+
         public static bool isConversationActive { get; private set; }
 
         public static string lastConversationStarted { get; private set; }
@@ -67,7 +72,7 @@ namespace PixelCrushers.DialogueSystem
             get { return Time.frameCount > s_startFrame; }
         }
 
-        internal static void Reset()
+        static void Reset()
         {
             isConversationActive = false;
             lastConversationStarted = null;

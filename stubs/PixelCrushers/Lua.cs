@@ -76,7 +76,12 @@ namespace PixelCrushers.DialogueSystem
         }
 
         static Script s_script;
-        static bool s_resetRegistered;
+
+        static Lua()
+        {
+            Engine.onReset.Add(() => s_script = null);
+            StartMoonSharpQuietly();
+        }
 
         /// <summary>The Lua state; made on first use with the dialogue database's starting values.</summary>
         internal static Script script
@@ -101,12 +106,6 @@ namespace PixelCrushers.DialogueSystem
         /// <summary>A new Lua state holding the dialogue database's starting values.</summary>
         static void Initialize()
         {
-            if (!s_resetRegistered)
-            {
-                s_resetRegistered = true;
-                Engine.onReset.Add(Reset);
-                StartMoonSharpQuietly();
-            }
             s_script = new Script(CoreModules.Preset_SoftSandbox);
             LoadDatabase();
         }
@@ -146,12 +145,6 @@ namespace PixelCrushers.DialogueSystem
             {
                 Console.SetOut(output);
             }
-        }
-
-        static void Reset()
-        {
-            s_script = null;
-            DialogueManager.Reset();
         }
 
         public static Result Run(string luaCode, bool debug = false)
