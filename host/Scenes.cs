@@ -112,7 +112,7 @@ namespace Host
 
         static void FillScene()
         {
-            Wiring.FillScene(SceneManager.GetActiveScene().GetRootGameObjects());
+            Wiring.Fill(SceneManager.GetActiveScene().GetRootGameObjects());
         }
 
         // ---------------------------------------------------------------- Menu (boot scene)
@@ -124,6 +124,9 @@ namespace Host
             input.AddComponent<KeybindManager>();
             input.AddComponent<SettingManager>();
             input.AddComponent<ResolutionManager>();
+            GameObject dialogue = Make("Dialogue Manager");
+            dialogue.AddComponent<PixelCrushers.DialogueSystem.DialogueSystemController>();
+            dialogue.AddComponent<PixelCrushers.SaveSystem>();
 
             BuildGameManager();
             BuildMenuScreens();
@@ -315,7 +318,7 @@ namespace Host
             p.headbob._XCurve = AnimationCurve.Linear(0, 0, 1, 0);
             p.headbob._YCurve = AnimationCurve.Linear(0, 0, 1, 0);
             p.headbob._SwingCurve = AnimationCurve.Linear(0, 0, 1, 0);
-            Wiring.FillPrefab(player);
+            Wiring.Fill(new[] { player });
             return player;
         }
 
@@ -333,6 +336,7 @@ namespace Host
                     NextDayField(previous).SetValue(previous, day);
                 previous = day;
             }
+            manager.GetComponent<DayA4D1>()._partyDay = manager.GetComponents<Day>().Single(d => d.dayID == "4.3");
             foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
                 f.SetValue(manager, Make(f.Name.TrimStart('_')).transform);
 
@@ -354,11 +358,15 @@ namespace Host
             Make<DefaultEffectsContainer>("DefaultEffects");
             Make<ConciergeLights>("ConciergeLights");
             FillScene();
+            foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
+                item.gameObject.SetActive(item._defaultActive);
+            DayA4D1 day41 = manager.GetComponent<DayA4D1>();
+            day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
         }
 
         static FieldInfo NextDayField(Day day)
         {
-            return day.GetType().GetFields().Single(f => f.FieldType == typeof(Day));
+            return day.GetType().GetFields().Single(f => f.Name == "_nextDay" || f.Name == "_day2" || f.Name == "_day3");
         }
 
         // ---------------------------------------------------------------- Environment, Audio
@@ -367,6 +375,7 @@ namespace Host
             BoxCollider floor = Make<BoxCollider>("Floor");
             floor.size = new Vector3(400, 1, 400);
             floor.transform.position = new Vector3(0, -0.5f, 0);
+            Make<SunControlTrigger>("Sun").gameObject.AddComponent<BoxCollider>().isTrigger = true;
             FillScene();
         }
 

@@ -19,31 +19,24 @@ namespace Host
         const int MaxNest = 7;
         static readonly Assembly s_game = typeof(AM.DaySystem.Day).Assembly;
 
-        /// <summary>Fills the objects of a scene; new objects go to the scene's root.</summary>
-        public static void FillScene(IEnumerable<GameObject> roots)
+        /// <summary>Fills the objects of a scene or a prefab; a new object goes under the object that first refers to it.</summary>
+        public static void Fill(IEnumerable<GameObject> roots)
         {
-            new Filler(roots.ToList(), null).Run();
-        }
-
-        /// <summary>Fills a prefab; new objects become its children, so they are cloned with it.</summary>
-        public static void FillPrefab(GameObject prefab)
-        {
-            new Filler(new List<GameObject> { prefab }, prefab.transform).Run();
+            new Filler(roots.ToList()).Run();
         }
 
         class Filler
         {
             readonly List<GameObject> m_roots;
-            readonly Transform m_parent;
             readonly Dictionary<string, GameObject> m_made = new Dictionary<string, GameObject>();
             readonly Queue<(Component, int)> m_work = new Queue<(Component, int)>();
             List<Component> m_all;
             int m_nest;
+            Transform m_owner;
 
-            public Filler(List<GameObject> roots, Transform parent)
+            public Filler(List<GameObject> roots)
             {
                 m_roots = roots;
-                m_parent = parent;
             }
 
             public void Run()
@@ -54,6 +47,7 @@ namespace Host
                 while (m_work.Count > 0)
                 {
                     (Component c, int depth) = m_work.Dequeue();
+                    m_owner = c.transform;
                     if (c.GetType().Assembly == s_game)
                         FillFields(c, c.GetType(), depth);
                 }
@@ -145,12 +139,13 @@ namespace Host
                     if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject) && t != typeof(Object))
                         return MakeAsset(t, name);
                     go = new GameObject(name);
-                    if (m_parent != null)
-                        go.transform.SetParent(m_parent, false);
+                    go.transform.SetParent(m_owner, false);
                     m_made[key] = go;
                     if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform))
                     {
                         Component c = go.AddComponent(t);
+                        if (c is Renderer r && r.sharedMaterials.Length == 0)
+                            r.sharedMaterials = new[] { (Material)MakeAsset(typeof(Material), name) };
                         m_all.Add(c);
                         m_work.Enqueue((c, depth + 1));
                     }
@@ -165,7 +160,9 @@ namespace Host
                 if (t.IsAbstract)
                     return null;
                 object asset;
-                if (t.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null) != null)
+                if (t == typeof(Material))
+                    asset = new Material(Shader.Find("Standard"));
+                else if (t.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null) != null)
                     asset = Activator.CreateInstance(t, true);
                 else
                     return null;
