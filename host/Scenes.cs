@@ -357,9 +357,53 @@ namespace Host
 
             Make<DefaultEffectsContainer>("DefaultEffects");
             Make<ConciergeLights>("ConciergeLights");
+            // The item names and descriptions the interaction panel shows.
+            Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions")._descriptions = Enum.GetValues(typeof(AM.Interactives.InteractiveItem)).Cast<AM.Interactives.InteractiveItem>()
+                .Select(i => new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = i, name = i.ToString(), description = i + " description" }).ToList();
             FillScene();
+            // Each guest holds its own collider (a trigger: every spot starts at the origin), dialogue trigger, animator and
+            // head-look, in place of the one trigger the fill made for all of them.
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+                if (npc != null && npc._dialogueTrigger != null)
+                    UnityEngine.Object.DestroyImmediate(npc._dialogueTrigger.gameObject);
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+            {
+                npc.gameObject.AddComponent<CapsuleCollider>().isTrigger = true;
+                npc._dialogueTrigger = npc.gameObject.AddComponent<InteractiveDialogueTrigger>();
+                npc._dialogueTrigger._dayItemNPC = npc;
+                npc._animator = npc.gameObject.AddComponent<Animator>();
+                npc._headLook = npc.gameObject.AddComponent<AM.Character.HeadlookControl>();
+                npc._headLook._animator = npc._animator;
+                Wiring.Fill(new[] { npc.gameObject });
+            }
+            DayA2D1 day21 = manager.GetComponent<DayA2D1>();
+            UnityEngine.Object.DestroyImmediate(day21._bettyInteractive.gameObject);
+            UnityEngine.Object.DestroyImmediate(day21._haroldInteractive.gameObject);
+            day21._bettyInteractive = day21._betty._dialogueTrigger;
+            day21._haroldInteractive = day21._harold._dialogueTrigger;
+            day21._elevatorEmitter.Event = "event:/A2D1/Elevator";
+            // Day 1.1's keycard: the pickup sits on the keycard item, and its completion calls the day.
+            DayA1D1 day11 = manager.GetComponent<DayA1D1>();
+            UnityEngine.Object.DestroyImmediate(day11._keycardInteractive.gameObject);
+            day11._keycardInteractive = day11._keycard.gameObject.AddComponent<AM.Interactives.Interactive_RSPickup>();
+            Wiring.Fill(new[] { day11._keycard.gameObject });
+            day11._keycardInteractive._interactiveItem = AM.Interactives.InteractiveItem.Keycard;
+            day11._keycardInteractive._completeEvent.AddListener(day11.PickupKeycard);
+            // Every interactive has its collider, the one the player's selection measures.
+            foreach (AM.Interactives.Interactive_OneState interactive in Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>())
+                if (interactive._collider == null && interactive.GetComponent<Collider>() == null)
+                    interactive.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            // Each dynamic light switches its own lamp.
+            foreach (DynamicLight light in Resources.FindObjectsOfTypeAll<DynamicLight>())
+                light._lights = new[] { Make<Light>("Lamp", light.transform) };
+            // Day 2.1's tentacle set piece waits hidden; its clip raises the flags that end it.
+            AM.RS.SetpieceA2D1Tentacles tentacles = day21._tentacleSetpiece;
+            tentacles.gameObject.SetActive(false);
+            tentacles.gameObject.AddComponent<FlagClip>().Key(tentacles, 0, "_reposition", false).Key(tentacles, 0, "_endShudder", false)
+                .Key(tentacles, 1, "_flareSky", true).Key(tentacles, 2, "_reposition", true).Key(tentacles, 4, "_endShudder", true);
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);
+            Resources.FindObjectsOfTypeAll<ConciergeLights>()[0].gameObject.SetActive(true);
             DayA4D1 day41 = manager.GetComponent<DayA4D1>();
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
         }
@@ -383,6 +427,32 @@ namespace Host
         {
             Make<Stings>("Stings");
             FillScene();
+        }
+    }
+
+    /// <summary>Plays the part of an animation clip that keys a component's bool fields, from the time its object is shown.</summary>
+    public class FlagClip : MonoBehaviour
+    {
+        readonly List<(float time, Component target, FieldInfo field, bool value)> m_keys = new List<(float, Component, FieldInfo, bool)>();
+        float m_time;
+
+        public FlagClip Key(Component target, float time, string field, bool value)
+        {
+            m_keys.Add((time, target, target.GetType().GetField(field), value));
+            return this;
+        }
+
+        void OnEnable()
+        {
+            m_time = 0;
+        }
+
+        void LateUpdate()
+        {
+            foreach ((float time, Component target, FieldInfo field, bool value) in m_keys)
+                if (time <= m_time)
+                    field.SetValue(target, value);
+            m_time += Time.deltaTime;
         }
     }
 
