@@ -500,7 +500,8 @@ namespace AM
             // Register console-commands...
             ConsoleCommandsRepository repository = ConsoleCommandsRepository.Instance;
             // Registered at load through RuntimeInitializeOnLoadMethod, before any day exists. The
-            // commands fail until s_instance has been set. CollectToolbox has no console command.
+            // commands fail until s_instance has been set.
+            repository.RegisterCommand("Day.A2D2.CollectToolbox", DebugCollectToolbox);
             repository.RegisterCommand("Day.A2D2.PrimeElevator", DebugPrimeElevator);
             repository.RegisterCommand("Day.A2D2.UseElevator", DebugUseElevator);
             repository.RegisterCommand("Day.A2D2.PrimeKeycardDoors", DebugPrimeKeycardDoors);

@@ -618,6 +618,7 @@ namespace AM
                 repository.RegisterCommand("Day.A2D3.PrimeBunkPest", DebugPrimeBunkPest);
                 repository.RegisterCommand("Day.A2D3.BunkTalksAgain", DebugBunkTalksAgain);
                 repository.RegisterCommand("Day.A2D3.BunkElevator", DebugBunkElevator);
+                repository.RegisterCommand("Day.A2D3.HaroldAudioSting", DebugHaroldAudioSting);
                 repository.RegisterCommand("Day.A2D3.EndBoomerDialogue", DebugEndBoomerDialogue);
             }
         }

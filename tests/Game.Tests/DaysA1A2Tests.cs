@@ -58,6 +58,11 @@ namespace Game.Tests
                 Assert.True((item as GameObject ?? ((Component)item).gameObject).activeSelf == shown, item.name + (shown ? " hidden" : " shown"));
         }
 
+        static bool Playing(string sting)
+        {
+            return Object.FindObjectsOfType<FMODUnity.StudioEventEmitter>().Any(e => e.name == sting && e.IsPlaying());
+        }
+
         static bool Lit(AM.Bespoke.DynamicLight light)
         {
             return light._lights[0].gameObject.activeSelf;
@@ -160,6 +165,7 @@ namespace Game.Tests
             Shown(false, day._headBeach, day._haroldRedBook);
 
             day.DoomReveal();
+            Assert.True(Playing("A2D1DoomReveal"));
             Run("Day.A2D1.GetElevatorQuest");
             Shown(true, day._setpieceElevatorButton);
             Run("Day.A2D1.StartElevator");
@@ -191,7 +197,7 @@ namespace Game.Tests
             Assert.Equal(0.2f, day._betty._headLook._headWeight);
             Shown(true, day._toolBox, day._lobbyJumps, day._partyPeople, day._coupleSunlounger, day._haroldBlueBook);
 
-            day.CollectToolbox();
+            Assert.Equal("CollectToolbox", Run("Day.A2D2.CollectToolbox"));
             Assert.Equal(QuestState.Success, QuestLog.GetQuestState(day._toolBoxQuest));
             Shown(false, day._carparkDoors, day._elevator);
             Shown(true, day._carparkDoorsSetpiece, day._elevatorSetpiece);
@@ -245,6 +251,8 @@ namespace Game.Tests
             AssertAt(day._elevatorRelocate, day._bunk);
             Talked(day._bunkConversation);
 
+            Assert.Equal("HaroldAudioSting", Run("Day.A2D3.HaroldAudioSting"));
+            Assert.True(Playing("A2D3Harold"));
             QuestLog.SetQuestState(day._haroldQuest, QuestState.Success);
             Run("Day.A2D3.EndBoomerDialogue");
             Wait(1);
