@@ -97,7 +97,7 @@ namespace Game.Tests
             WaitUntil(() => InteractionPanel.instance._display.activeSelf, 5);
             Run("click Collect");
             Wait(1);
-            Assert.True(PlayerProxy.motor.freeze);
+            Assert.True(PlayerProxy.motor.freeze && Object.FindObjectOfType<GameTitle>()._title.activeSelf);
             WaitUntil(() => !PlayerProxy.motor.freeze, 10);
 
             AssertAt(day._playerSpawn, PlayerProxy.motor);
