@@ -283,6 +283,7 @@ namespace Host
             title._title = Make("Title", title.transform, false);
             DialogueCharacterAvatar avatar = Make<DialogueCharacterAvatar>("Character Avatar", hud);
             avatar._avatar = Make("Avatar", avatar.transform, false);
+            avatar._canvasGroup = avatar._avatar.AddComponent<CanvasGroup>();
             Credits credits = Make<Credits>("Credits", hud);
             credits._creditsHolder = Make("Credits Holder", credits.transform, false);
             credits._creditsText = Make<RectTransform>("Credits Text", credits._creditsHolder.transform);
