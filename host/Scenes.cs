@@ -118,7 +118,7 @@ namespace Host
         // ---------------------------------------------------------------- Menu (boot scene)
         static void BuildMenu()
         {
-            Make<EventSystem>("EventSystem");
+            Make<EventSystem>("EventSystem").gameObject.AddComponent<PointerInput>();
             GameObject input = Make("Input");
             input.AddComponent<GlobalInput>();
             input.AddComponent<KeybindManager>();
@@ -182,6 +182,8 @@ namespace Host
             Transform keybinds = Make("Keybinds Screen", screens, false).transform;
             Transform exit = Make("Exit Screen", screens, false).transform;
             menu._allScreens = new[] { main.gameObject, system.gameObject, controls.gameObject, keybinds.gameObject, exit.gameObject };
+            foreach (GameObject screen in menu._allScreens)
+                screen.AddComponent<MenuScreen>();
 
             menu._continueButton = Button(menu, main, "Continue", _ => menu.FunctionContinue("Continue"));
             menu._newGameButton = Button(menu, main, "New Game", _ => menu.FunctionPlay("PlayGame"));
@@ -213,6 +215,7 @@ namespace Host
                 button = row.AddComponent<KeybindButton>();
                 button.actionKey = key;
                 button._menuOptionPair = row.GetComponent<MenuOptionPair>();
+                On(row.GetComponent<EventTrigger>(), EventTriggerType.UpdateSelected, _ => button.UpdateText());
             }
             Button(menu, keybinds, "Back", _ => menu.FunctionSetScreen("ReturnFromKeybinds"));
 
@@ -257,6 +260,8 @@ namespace Host
             MenuOptionPair pair = row.AddComponent<MenuOptionPair>();
             pair._label = row.GetComponent<TextMeshProUGUI>();
             pair._value = Label(label + " Value", row.transform, string.Empty);
+            if (show != null)
+                On(row.GetComponent<EventTrigger>(), EventTriggerType.UpdateSelected, _ => show(pair._value));
             return row;
         }
 
@@ -339,6 +344,10 @@ namespace Host
             manager.GetComponent<DayA4D1>()._partyDay = manager.GetComponents<Day>().Single(d => d.dayID == "4.3");
             foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
                 f.SetValue(manager, Make(f.Name.TrimStart('_')).transform);
+            // Each place the player can be moved to stands somewhere of its own.
+            int place = 0;
+            foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
+                ((Transform)f.GetValue(manager)).position = new Vector3(20 * ++place, 0, 10 * place);
 
             StingManager stings = Make<StingManager>("StingManager");
             stings._audioStings = Enum.GetValues(typeof(Sting)).Cast<Sting>().Select(s => new StingManager.AudioSting

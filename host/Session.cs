@@ -11,6 +11,23 @@ using Object = UnityEngine.Object;
 
 namespace Host
 {
+    /// <summary>Plays the part of the EventSystem's input module: a click reaches its target during the frame's Update, as in Unity.</summary>
+    public class PointerInput : MonoBehaviour
+    {
+        public readonly Queue<GameObject> clicks = new Queue<GameObject>();
+
+        void Update()
+        {
+            while (clicks.Count > 0)
+            {
+                GameObject target = clicks.Dequeue();
+                PointerEventData data = new PointerEventData(EventSystem.current);
+                ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
+                ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+            }
+        }
+    }
+
     public static class Session
     {
         public const float Frame = 1f / 60f;
@@ -63,11 +80,14 @@ namespace Host
                     Step(1);
                     return string.Empty;
                 case "look":
-                    Input.SetAxis("Mouse X", Number(words[1]));
-                    Input.SetAxis("Mouse Y", Number(words[2]));
+                    // The project's input settings give the mouse's movement to the axes the game reads too.
+                    foreach (string axis in new[] { "Mouse X", "LookHorizontal" })
+                        Input.SetAxis(axis, Number(words[1]));
+                    foreach (string axis in new[] { "Mouse Y", "LookVertical" })
+                        Input.SetAxis(axis, Number(words[2]));
                     Step(1);
-                    Input.SetAxis("Mouse X", 0);
-                    Input.SetAxis("Mouse Y", 0);
+                    foreach (string axis in new[] { "Mouse X", "LookHorizontal", "Mouse Y", "LookVertical" })
+                        Input.SetAxis(axis, 0);
                     return string.Empty;
                 case "wait":
                     Wait(Number(words[1]));
@@ -76,7 +96,16 @@ namespace Host
                     Step(1);
                     return Screen();
                 default:
-                    string answer = ConsoleCommandsRepository.Instance.ExecuteCommand(line.Trim());
+                    // The console runs a command inside the frame, so an exception in it is logged as Unity logs one.
+                    string answer = string.Empty;
+                    try
+                    {
+                        answer = ConsoleCommandsRepository.Instance.ExecuteCommand(line.Trim());
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
                     Step(1);
                     return answer;
             }
@@ -103,9 +132,7 @@ namespace Host
                 Step(1);
                 return "No button \"" + label + "\" on screen.";
             }
-            PointerEventData data = new PointerEventData(EventSystem.current);
-            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
-            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+            EventSystem.current.GetComponent<PointerInput>().clicks.Enqueue(target);
             Step(1);
             return string.Empty;
         }
