@@ -358,11 +358,48 @@ namespace Host
 
             Make<DefaultEffectsContainer>("DefaultEffects");
             Make<ConciergeLights>("ConciergeLights");
+            AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions");
+            foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
+                descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "About the " + item });
             FillScene();
+            foreach (InteractiveDialogueTrigger talk in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>())
+                if (talk.GetComponent<Collider>() == null)
+                    talk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            foreach (AM.Interactives.Interactive_OneState one in Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>())
+                if (one._collider == null)
+                {
+                    one._collider = one.gameObject.AddComponent<BoxCollider>();
+                    one._collider.isTrigger = true;
+                }
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);
+            foreach (ConciergeLights lights in Resources.FindObjectsOfTypeAll<ConciergeLights>())
+                lights.gameObject.SetActive(true);
             DayA4D1 day41 = manager.GetComponent<DayA4D1>();
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
+            // Days 4.1 to 7.1: the animators a day switches on and the post-processing passthroughs (one per flit) start
+            // off, with the flit clips 2 s long; setpiece animators sit on their setpiece; the standoff spawn lies between its two
+            // thresholds; the carpark fade and the seat are set.
+            DayA4D2 day42 = manager.GetComponent<DayA4D2>();
+            DayA4D3 day43 = manager.GetComponent<DayA4D3>();
+            DayA5D1 day51 = manager.GetComponent<DayA5D1>();
+            foreach (Animator a in new[] { day41._governorAnimator, day42._animator1, day42._animator2, day42._animator3, day42._animator4,
+                day42._approachAnimator, day42._entryAnimator, day43._sitdownAnimator, day51._pyreAnimator, manager.GetComponent<DayA5D2>()._lightFlickerAnimator })
+                a.enabled = false;
+            PostProcessingPassthrough[] posts = Enumerable.Range(1, 4).Select(i => Make<PostProcessingPassthrough>("Flit Post " + i, day42.transform)).ToArray();
+            foreach (PostProcessingPassthrough p in posts)
+                p._volume = Make<UnityEngine.Rendering.PostProcessing.PostProcessVolume>("Volume", p.transform);
+            (day42._post1, day42._post2, day42._post3, day42._post4) = (posts[0], posts[1], posts[2], posts[3]);
+            foreach (PostProcessingPassthrough p in new[] { day41._governorPostFXPassthrough, day42._post1, day42._post2, day42._post3, day42._post4 })
+                p.enabled = p._volume.enabled = false;
+            foreach (Animator a in new[] { day42._animator1, day42._animator2, day42._animator3, day42._animator4 })
+                a.SetStateLength("", 2f);
+            day43._gunSetpieceAnimator.transform.SetParent(day43._gunSetpiece.transform, false);
+            day43._drowningAnimator.transform.SetParent(day43._drowningSetpiece.transform, false);
+            day51._doomAnimator.transform.SetParent(day51._doomSetpiece.transform, false);
+            day42._playerStandoffSpawn.position = new Vector3(3.6f, 0, 0);
+            manager.GetComponent<DayA5D2>()._enterFadeTime = 1f;
+            manager.GetComponent<DayA7D1>()._sitdownCameraMount.position = new Vector3(0, 1.2f, 3);
         }
 
         static FieldInfo NextDayField(Day day)
