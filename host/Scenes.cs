@@ -305,19 +305,33 @@ namespace Host
             camera.transform.localPosition = new Vector3(0, 0.8f, 0);
             camera.AddComponent<Camera>();
             camera.AddComponent<StudioListener>();
+            camera.AddComponent<cakeslice.OutlineEffect>();
             motor.cameraProxy = camera.AddComponent<CameraProxy>();
             motor.properties.character.controller = controller;
-            motor.properties.character.collisionLayers = ~0;
+            // The player is on its own layer 8, outside what its casts test, so they never hit its own capsule.
+            player.layer = camera.layer = 8;
+            motor.properties.character.collisionLayers = ~(1 << 8);
             EVVENEX.Internal.Properties p = motor.properties;
             p.slopes._SpeedCurve = new AnimationCurve(new Keyframe(-90, 1), new Keyframe(90, 1));
-            p.fovKick._Curve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.fovKick._Curve = AnimationCurve.Linear(0, 0, 1, 1);
             p.jumpKick._Curve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.viewTilt._Curve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.landingbob._Curve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.viewTilt._Curve = AnimationCurve.Linear(0, 1, 1, 0.2f);
+            p.landingbob._Curve = AnimationCurve.Linear(0, 0, 1, 1);
             p.crouch._ShiftCurve = AnimationCurve.Linear(0, 0, 1, 1);
-            p.headbob._XCurve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.headbob._YCurve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.headbob._SwingCurve = AnimationCurve.Linear(0, 0, 1, 0);
+            // A step cycle (phase 0..2, 0.5 at rest) bobs twice and sways once.
+            p.headbob._XCurve = new AnimationCurve(new Keyframe(0, -1), new Keyframe(0.5f, 0), new Keyframe(1, 1), new Keyframe(1.5f, 0), new Keyframe(2, -1));
+            p.headbob._YCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 0), new Keyframe(1, 1), new Keyframe(1.5f, 0), new Keyframe(2, 1));
+            p.headbob._SwingCurve = p.headbob._XCurve;
+            p.footsteps._surfaceAudio = new[]
+            {
+                new EVVENEX.Internal.Footsteps.SurfaceAudio
+                {
+                    m_tag = "Concrete",
+                    jumpEmitter = Emitter("Jump Concrete", player.transform, "event:/Player/JumpConcrete"),
+                    landingEmitter = Emitter("Landing Concrete", player.transform, "event:/Player/LandingConcrete"),
+                    footstepEmitter = Emitter("Footstep Concrete", player.transform, "event:/Player/FootstepConcrete"),
+                },
+            };
             Wiring.Fill(new[] { player });
             return player;
         }
@@ -332,6 +346,7 @@ namespace Host
                 Day day = (Day)manager.gameObject.AddComponent(type);
                 day.dayID = id;
                 day._playerSpawn = Make("Spawn " + id).transform;
+                day._playerSpawn.position = new Vector3(0, 0.1f, 0);
                 if (previous != null)
                     NextDayField(previous).SetValue(previous, day);
                 previous = day;
@@ -360,6 +375,10 @@ namespace Host
             FillScene();
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);
+            // Every interactive has a collider to be looked at.
+            foreach (MonoBehaviour m in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>().Concat<MonoBehaviour>(Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>()))
+                if (m.GetComponent<Collider>() == null && !(m is AM.Interactives.Interactive_OneState o && o._collider != null))
+                    m.gameObject.AddComponent<Collider>();
             DayA4D1 day41 = manager.GetComponent<DayA4D1>();
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
         }
@@ -375,6 +394,7 @@ namespace Host
             BoxCollider floor = Make<BoxCollider>("Floor");
             floor.size = new Vector3(400, 1, 400);
             floor.transform.position = new Vector3(0, -0.5f, 0);
+            floor.tag = "Concrete";
             Make<SunControlTrigger>("Sun").gameObject.AddComponent<BoxCollider>().isTrigger = true;
             FillScene();
         }

@@ -52,10 +52,12 @@ namespace Host
                     Step(1);
                     return string.Empty;
                 case "hold":
-                    KeyCode held = Key(words[1]);
-                    Input.SetKey(held, true);
+                    KeyCode[] held = words[1].Split('+').Select(Key).ToArray();
+                    foreach (KeyCode k in held)
+                        Input.SetKey(k, true);
                     Wait(Number(words[2]));
-                    Input.SetKey(held, false);
+                    foreach (KeyCode k in held)
+                        Input.SetKey(k, false);
                     Step(1);
                     return string.Empty;
                 case "mouse":
@@ -63,11 +65,11 @@ namespace Host
                     Step(1);
                     return string.Empty;
                 case "look":
-                    Input.SetAxis("Mouse X", Number(words[1]));
-                    Input.SetAxis("Mouse Y", Number(words[2]));
+                    Input.SetAxis("LookHorizontal", Number(words[1]));
+                    Input.SetAxis("LookVertical", Number(words[2]));
                     Step(1);
-                    Input.SetAxis("Mouse X", 0);
-                    Input.SetAxis("Mouse Y", 0);
+                    Input.SetAxis("LookHorizontal", 0);
+                    Input.SetAxis("LookVertical", 0);
                     return string.Empty;
                 case "wait":
                     Wait(Number(words[1]));

@@ -51,6 +51,7 @@ namespace UnityEngine
 
         [NonSerialized] private CollisionFlags m_Flags;
         [NonSerialized] private Vector3 m_Velocity;
+        [NonSerialized] private float m_StepTop;
 
         public float height { get { return m_Height; } set { m_Height = value; } }
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
@@ -117,6 +118,8 @@ namespace UnityEngine
             Vector3 dir = motion.normalized;
 
             float y0 = pos.y;
+            GetSegment(pos, out Vector3 foot, out _, out float footRadius);
+            m_StepTop = foot.y - footRadius + step;
             if (Pass(ref pos, Vector3.up * (up + step), 0, solids, dir, hits) && up > 0f)
             {
                 flags |= CollisionFlags.Above;
@@ -172,7 +175,9 @@ namespace UnityEngine
                     m_MoveLength = t
                 });
                 Vector3 left = remaining - dir * t;
-                if (kind == 2 && normal.y >= walkable)
+                // Landing counts on walkable ground, and on any edge no higher than the step
+                // offset above the feet (a stair edge is climbed whatever its contact normal).
+                if (kind == 2 && (normal.y >= walkable || (normal.y > 0f && point.y <= m_StepTop)))
                 {
                     break;
                 }

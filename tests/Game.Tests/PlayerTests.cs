@@ -1,0 +1,212 @@
+using AM.DaySystem;
+using AM.GameManagement;
+using AM.UI;
+using EVVENEX;
+using FMODUnity;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs 13–18: the player's start, walking, looking, crouching, camera feel and interaction.</summary>
+    public class PlayerTests : GameTest
+    {
+        static J23Control Motor => PlayerProxy.motor;
+        static Vector3 Position => PlayerProxy.motor.transform.position;
+        static Transform View => PlayerProxy.camera.transform;
+
+        /// <summary>A solid box as a scene file would place one.</summary>
+        internal static GameObject Box(string name, Vector3 centre, Vector3 size, float pitch = 0)
+        {
+            GameObject box = new GameObject(name);
+            box.AddComponent<BoxCollider>().size = size;
+            box.transform.position = centre;
+            box.transform.rotation = Quaternion.Euler(pitch, 0, 0);
+            return box;
+        }
+
+        /// <summary>An option changed in the menu: saved, then applied to the running game.</summary>
+        static void ChangeOption(string key, int value)
+        {
+            PlayerPrefs.SetInt(key, value);
+            SettingManager.Apply();
+        }
+
+        /// <summary>The camera's pitch in degrees, looking down positive.</summary>
+        static float Pitch => Mathf.DeltaAngle(0, View.localEulerAngles.x);
+
+        [Fact]
+        public void SpawnedPlayerFillsThePlayerSlotsAndStandsOnTheFloor()
+        {
+            ToTitleMenu();
+            Run("click New Game");
+            WaitUntil(() => GameManager.gamePlaying && DayManager.managerLoaded);
+
+            Camera camera = Motor.GetComponentInChildren<Camera>();
+            Assert.True(Motor.gameObject.activeInHierarchy);
+            Assert.Same(Camera.main, camera);
+            Assert.Same(camera, PlayerProxy.camera);
+            Assert.Same(camera.GetComponent<CameraProxy>(), PlayerProxy.cameraProxy);
+            Assert.Same(camera.GetComponent<StudioListener>(), PlayerProxy.studioListener);
+            // The spawn point is 0.1 above the floor; the capsule (height 2, skin 0.08) is set on it.
+            Assert.Equal(1.08f, Position.y, 3);
+            Assert.Equal(0f, Pitch, 3);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void WalkAndRunOnTheFloorWithFootsteps()
+        {
+            StartDay("1.2");
+            StudioEventEmitter footstep = Motor.properties.footsteps._surfaceAudio[0].footstepEmitter;
+            Assert.False(footstep.IsPlaying());
+
+            // Run held with the forward key runs (2.85 m/s), forward alone walks (1.5 m/s).
+            float z = Position.z;
+            Run("hold W+LeftShift 1");
+            Assert.InRange(Position.z - z, 2.4f, 2.85f);
+            z = Position.z;
+            Run("hold W 1");
+            Assert.InRange(Position.z - z, 1.4f, 1.7f);
+            Assert.True(footstep.IsPlaying());
+
+            // With the run toggle on, one press of Run starts running and the next one stops it.
+            ChangeOption("ZALBERIO_runToggle", 1);
+            Run("key LeftShift");
+            z = Position.z;
+            Run("hold W 1");
+            Assert.InRange(Position.z - z, 2.4f, 2.85f);
+            Run("key LeftShift");
+            z = Position.z;
+            Run("hold W 1");
+            Assert.InRange(Position.z - z, 1.4f, 1.9f);
+
+            Assert.Equal(1.08f, Position.y, 2);
+            Assert.True(Motor.properties.locomotion.grounded);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void StepsAndSlopesAreClimbedWithinTheControllerLimits()
+        {
+            StartDay("1.2");
+            // Each obstacle rises from the floor 1 m ahead of a start point; they are 10 m apart.
+            Box("Low Step", new Vector3(0, 0.125f, 3), new Vector3(2, 0.25f, 4));
+            Box("High Step", new Vector3(10, 0.25f, 3), new Vector3(2, 0.5f, 4));
+            Box("Gentle Slope", new Vector3(20, 0, 1.29f), new Vector3(2, 0.2f, 8), -20);
+            Box("Steep Slope", new Vector3(30, 0, 1.115f), new Vector3(2, 0.2f, 8), -60);
+
+            float[] climbed = new float[4];
+            for (int i = 0; i < 4; i++)
+            {
+                Motor.SetLocation(new Vector3(i * 10, 0, 0));
+                Run("wait 0.5");
+                Run("hold W 2");
+                climbed[i] = Position.y - 1.08f;
+            }
+            Assert.Equal(0.25f, climbed[0], 2);
+            Assert.Equal(0f, climbed[1], 2);
+            Assert.InRange(climbed[2], 0.4f, 1f);
+            Assert.InRange(climbed[3], -0.01f, 0.3f);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void MovingAndTurningPlatformsCarryThePlayer()
+        {
+            StartDay("1.2");
+            GameObject mover = Box("Moving Platform", new Vector3(0, 0.1f, 5), new Vector3(3, 0.2f, 3));
+            mover.AddComponent<Rigidbody>();
+            PlatformMove move = mover.AddComponent<PlatformMove>();
+            move.zLow = 5;
+            move.zHigh = 7;
+            move.speed = 1;
+            Motor.SetLocation(new Vector3(0, 0.2f, 5));
+            Run("wait 1");
+            Assert.True(mover.transform.position.z > 5.2f);
+            Assert.Equal(mover.transform.position.z, Position.z, 1);
+            Assert.Equal(0f, mover.transform.position.x, 3);
+            WaitUntil(() => mover.transform.position.z >= 7, 10);
+            // Past zHigh it is pushed back and comes back toward zLow.
+            WaitUntil(() => mover.transform.position.z < 6.5f, 10);
+            Assert.Equal(mover.transform.position.z, Position.z, 1);
+
+            GameObject turner = Box("Turning Platform", new Vector3(20, 0.1f, 0), new Vector3(6, 0.2f, 6));
+            turner.AddComponent<PlatformRotation>()._rotationSpeed = 90;
+            Motor.SetLocation(new Vector3(22, 0.2f, 0));
+            Run("wait 1");
+            // A quarter turn about the platform's centre takes the player from +X to -Z of it.
+            Assert.Equal(20f, Position.x, 0);
+            Assert.Equal(-2f, Position.z, 0);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void MouseLookTurnsWithTheSavedSensitivityAndInvertAndForceRotationLevelsTheView()
+        {
+            PlayerPrefs.SetFloat("ZALBERIO_sens", 2f);
+            PlayerPrefs.SetInt("ZALBERIO_inv", 1);
+            StartDay("1.2");
+            float yaw = Motor.transform.eulerAngles.y;
+
+            Run("look 10 0");
+            Run("wait 0.5");
+            // 10 × sensitivity 2 × the look's own factor 2, spread over a few frames of smoothing.
+            Assert.Equal(40f, Mathf.DeltaAngle(yaw, Motor.transform.eulerAngles.y), 0);
+            Assert.Equal(0f, Pitch, 3);
+
+            // Inverted: moving the mouse up looks down, and the pitch stops at 90.
+            Run("look 0 5");
+            Run("wait 0.5");
+            Assert.Equal(20f, Pitch, 0);
+            for (int i = 0; i < 5; i++)
+                Run("look 0 20");
+            Run("wait 0.5");
+            Assert.Equal(90f, Pitch, 0);
+            Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+            Assert.False(Cursor.visible);
+
+            Motor.SetRotation(Quaternion.Euler(0, 90, 0));
+            Run("wait 0.5");
+            Assert.Equal(0f, Pitch, 3);
+            Assert.Equal(90f, Motor.transform.eulerAngles.y, 1);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void CrouchLowersAndSlowsAndCannotStandUnderALowCeiling()
+        {
+            StartDay("1.2");
+            CharacterController controller = Motor.characterController;
+            float eye = View.position.y;
+
+            // Crouch toggles by default.
+            Run("key LeftControl");
+            Run("wait 0.5");
+            Assert.Equal(0.6f, controller.height, 3);
+            Assert.True(View.position.y < eye - 0.4f);
+            float z = Position.z;
+            Run("hold W 1");
+            Assert.InRange(Position.z - z, 0.6f, 0.85f);
+
+            GameObject ceiling = Box("Ceiling", Position + new Vector3(0, 1.1f, 0), new Vector3(3, 0.2f, 3));
+            Run("key LeftControl");
+            Run("wait 0.5");
+            Assert.Equal(0.6f, controller.height, 3);
+            ceiling.SetActive(false);
+            Run("wait 0.5");
+            Assert.Equal(2f, controller.height, 3);
+            Assert.Equal(eye, View.position.y, 1);
+
+            // With the toggle off, crouching lasts as long as the key is held.
+            ChangeOption("ZALBERIO_crouchToggle", 0);
+            Input.SetKey(KeyCode.LeftControl, true);
+            Run("wait 0.5");
+            Assert.Equal(0.6f, controller.height, 3);
+            Input.SetKey(KeyCode.LeftControl, false);
+            Run("wait 0.5");
+            Assert.Equal(2f, controller.height, 3);
+            Assert.Empty(errors);
+        }
+    }
+}
