@@ -69,10 +69,12 @@ namespace Host
                     Step(1);
                     return string.Empty;
                 case "hold":
-                    KeyCode held = Key(words[1]);
-                    Input.SetKey(held, true);
+                    KeyCode[] held = words[1].Split('+').Select(Key).ToArray();
+                    foreach (KeyCode k in held)
+                        Input.SetKey(k, true);
                     Wait(Number(words[2]));
-                    Input.SetKey(held, false);
+                    foreach (KeyCode k in held)
+                        Input.SetKey(k, false);
                     Step(1);
                     return string.Empty;
                 case "mouse":
