@@ -279,6 +279,10 @@ namespace Host
             message._text = Make<TextMeshProUGUI>("Message Text", message._display.transform);
             MixingArrows arrows = Make<MixingArrows>("Mixing Arrows", hud);
             arrows._holder = Make("Arrows", arrows.transform, false);
+            arrows._up = Make("Arrow Up", arrows._holder.transform);
+            arrows._down = Make("Arrow Down", arrows._holder.transform);
+            arrows._left = Make("Arrow Left", arrows._holder.transform);
+            arrows._right = Make("Arrow Right", arrows._holder.transform);
             GameTitle title = Make<GameTitle>("Game Title", hud);
             title._title = Make("Title", title.transform, false);
             DialogueCharacterAvatar avatar = Make<DialogueCharacterAvatar>("Character Avatar", hud);
@@ -307,7 +311,8 @@ namespace Host
             camera.AddComponent<StudioListener>();
             motor.cameraProxy = camera.AddComponent<CameraProxy>();
             motor.properties.character.controller = controller;
-            motor.properties.character.collisionLayers = ~0;
+            player.layer = 8;
+            motor.properties.character.collisionLayers = ~(1 << player.layer);
             EVVENEX.Internal.Properties p = motor.properties;
             p.slopes._SpeedCurve = new AnimationCurve(new Keyframe(-90, 1), new Keyframe(90, 1));
             p.fovKick._Curve = AnimationCurve.Linear(0, 0, 1, 0);
@@ -357,6 +362,10 @@ namespace Host
 
             Make<DefaultEffectsContainer>("DefaultEffects");
             Make<ConciergeLights>("ConciergeLights");
+            AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions", null, false);
+            descriptions._descriptions = Enum.GetValues(typeof(AM.Interactives.InteractiveItem)).Cast<AM.Interactives.InteractiveItem>()
+                .Select(i => new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = i, name = i.ToString(), description = "The " + i + " up close." }).ToList();
+            descriptions.gameObject.SetActive(true);
             FillScene();
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);

@@ -143,6 +143,9 @@ namespace Host
                     m_made[key] = go;
                     if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform))
                     {
+                        // An interactive is looked at through its collider, which the object holds before it wakes.
+                        if (typeof(AM.Interactives.Interactive_OneState).IsAssignableFrom(t) || typeof(InteractiveDialogueTrigger).IsAssignableFrom(t))
+                            go.AddComponent<BoxCollider>().isTrigger = true;
                         Component c = go.AddComponent(t);
                         if (c is Renderer r && r.sharedMaterials.Length == 0)
                             r.sharedMaterials = new[] { (Material)MakeAsset(typeof(Material), name) };
