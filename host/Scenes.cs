@@ -284,6 +284,10 @@ namespace Host
             message._text = Make<TextMeshProUGUI>("Message Text", message._display.transform);
             MixingArrows arrows = Make<MixingArrows>("Mixing Arrows", hud);
             arrows._holder = Make("Arrows", arrows.transform, false);
+            arrows._up = Make("Arrow Up", arrows._holder.transform);
+            arrows._down = Make("Arrow Down", arrows._holder.transform);
+            arrows._left = Make("Arrow Left", arrows._holder.transform);
+            arrows._right = Make("Arrow Right", arrows._holder.transform);
             GameTitle title = Make<GameTitle>("Game Title", hud);
             title._title = Make("Title", title.transform, false);
             DialogueCharacterAvatar avatar = Make<DialogueCharacterAvatar>("Character Avatar", hud);
