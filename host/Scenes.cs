@@ -390,6 +390,21 @@ namespace Host
             foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
                 descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "About the " + item });
             FillScene();
+            // Each guest holds its own collider (a trigger: every spot starts at the origin), dialogue trigger, animator and
+            // head-look, in place of the one trigger the fill made for all of them.
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+                if (npc != null && npc._dialogueTrigger != null)
+                    UnityEngine.Object.DestroyImmediate(npc._dialogueTrigger.gameObject);
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+            {
+                npc.gameObject.AddComponent<CapsuleCollider>().isTrigger = true;
+                npc._dialogueTrigger = npc.gameObject.AddComponent<InteractiveDialogueTrigger>();
+                npc._dialogueTrigger._dayItemNPC = npc;
+                npc._animator = npc.gameObject.AddComponent<Animator>();
+                npc._headLook = npc.gameObject.AddComponent<AM.Character.HeadlookControl>();
+                npc._headLook._animator = npc._animator;
+                Wiring.Fill(new[] { npc.gameObject });
+            }
             foreach (InteractiveDialogueTrigger talk in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>())
                 if (talk.GetComponent<Collider>() == null)
                     talk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
@@ -407,12 +422,14 @@ namespace Host
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
             // Days 4.1 to 7.1: the animators a day switches on and the post-processing passthroughs (one per flit) start
             // off, with the flit clips 2 s long; setpiece animators sit on their setpiece; the standoff spawn lies between its two
-            // thresholds; the carpark fade and the seat are set.
+            // thresholds, every other place of these days stands somewhere of its own; the carpark fade and the seat are set.
             DayA4D2 day42 = manager.GetComponent<DayA4D2>();
             DayA4D3 day43 = manager.GetComponent<DayA4D3>();
             DayA5D1 day51 = manager.GetComponent<DayA5D1>();
+            DayA5D2 day52 = manager.GetComponent<DayA5D2>();
+            DayA7D1 day71 = manager.GetComponent<DayA7D1>();
             foreach (Animator a in new[] { day41._governorAnimator, day42._animator1, day42._animator2, day42._animator3, day42._animator4,
-                day42._approachAnimator, day42._entryAnimator, day43._sitdownAnimator, day51._pyreAnimator, manager.GetComponent<DayA5D2>()._lightFlickerAnimator })
+                day42._approachAnimator, day42._entryAnimator, day43._sitdownAnimator, day51._pyreAnimator, day52._lightFlickerAnimator })
                 a.enabled = false;
             PostProcessingPassthrough[] posts = Enumerable.Range(1, 4).Select(i => Make<PostProcessingPassthrough>("Flit Post " + i, day42.transform)).ToArray();
             foreach (PostProcessingPassthrough p in posts)
@@ -425,9 +442,13 @@ namespace Host
             day43._gunSetpieceAnimator.transform.SetParent(day43._gunSetpiece.transform, false);
             day43._drowningAnimator.transform.SetParent(day43._drowningSetpiece.transform, false);
             day51._doomAnimator.transform.SetParent(day51._doomSetpiece.transform, false);
+            int spot = 0;
+            foreach (Day d in new Day[] { day41, day42, day43, day51, day52, day71 })
+                foreach (FieldInfo f in d.GetType().GetFields().Where(f => f.DeclaringType == d.GetType() && f.FieldType == typeof(Transform)))
+                    ((Transform)f.GetValue(d)).position = new Vector3(-100 + 1.5f * ++spot, 0, -50);
             day42._playerStandoffSpawn.position = new Vector3(3.6f, 0, 0);
-            manager.GetComponent<DayA5D2>()._enterFadeTime = 1f;
-            manager.GetComponent<DayA7D1>()._sitdownCameraMount.position = new Vector3(0, 1.2f, 3);
+            day52._enterFadeTime = 1f;
+            day71._sitdownCameraMount.position = new Vector3(0, 1.2f, 3);
         }
 
         static FieldInfo NextDayField(Day day)

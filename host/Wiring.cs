@@ -1,5 +1,5 @@
 // Fills the inspector references a scene file would hold, the way Unity's serializer leaves a
-// scene: a reference to a game class the scene holds once points at that object, any other unset
+// scene: a reference to a game class the scene was built with once points at that object, any other unset
 // reference gets a new object named after its field, an unset string gets its field name, arrays
 // get one element, serializable classes and UnityEvents are created.
 using System;
@@ -76,8 +76,11 @@ namespace Host
                     Type e = t.GetElementType();
                     if (a == null || a.Length == 0)
                     {
-                        a = Array.CreateInstance(e, 1);
-                        a.SetValue(Fill(e, null, name, depth), 0);
+                        // No element when none can be made (past the depth limit): a scene holds no empty slot.
+                        object element = Fill(e, null, name, depth);
+                        a = Array.CreateInstance(e, element == null ? 0 : 1);
+                        if (element != null)
+                            a.SetValue(element, 0);
                         return a;
                     }
                     for (int i = 0; i < a.Length; i++)
@@ -124,7 +127,9 @@ namespace Host
             {
                 if (t.Assembly == s_game && typeof(Component).IsAssignableFrom(t))
                 {
-                    List<Component> held = m_all.Where(c => t.IsInstanceOfType(c)).ToList();
+                    // Only what the scene was built with counts, of that very class: not the objects this fill
+                    // makes, nor a subclass (a ConciergeLights is not "the" DayItem).
+                    List<Component> held = m_all.Where(c => c.GetType() == t).ToList();
                     if (held.Count == 1)
                         return held[0];
                 }
@@ -149,7 +154,6 @@ namespace Host
                         Component c = go.AddComponent(t);
                         if (c is Renderer r && r.sharedMaterials.Length == 0)
                             r.sharedMaterials = new[] { (Material)MakeAsset(typeof(Material), name) };
-                        m_all.Add(c);
                         m_work.Enqueue((c, depth + 1));
                     }
                 }

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using AM.Audio;
 using AM.DaySystem;
@@ -5,6 +7,7 @@ using AM.UI;
 using AM.Utilities;
 using PixelCrushers.DialogueSystem;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Game.Tests
@@ -13,13 +16,25 @@ namespace Game.Tests
     /// Story days 4.1 to 7.1: each day started from the console, its steps run from their console commands, or called
     /// as the scene's trigger, interactive or dialogue event calls them, to the end of the day.
     /// </summary>
-    public class DaysA4A7Tests : GameTest
+    public class DaysA4A7Tests : GameTest, IDisposable
     {
-        readonly System.Collections.Generic.List<string> m_log = new System.Collections.Generic.List<string>();
+        /// <summary>What the game logs (the days' "Calling: …" labels while Debug.ShowEvents is on).</summary>
+        readonly List<string> m_log = new List<string>();
 
         public DaysA4A7Tests()
         {
-            Application.logMessageReceived += (text, stack, type) => m_log.Add(text);
+            Application.logMessageReceived += OnLog;
+        }
+
+        void IDisposable.Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            Dispose();
+        }
+
+        void OnLog(string text, string stackTrace, LogType type)
+        {
+            m_log.Add(text);
         }
 
         static T Day<T>() where T : Day
