@@ -263,10 +263,8 @@ namespace Game.Tests
             Wait(0.5f);
             Assert.NotEqual(yaw, player.eulerAngles.y);
 
-            Input.SetKey(KeyCode.LeftShift, true);
             start = player.position;
-            Run("hold W 0.5");
-            Input.SetKey(KeyCode.LeftShift, false);
+            Run("hold W+LeftShift 0.5");
             Assert.True((player.position - start).magnitude > walked * 1.2f);
 
             Run("key LeftControl");

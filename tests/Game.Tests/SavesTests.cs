@@ -63,10 +63,10 @@ namespace Game.Tests
         public void DayConsoleSetsTheDayShowsEventsAndMovesThePlayer()
         {
             NewGame();
-            Assert.Equal("Loaded day 3.1", Run("DayManager.SetDay 3.1"));
+            Assert.Equal("Loaded day 3.2", Run("DayManager.SetDay 3.2"));
             Wait(6);
-            Assert.Equal("Current Day: 3.1", Run("DayManager.GetDay"));
-            Assert.Equal("3.1", Variable("DayItem_WorldControl"));
+            Assert.Equal("Current Day: 3.2", Run("DayManager.GetDay"));
+            Assert.Equal("3.2", Variable("DayItem_WorldControl"));
             Assert.Equal("Setting Show Events to True", Run("Debug.ShowEvents true"));
             Assert.True(DayManager.showDebug);
 
