@@ -375,6 +375,8 @@ namespace Host
             FillScene();
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);
+            // ConciergeLights, set active or not, switches its light; its object stays active.
+            Resources.FindObjectsOfTypeAll<ConciergeLights>()[0].gameObject.SetActive(true);
             // Every interactive has a collider to be looked at.
             foreach (MonoBehaviour m in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>().Concat<MonoBehaviour>(Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>()))
                 if (m.GetComponent<Collider>() == null && !(m is AM.Interactives.Interactive_OneState o && o._collider != null))

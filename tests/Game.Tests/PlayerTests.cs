@@ -1,9 +1,14 @@
+using System;
 using AM.DaySystem;
 using AM.GameManagement;
+using AM.Interactives;
 using AM.UI;
+using cakeslice;
 using EVVENEX;
 using FMODUnity;
+using Host;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
 namespace Game.Tests
@@ -30,6 +35,37 @@ namespace Game.Tests
         {
             PlayerPrefs.SetInt(key, value);
             SettingManager.Apply();
+        }
+
+        /// <summary>Holds the keys for the time given, frame by frame, and returns the lowest and highest value seen.</summary>
+        static (float min, float max) Watch(float seconds, Func<float> value, params KeyCode[] keys)
+        {
+            foreach (KeyCode key in keys)
+                Input.SetKey(key, true);
+            float min = float.MaxValue, max = float.MinValue;
+            for (float t = 0; t < seconds; t += Session.Frame)
+            {
+                Session.Step(1);
+                min = Mathf.Min(min, value());
+                max = Mathf.Max(max, value());
+            }
+            foreach (KeyCode key in keys)
+                Input.SetKey(key, false);
+            Run("wait 1");
+            return (min, max);
+        }
+
+        /// <summary>A one-state interactive box with an outline, whose use is counted, as a scene would hold it.</summary>
+        internal static Interactive_OneState Interactive(string name, Vector3 centre, Action used)
+        {
+            GameObject box = Box(name, centre, Vector3.one * 0.4f);
+            box.AddComponent<MeshRenderer>();
+            Interactive_OneState interactive = box.AddComponent<Interactive_OneState>();
+            interactive._outlines = new[] { box.AddComponent<Outline>() };
+            Behaviour_Event behaviour = box.AddComponent<Behaviour_Event>();
+            behaviour._activateEvent = new UnityEvent();
+            behaviour._activateEvent.AddListener(() => used());
+            return interactive;
         }
 
         /// <summary>The camera's pitch in degrees, looking down positive.</summary>
@@ -206,6 +242,98 @@ namespace Game.Tests
             Input.SetKey(KeyCode.LeftControl, false);
             Run("wait 0.5");
             Assert.Equal(2f, controller.height, 3);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void CameraBobsWhileWalkingDipsOnLandingTiltsOnStrafingAndKicksOnRunning()
+        {
+            StartDay("1.2");
+            float eye = View.localPosition.y;
+            Func<float> roll = () => Mathf.DeltaAngle(0, View.localEulerAngles.z);
+
+            // Dropped from 2 m by a story script, the view dips when it lands, with the landing sound.
+            Motor.SetLocation(new Vector3(0, 2, 0));
+            Assert.Equal(3.08f, Position.y, 2);
+            Assert.True(Watch(1, () => View.localPosition.y).min < eye - 0.2f);
+            Assert.True(Motor.properties.footsteps._surfaceAudio[0].landingEmitter.IsPlaying());
+
+            (float min, float max) bobY = Watch(1.5f, () => View.localPosition.y, KeyCode.W);
+            Assert.True(bobY.max - bobY.min > 0.03f);
+            (float min, float max) bobX = Watch(1.5f, () => View.localPosition.x, KeyCode.W);
+            Assert.True(bobX.max - bobX.min > 0.08f);
+
+            Assert.True(Watch(1, roll, KeyCode.D).max > 2);
+            Assert.True(Watch(1, roll, KeyCode.A).min < -2);
+            Run("wait 2");
+            Assert.Equal(0f, roll(), 1);
+
+            Assert.True(Watch(1.5f, () => PlayerProxy.camera.fieldOfView, KeyCode.W, KeyCode.LeftShift).max > 65 + 5);
+            Assert.Equal(65f, PlayerProxy.camera.fieldOfView, 1);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void FreezeStopsThePlayerAndPlacementSetsItsPositionAndView()
+        {
+            StartDay("1.2");
+            Motor.freeze = true;
+            Vector3 at = Position;
+            Vector3 eye = View.localPosition;
+            Run("hold W+LeftShift 1");
+            Run("look 30 30");
+            Assert.Equal(at, Position);
+            Assert.Equal(eye, View.localPosition);
+            Assert.Equal(0f, Motor.transform.eulerAngles.y);
+            Assert.Equal(0f, Pitch);
+
+            // While frozen a script places the player on a ground point, facing a way.
+            Transform place = new GameObject("Place").transform;
+            place.position = new Vector3(5, 0, 5);
+            place.rotation = Quaternion.Euler(0, 90, 0);
+            Motor.SetLocation(place);
+            Motor.freeze = false;
+            Run("hold W 1");
+            Assert.Equal(1.08f, Position.y, 2);
+            Assert.Equal(5f, Position.z, 2);
+            Assert.InRange(Position.x, 6.3f, 6.6f);
+            Assert.Equal(90f, Motor.transform.eulerAngles.y, 1);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void InteractiveInViewIsSelectedAndUsedExceptOnTheA2D1Beach()
+        {
+            StartDay("2.1");
+            int used = 0;
+            Interactive_OneState crate = Interactive("Crate", new Vector3(0, 1.5f, 1.2f), () => used++);
+            Outline outline = crate.GetComponent<Outline>();
+            Crosshair crosshair = UnityEngine.Object.FindObjectOfType<Crosshair>();
+            StudioEventEmitter interactSting = Array.Find(UnityEngine.Object.FindObjectsOfType<StudioEventEmitter>(), e => e.name == "OnInteract");
+
+            // On the beach interaction is off: nothing is selected and the key does nothing.
+            Run("wait 0.5");
+            Assert.False(outline.enabled);
+            Assert.False(crosshair._selected.activeSelf);
+            Run("mouse 0");
+            Assert.Equal(0, used);
+
+            Run("Day.A2D1.MoveInside");
+            Run("wait 0.5");
+            Assert.True(outline.enabled);
+            Assert.True(crosshair._selected.activeSelf);
+            Run("mouse 0");
+            Run("wait 0.5");
+            Assert.Equal(1, used);
+            Assert.True(interactSting.IsPlaying());
+            Assert.False(outline.enabled);
+            Assert.False(crate.interactive.inUse);
+            Assert.True(crosshair._crosshair.activeSelf);
+
+            // Looking away deselects.
+            Run("look 60 0");
+            Run("wait 0.5");
+            Assert.False(crosshair._selected.activeSelf);
             Assert.Empty(errors);
         }
     }
