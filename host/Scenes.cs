@@ -332,6 +332,15 @@ namespace Host
                     footstepEmitter = Emitter("Footstep Concrete", player.transform, "event:/Player/FootstepConcrete"),
                 },
             };
+            // The camera effects: swelling shudder and comedown curves, rising A2D1 curves, the
+            // wake-up animation off until played.
+            CameraProxy effects = motor.cameraProxy;
+            AnimationCurve swell = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
+            effects._genericBrightness = effects._genericChrome = effects._genericLens = effects._genericColours = effects._comedownCurve = swell;
+            AnimationCurve rise = AnimationCurve.Linear(0, 0, 1, 1);
+            effects._a1d1Brightness = effects._a1d1Chrome = effects._a1d1Lens = effects._a1d1Colours = effects._a1d1Growth = rise;
+            effects._wakeupAnimator = Make<Animator>("Wakeup", camera.transform, false);
+            effects._shudderEmitter = Emitter("Shudder", camera.transform, "event:/Player/Shudder");
             Wiring.Fill(new[] { player });
             return player;
         }

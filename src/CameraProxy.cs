@@ -168,6 +168,7 @@ public class CameraProxy : MonoBehaviour
         public void AnimateA2D1(float t)
         {
             OnAnimate(_a1d1Brightness, _a1d1Chrome, _a1d1Lens, _a1d1Colours, t);
+            OnAnimateTentacles(_a1d1Growth, t);
         }
 
         public void EnableAnimation()
@@ -218,6 +219,7 @@ public class CameraProxy : MonoBehaviour
             _shudderLensDistortion.enabled = false;
             _shudderColours.weight = 0f;
             _shudderColours.enabled = false;
+            ResetGrowth();
         }
 
         private void ResetGrowth()

@@ -59,6 +59,8 @@ public class HoldExample : MonoBehaviour
             yield return null;
             t += Time.deltaTime / time;
         }
+        transform.rotation = m_DefaultRotation;
+        m_RotationTimeline = 0f;
 
         m_OnReset = false;
     }

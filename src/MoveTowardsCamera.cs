@@ -3,7 +3,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Pulls this object toward the camera over MOVE_TIME seconds, then hides it.
+/// Pulls this object toward the camera over MOVE_TIME seconds, then hides it and runs the
+/// callback or event it was given.
 /// </summary>
 public class MoveTowardsCamera : MonoBehaviour
 {
@@ -56,6 +57,7 @@ public class MoveTowardsCamera : MonoBehaviour
 
         DoMove(startPos, 0f);
         gameObject.SetActive(false);
+        Callbacks();
     }
 
     private void DoMove(Vector3 startPos, float t)
