@@ -355,7 +355,6 @@ namespace Host
                 Day day = (Day)manager.gameObject.AddComponent(type);
                 day.dayID = id;
                 day._playerSpawn = Make("Spawn " + id).transform;
-                day._playerSpawn.position = new Vector3(0, 0.1f, 0);
                 if (previous != null)
                     NextDayField(previous).SetValue(previous, day);
                 previous = day;

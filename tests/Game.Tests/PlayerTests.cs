@@ -84,7 +84,7 @@ namespace Game.Tests
             Assert.Same(camera, PlayerProxy.camera);
             Assert.Same(camera.GetComponent<CameraProxy>(), PlayerProxy.cameraProxy);
             Assert.Same(camera.GetComponent<StudioListener>(), PlayerProxy.studioListener);
-            // The spawn point is 0.1 above the floor; the capsule (height 2, skin 0.08) is set on it.
+            // The capsule (height 2, skin 0.08) is set on the floor under the spawn point.
             Assert.Equal(1.08f, Position.y, 3);
             Assert.Equal(0f, Pitch, 3);
             Assert.Empty(errors);
