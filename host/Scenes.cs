@@ -118,7 +118,7 @@ namespace Host
         // ---------------------------------------------------------------- Menu (boot scene)
         static void BuildMenu()
         {
-            Make<EventSystem>("EventSystem");
+            Make<EventSystem>("EventSystem").gameObject.AddComponent<PointerInput>();
             GameObject input = Make("Input");
             input.AddComponent<GlobalInput>();
             input.AddComponent<KeybindManager>();
@@ -182,6 +182,8 @@ namespace Host
             Transform keybinds = Make("Keybinds Screen", screens, false).transform;
             Transform exit = Make("Exit Screen", screens, false).transform;
             menu._allScreens = new[] { main.gameObject, system.gameObject, controls.gameObject, keybinds.gameObject, exit.gameObject };
+            foreach (GameObject screen in menu._allScreens)
+                screen.AddComponent<MenuScreen>();
 
             menu._continueButton = Button(menu, main, "Continue", _ => menu.FunctionContinue("Continue"));
             menu._newGameButton = Button(menu, main, "New Game", _ => menu.FunctionPlay("PlayGame"));
@@ -213,6 +215,7 @@ namespace Host
                 button = row.AddComponent<KeybindButton>();
                 button.actionKey = key;
                 button._menuOptionPair = row.GetComponent<MenuOptionPair>();
+                On(row.GetComponent<EventTrigger>(), EventTriggerType.UpdateSelected, _ => button.UpdateText());
             }
             Button(menu, keybinds, "Back", _ => menu.FunctionSetScreen("ReturnFromKeybinds"));
 
@@ -257,6 +260,8 @@ namespace Host
             MenuOptionPair pair = row.AddComponent<MenuOptionPair>();
             pair._label = row.GetComponent<TextMeshProUGUI>();
             pair._value = Label(label + " Value", row.transform, string.Empty);
+            if (show != null)
+                On(row.GetComponent<EventTrigger>(), EventTriggerType.UpdateSelected, _ => show(pair._value));
             return row;
         }
 
@@ -279,10 +284,15 @@ namespace Host
             message._text = Make<TextMeshProUGUI>("Message Text", message._display.transform);
             MixingArrows arrows = Make<MixingArrows>("Mixing Arrows", hud);
             arrows._holder = Make("Arrows", arrows.transform, false);
+            arrows._up = Make("Arrow Up", arrows._holder.transform);
+            arrows._down = Make("Arrow Down", arrows._holder.transform);
+            arrows._left = Make("Arrow Left", arrows._holder.transform);
+            arrows._right = Make("Arrow Right", arrows._holder.transform);
             GameTitle title = Make<GameTitle>("Game Title", hud);
             title._title = Make("Title", title.transform, false);
             DialogueCharacterAvatar avatar = Make<DialogueCharacterAvatar>("Character Avatar", hud);
             avatar._avatar = Make("Avatar", avatar.transform, false);
+            avatar._canvasGroup = avatar._avatar.AddComponent<CanvasGroup>();
             Credits credits = Make<Credits>("Credits", hud);
             credits._creditsHolder = Make("Credits Holder", credits.transform, false);
             credits._creditsText = Make<RectTransform>("Credits Text", credits._creditsHolder.transform);
@@ -362,6 +372,10 @@ namespace Host
             manager.GetComponent<DayA4D1>()._partyDay = manager.GetComponents<Day>().Single(d => d.dayID == "4.3");
             foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
                 f.SetValue(manager, Make(f.Name.TrimStart('_')).transform);
+            // Each place the player can be moved to stands somewhere of its own.
+            int place = 0;
+            foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
+                ((Transform)f.GetValue(manager)).position = new Vector3(20 * ++place, 0, 10 * place);
 
             StingManager stings = Make<StingManager>("StingManager");
             stings._audioStings = Enum.GetValues(typeof(Sting)).Cast<Sting>().Select(s => new StingManager.AudioSting
@@ -380,17 +394,69 @@ namespace Host
 
             Make<DefaultEffectsContainer>("DefaultEffects");
             Make<ConciergeLights>("ConciergeLights");
+            AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions");
+            foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
+                descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "About the " + item });
             FillScene();
+            // Each guest holds its own collider (a trigger: every spot starts at the origin), dialogue trigger, animator and
+            // head-look, in place of the one trigger the fill made for all of them.
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+                if (npc != null && npc._dialogueTrigger != null)
+                    UnityEngine.Object.DestroyImmediate(npc._dialogueTrigger.gameObject);
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+            {
+                npc.gameObject.AddComponent<CapsuleCollider>().isTrigger = true;
+                npc._dialogueTrigger = npc.gameObject.AddComponent<InteractiveDialogueTrigger>();
+                npc._dialogueTrigger._dayItemNPC = npc;
+                npc._animator = npc.gameObject.AddComponent<Animator>();
+                npc._headLook = npc.gameObject.AddComponent<AM.Character.HeadlookControl>();
+                npc._headLook._animator = npc._animator;
+                Wiring.Fill(new[] { npc.gameObject });
+            }
+            foreach (InteractiveDialogueTrigger talk in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>())
+                if (talk.GetComponent<Collider>() == null)
+                    talk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            foreach (AM.Interactives.Interactive_OneState one in Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>())
+                if (one._collider == null)
+                {
+                    one._collider = one.gameObject.AddComponent<BoxCollider>();
+                    one._collider.isTrigger = true;
+                }
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);
-            // ConciergeLights, set active or not, switches its light; its object stays active.
-            Resources.FindObjectsOfTypeAll<ConciergeLights>()[0].gameObject.SetActive(true);
-            // Every interactive has a collider to be looked at.
-            foreach (MonoBehaviour m in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>().Concat<MonoBehaviour>(Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>()))
-                if (m.GetComponent<Collider>() == null && !(m is AM.Interactives.Interactive_OneState o && o._collider != null))
-                    m.gameObject.AddComponent<Collider>();
+            foreach (ConciergeLights lights in Resources.FindObjectsOfTypeAll<ConciergeLights>())
+                lights.gameObject.SetActive(true);
             DayA4D1 day41 = manager.GetComponent<DayA4D1>();
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
+            // Days 4.1 to 7.1: the animators a day switches on and the post-processing passthroughs (one per flit) start
+            // off, with the flit clips 2 s long; setpiece animators sit on their setpiece; the standoff spawn lies between its two
+            // thresholds, every other place of these days stands somewhere of its own; the carpark fade and the seat are set.
+            DayA4D2 day42 = manager.GetComponent<DayA4D2>();
+            DayA4D3 day43 = manager.GetComponent<DayA4D3>();
+            DayA5D1 day51 = manager.GetComponent<DayA5D1>();
+            DayA5D2 day52 = manager.GetComponent<DayA5D2>();
+            DayA7D1 day71 = manager.GetComponent<DayA7D1>();
+            foreach (Animator a in new[] { day41._governorAnimator, day42._animator1, day42._animator2, day42._animator3, day42._animator4,
+                day42._approachAnimator, day42._entryAnimator, day43._sitdownAnimator, day51._pyreAnimator, day52._lightFlickerAnimator })
+                a.enabled = false;
+            PostProcessingPassthrough[] posts = Enumerable.Range(1, 4).Select(i => Make<PostProcessingPassthrough>("Flit Post " + i, day42.transform)).ToArray();
+            foreach (PostProcessingPassthrough p in posts)
+                p._volume = Make<UnityEngine.Rendering.PostProcessing.PostProcessVolume>("Volume", p.transform);
+            (day42._post1, day42._post2, day42._post3, day42._post4) = (posts[0], posts[1], posts[2], posts[3]);
+            foreach (PostProcessingPassthrough p in new[] { day41._governorPostFXPassthrough, day42._post1, day42._post2, day42._post3, day42._post4 })
+                p.enabled = p._volume.enabled = false;
+            foreach (Animator a in new[] { day42._animator1, day42._animator2, day42._animator3, day42._animator4 })
+                a.SetStateLength("", 2f);
+            day43._gunSetpieceAnimator.transform.SetParent(day43._gunSetpiece.transform, false);
+            day43._drowningAnimator.transform.SetParent(day43._drowningSetpiece.transform, false);
+            day51._doomAnimator.transform.SetParent(day51._doomSetpiece.transform, false);
+            int spot = 0;
+            foreach (Day d in new Day[] { day41, day42, day43, day51, day52, day71 })
+                foreach (FieldInfo f in d.GetType().GetFields().Where(f => f.DeclaringType == d.GetType() && f.FieldType == typeof(Transform)))
+                    ((Transform)f.GetValue(d)).position = new Vector3(-100 + 1.5f * ++spot, 0, -50);
+            day42._playerStandoffSpawn.position = new Vector3(3.6f, 0, 0);
+            day52._enterFadeTime = 1f;
+            day71._sitdownCameraMount.position = new Vector3(0, 1.2f, 3);
         }
 
         static FieldInfo NextDayField(Day day)
