@@ -104,7 +104,9 @@ namespace AM.UI
             _display.SetActive(false);
         }
 
-        void Update()
+        // After every Update of the frame, so an option that gives the player back cannot have its
+        // press taken by the player's interaction as a new one.
+        void LateUpdate()
         {
             if (!m_shown || onAnimation || m_options.Length == 0)
                 return;

@@ -88,7 +88,9 @@ namespace AM.UI
             _display.SetActive(false);
         }
 
-        void Update()
+        // After every Update of the frame, so the player's interaction, still frozen, cannot take
+        // the press that closes the message as a new interaction.
+        void LateUpdate()
         {
             if (!m_shown || m_hold)
                 return;

@@ -1,0 +1,221 @@
+using System;
+using System.Linq;
+using AM.Interactives;
+using AM.UI;
+using FMODUnity;
+using Host;
+using PixelCrushers.DialogueSystem;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs C21–C25: the interaction panel and the interactives, used as a player uses them.</summary>
+    public class InteractiveTests : GameTest, IDisposable
+    {
+        readonly System.Collections.Generic.List<string> logs = new System.Collections.Generic.List<string>();
+
+        public InteractiveTests()
+        {
+            Application.logMessageReceived += OnLog;
+        }
+
+        public new void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            base.Dispose();
+        }
+
+        void OnLog(string condition, string stackTrace, LogType type)
+        {
+            logs.Add(condition);
+        }
+
+        /// <summary>
+        /// An object before the player's eyes with a small collider, as a scene holds an interactive;
+        /// the player first steps away from the day's objects that stand at the origin.
+        /// </summary>
+        internal static GameObject Spot(string name)
+        {
+            PlayerProxy.motor.SetLocation(new Vector3(10, 0, 10));
+            Session.Step(2);
+            Transform eye = PlayerProxy.camera.transform;
+            GameObject go = new GameObject(name);
+            go.transform.position = eye.position + eye.forward;
+            go.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+            return go;
+        }
+
+        /// <summary>The scene's references filled, then Start and the two frames the selection takes.</summary>
+        internal static void Ready(GameObject go)
+        {
+            Wiring.Fill(new[] { go });
+            Wait(0.2f);
+        }
+
+        /// <summary>The texts the player sees, one per line.</summary>
+        internal static string Shown()
+        {
+            return string.Join("\n", UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>().Where(t => !string.IsNullOrEmpty(t.text)).Select(t => t.text));
+        }
+
+        [Fact]
+        public void PanelShowsNameAndExamineThenCancelPutsTheItemBack()
+        {
+            StartDay("1.2");
+            GameObject go = Spot("Shell");
+            Interactive_RSExamine shell = go.AddComponent<Interactive_RSExamine>();
+            shell._interactiveItem = InteractiveItem.Keycard;
+            Ready(go);
+            Vector3 start = go.transform.position;
+            int completed = 0;
+            shell._completeEvent.AddListener(() => completed++);
+
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.True(PlayerProxy.motor.freeze);
+            Assert.Equal("Keycard\nExamine", Shown());
+            Run("mouse 0");
+            Wait(0.2f);
+            Assert.Equal("The Keycard up close.", Shown());
+            Run("mouse 0");
+            Wait(0.2f);
+            Assert.Equal("Keycard\nExamine", Shown());
+            Run("mouse 1");
+            Run("mouse 1");
+            Wait(1.5f);
+            Assert.Equal(string.Empty, Shown());
+            Assert.Equal(1, completed);
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Equal(start, go.transform.position);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void PickupCollectedWithTheMenuKeysWhenThePanelHasNoExit()
+        {
+            StartDay("1.2");
+            GameObject go = Spot("Towel");
+            Interactive_RSPickup towel = go.AddComponent<Interactive_RSPickup>();
+            towel._interactiveItem = InteractiveItem.Towel;
+            towel._collectTime = 0.3f;
+            Ready(go);
+            towel.noPanelExit = true;
+            int collected = 0, completed = 0;
+            towel._collectEvent.AddListener(() => collected++);
+            towel._completeEvent.AddListener(() => completed += go.activeSelf ? 10 : 1);
+
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal("Towel\nExamine\nCollect", Shown());
+            Run("mouse 1");
+            Wait(1.5f);
+            Assert.Equal("Towel\nExamine\nCollect", Shown());
+            Run("key S");
+            Run("mouse 0");
+            Assert.Equal(1, collected);
+            Wait(1);
+            Assert.Equal(1, collected);
+            Assert.Equal(1, completed);
+            Assert.False(go.activeSelf);
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Equal(string.Empty, Shown());
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void TwoStateDoorSwingsLightsPlaysAndCallsBothWays()
+        {
+            StartDay("1.2");
+            GameObject go = Spot("Cabin Door");
+            go.AddComponent<Interactive_TwoState>();
+            Behaviour_Door swing = go.AddComponent<Behaviour_Door>();
+            Behaviour_Lightswitch lamp = go.AddComponent<Behaviour_Lightswitch>();
+            Behaviour_Audio creak = go.AddComponent<Behaviour_Audio>();
+            Behaviour_Event events = go.AddComponent<Behaviour_Event>();
+            Behaviour_Animation anim = go.AddComponent<Behaviour_Animation>();
+            swing._openAngle = 90;
+            creak._forceSoloPlay = true;
+            Ready(go);
+            lamp._light.intensity = 2;
+            lamp._light.enabled = false;
+            creak._activationEmitter.Event = "event:/Door/Open";
+            creak._deactivationEmitter.Event = "event:/Door/Close";
+            string called = "";
+            events._activateEvent.AddListener(() => called += "open ");
+            events._deactivateEvent.AddListener(() => called += "close ");
+            Quaternion shut = go.transform.rotation;
+
+            Run("mouse 0");
+            Assert.False(swing.interactive.interactive.enabled);
+            Wait(0.5f);
+            Assert.Equal(90, Quaternion.Angle(shut, go.transform.rotation), 1);
+            Assert.True(swing.interactive.interactive.enabled && lamp._light.enabled);
+            Assert.Equal(2, lamp._light.intensity);
+            Assert.True(creak._activationEmitter.IsPlaying());
+            Assert.True(anim._animator.GetCurrentAnimatorStateInfo(0).IsName("Activate"));
+            Assert.Equal("open ", called);
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal(0, Quaternion.Angle(shut, go.transform.rotation), 1);
+            Assert.False(lamp._light.enabled);
+            Assert.True(creak._deactivationEmitter.IsPlaying() && !creak._activationEmitter.IsPlaying());
+            Assert.True(anim._animator.GetCurrentAnimatorStateInfo(0).IsName("Deactivate"));
+            Assert.Equal("open close ", called);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void ControlsChooseTheBehavioursAndTheCloseUpGivesThePlayerBack()
+        {
+            StartDay("1.2");
+            GameObject go = Spot("Locker");
+            go.AddComponent<Interactive_OneState>();
+            Control_InventoryLockMultiple locks = go.AddComponent<Control_InventoryLockMultiple>();
+            Control_VariableToggle toggle = go.AddComponent<Control_VariableToggle>();
+            Behaviour_AlertMessage alert = go.AddComponent<Behaviour_AlertMessage>();
+            Behaviour_RS_AnimatedBase closeUp = go.AddComponent<Behaviour_RS_AnimatedBase>();
+            Behaviour_BoltEvent bolt = go.AddComponent<Behaviour_BoltEvent>();
+            locks._keyInventoryItemVariables = new[] { "Keycard", "Screwdriver" };
+            locks._lockedBehaviours = new BehaviourBase[] { alert };
+            locks._unlockedBehaviours = new BehaviourBase[] { closeUp };
+            toggle._variable = "A1/D1/SpokenToBunk";
+            toggle._targetValue = "TRUE";
+            toggle._whenTrueBehaviours = new BehaviourBase[] { bolt };
+            toggle._whenFalseBehaviours = new BehaviourBase[0];
+            alert._messageText = "It won't budge.";
+            closeUp._message = "A screwdriver fits.";
+            closeUp._messageDelay = 0.2f;
+            Ready(go);
+            closeUp._lookatAnimation = AnimationCurve.Linear(0, 0, 1, 1);
+            Vector3 eye = PlayerProxy.camera.transform.position;
+            int called = 0;
+            closeUp._interactEvent.AddListener(() => called++);
+
+            Run("mouse 0");
+            Wait(0.2f);
+            Assert.Contains("Dialogue System alert: It won't budge.", logs);
+            Assert.DoesNotContain("Redundant Bolt signal being called", logs);
+            Assert.False(PlayerProxy.motor.freeze);
+            Run("Dialogue.SetItemCollected Screwdriver true");
+            Run("Dialogue.SetVariable A1/D1/SpokenToBunk true");
+            logs.Clear();
+            Run("mouse 0");
+            Wait(0.3f);
+            Assert.True(PlayerProxy.motor.freeze);
+            Assert.NotEqual(eye, PlayerProxy.camera.transform.position);
+            Wait(0.3f);
+            Assert.Equal("A screwdriver fits.", Shown());
+            Assert.Contains("Redundant Bolt signal being called", logs);
+            Assert.DoesNotContain("Dialogue System alert: It won't budge.", logs);
+            Run("mouse 0");
+            Wait(0.2f);
+            Assert.Equal(string.Empty, Shown());
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Equal(eye, PlayerProxy.camera.transform.position);
+            Assert.Equal(0, called);
+            Assert.Empty(errors);
+        }
+    }
+}
