@@ -217,5 +217,42 @@ namespace Game.Tests
             Assert.Equal(0, called);
             Assert.Empty(errors);
         }
+
+        [Fact]
+        public void KeycardDoorStaysLockedUntilTheDoorsAreOpenedThenOpens()
+        {
+            StartDay("1.2");
+            GameObject go = Spot("Keycard Reader");
+            Interactive_RSKeycardDoor reader = go.AddComponent<Interactive_RSKeycardDoor>();
+            reader._interactiveItem = InteractiveItem.KeycardDoor;
+            reader._pickupTime = 0.2f;
+            Ready(go);
+            reader._jumpTrigger = null;
+            Interactive_OneState handle = reader._doorInteractives[0] = new GameObject("Handle", typeof(BoxCollider)).AddComponent<Interactive_OneState>();
+
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal("KeycardDoor\nExamine\nUse", Shown());
+            Run("key S");
+            Run("mouse 0");
+            Wait(1.2f);
+            Assert.True(reader._animator.GetCurrentAnimatorStateInfo(0).IsName("Error"));
+            Assert.Equal("Locked...", Shown());
+            Run("mouse 0");
+            Wait(0.2f);
+            Assert.Equal("KeycardDoor\nExamine\nUse", Shown());
+            Assert.True(PlayerProxy.motor.freeze);
+            Run("Dialogue.SetVariable Global/Doors true");
+            Run("mouse 0");
+            Wait(1.2f);
+            Assert.True(reader._doorAnimator.GetCurrentAnimatorStateInfo(0).IsName("Open Inward"));
+            Assert.True(reader._animator.GetCurrentAnimatorStateInfo(0).IsName("Handle"));
+            Assert.False(handle.enabled);
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Equal(string.Empty, Shown());
+            Wait(1);
+            Assert.True(handle.enabled);
+            Assert.Empty(errors);
+        }
     }
 }

@@ -12,7 +12,10 @@ namespace AM.UI
     /// The interaction panel: a title and one row per option. Menu up/down (or W/S) moves the
     /// highlight, interact or a click on a row chooses; choosing hides the panel and runs the
     /// option's callback once.
+    /// It updates after the player, so a message or option that gives the player back cannot have
+    /// its interact press taken by the player's interaction as a new one.
     /// </summary>
+    [DefaultExecutionOrder(100)]
     public class InteractionPanel : MonoBehaviour
     {
         public static InteractionPanel instance { get; private set; }
@@ -104,9 +107,7 @@ namespace AM.UI
             _display.SetActive(false);
         }
 
-        // After every Update of the frame, so an option that gives the player back cannot have its
-        // press taken by the player's interaction as a new one.
-        void LateUpdate()
+        void Update()
         {
             if (!m_shown || onAnimation || m_options.Length == 0)
                 return;

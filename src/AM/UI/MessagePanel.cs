@@ -9,7 +9,10 @@ namespace AM.UI
     /// A one-text message panel. A held message (ShowMessage(text, true)) stays up until its
     /// caller closes it with Exit or ForceExit; any other message also closes on the player's next
     /// interact press, and then calls its onClosed back.
+    /// It updates after the player, so a message or option that gives the player back cannot have
+    /// its interact press taken by the player's interaction as a new one.
     /// </summary>
+    [DefaultExecutionOrder(100)]
     public class MessagePanel : MonoBehaviour
     {
         static MessagePanel instance;
@@ -88,9 +91,7 @@ namespace AM.UI
             _display.SetActive(false);
         }
 
-        // After every Update of the frame, so the player's interaction, still frozen, cannot take
-        // the press that closes the message as a new interaction.
-        void LateUpdate()
+        void Update()
         {
             if (!m_shown || m_hold)
                 return;
