@@ -369,6 +369,8 @@ namespace Host
             FillScene();
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);
+            // ConciergeLights switches its light, never its own object, which the scene holds active.
+            Resources.FindObjectsOfTypeAll<ConciergeLights>()[0].gameObject.SetActive(true);
             DayA4D1 day41 = manager.GetComponent<DayA4D1>();
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
         }

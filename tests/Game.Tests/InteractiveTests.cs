@@ -254,5 +254,40 @@ namespace Game.Tests
             Assert.True(handle.enabled);
             Assert.Empty(errors);
         }
+
+        [Fact]
+        public void ScrewdriverFromBunkOpensTheScrewdriverDoorInstead()
+        {
+            StartDay("2.2");
+            Run("Dialogue.SetQuest A2/D2/BunkScrewdriver success");
+            GameObject go = Spot("Carpark Reader");
+            Interactive_RSKeycardDoor reader = go.AddComponent<Interactive_RSKeycardDoor>();
+            reader._interactiveItem = InteractiveItem.KeycardDoor;
+            GameObject setpiece = new GameObject("Screwdriver Setpiece", typeof(BoxCollider));
+            Interactive_RSKeycardDoorScrewdriver screwdriver = setpiece.AddComponent<Interactive_RSKeycardDoorScrewdriver>();
+            screwdriver._interactiveItem = InteractiveItem.ScrewdriverDoor;
+            reader._screwdriverDoorInteractive = screwdriver;
+            Ready(go);
+            Wiring.Fill(new[] { setpiece });
+            reader._screwdriverDoor.SetActive(false);
+            Wait(0.1f);
+
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal("KeycardDoor\nExamine\nUse\nUse Screwdriver", Shown());
+            Run("key S");
+            Run("key S");
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.False(reader._parentDoor.activeSelf);
+            Assert.True(reader._screwdriverDoor.activeSelf);
+            Assert.Equal("ScrewdriverDoor\nExamine\nUse", Shown());
+            Assert.True(PlayerProxy.motor.freeze);
+            Run("mouse 1");
+            Wait(1.5f);
+            Assert.Equal(string.Empty, Shown());
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Empty(errors);
+        }
     }
 }
