@@ -289,5 +289,163 @@ namespace Game.Tests
             Assert.False(PlayerProxy.motor.freeze);
             Assert.Empty(errors);
         }
+
+        /// <summary>The panel's option in that row, chosen with the menu keys and interact.</summary>
+        internal static void Choose(int row)
+        {
+            for (int i = 0; i < 4; i++)
+                Run("key W");
+            for (int i = 0; i < row; i++)
+                Run("key S");
+            Run("mouse 0");
+        }
+
+        /// <summary>Looks at the interactive, interacts, and finds the panel it opens.</summary>
+        static void Open(string panel)
+        {
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal(panel, Shown());
+        }
+
+        [Theory]
+        [InlineData("Toolbox")]
+        [InlineData("ElevatorPanel")]
+        [InlineData("GovernorDoor")]
+        [InlineData("UmbilicalDoor")]
+        [InlineData("UmbilicalDoorScripted")]
+        [InlineData("BunkDrink")]
+        [InlineData("DeadHarold")]
+        public void OtherInteractivesReachTheirResult(string kind)
+        {
+            StartDay(kind == "GovernorDoor" ? "4.1" : "1.2");
+            if (kind == "GovernorDoor")
+            {
+                WaitUntil(() => PixelCrushers.DialogueSystem.DialogueManager.isConversationActive);
+                Run("key Space");
+                Wait(1);
+            }
+            GameObject go = Spot(kind);
+            int done = 0;
+            switch (kind)
+            {
+                case "Toolbox":
+                    Interactive_RSToolbox box = go.AddComponent<Interactive_RSToolbox>();
+                    box._interactiveItem = InteractiveItem.Toolbox;
+                    box._emptyMessage = "Only rust.";
+                    box._collectTime = 0.2f;
+                    Ready(go);
+                    box._item.gameObject.SetActive(false);
+                    box._completeEvent.AddListener(() => done++);
+                    Open("Toolbox\nExamine\nOpen");
+                    Choose(1);
+                    Wait(1.2f);
+                    Assert.True(box._item.gameObject.activeSelf);
+                    Assert.Equal("Collected Item", Shown());
+                    Run("mouse 0");
+                    Wait(1.5f);
+                    Assert.Equal(1, done);
+                    Assert.False(box._item.gameObject.activeSelf);
+                    Assert.False(PlayerProxy.motor.freeze);
+                    Open("Toolbox\nExamine\nOpen");
+                    Choose(1);
+                    Wait(1.2f);
+                    Assert.Equal("Only rust.", Shown());
+                    Assert.False(box._item.gameObject.activeSelf);
+                    Run("mouse 0");
+                    Wait(1.2f);
+                    break;
+                case "ElevatorPanel":
+                    Interactive_RSElevatorPanel buttons = go.AddComponent<Interactive_RSElevatorPanel>();
+                    buttons._interactiveItem = InteractiveItem.ElevatorPanel;
+                    buttons._pickupTime = 0.2f;
+                    buttons._animation = "Press Lobby";
+                    buttons._exitOnAnimation = true;
+                    Ready(go);
+                    buttons._useEvent.AddListener(() => done++);
+                    Open("ElevatorPanel\nExamine\nUse");
+                    Choose(1);
+                    Wait(0.5f);
+                    Assert.True(buttons._animator.GetCurrentAnimatorStateInfo(0).IsName("Press Lobby"));
+                    Assert.True(PlayerProxy.motor.freeze);
+                    Assert.Equal(0, done);
+                    Wait(0.7f);
+                    break;
+                case "GovernorDoor":
+                    Run("Dialogue.SetQuest A4/D1/TalkOutsideGovernor success");
+                    Interactive_GovernorDoor governor = go.AddComponent<Interactive_GovernorDoor>();
+                    governor._interactiveItem = InteractiveItem.GovernorDoor;
+                    Behaviour_Event opened = go.AddComponent<Behaviour_Event>();
+                    Ready(go);
+                    opened._activateEvent.AddListener(() => done++);
+                    Open("GovernorDoor\nExamine\nOpen\nPeek\nUnlock with key");
+                    Choose(1);
+                    Wait(0.2f);
+                    Assert.True(governor._doorAnimator.GetCurrentAnimatorStateInfo(0).IsName("Locked"));
+                    Assert.Equal(string.Empty, Shown());
+                    Wait(1);
+                    Assert.Equal("GovernorDoor\nExamine\nOpen\nPeek\nUnlock with key", Shown());
+                    Choose(3);
+                    Wait(0.2f);
+                    Assert.True(governor._doorAnimator.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+                    Assert.Equal(0, done);
+                    Wait(1);
+                    break;
+                case "UmbilicalDoor":
+                    InteractiveUmbillicalDoor umbilical = go.AddComponent<InteractiveUmbillicalDoor>();
+                    umbilical._interactiveItem = InteractiveItem.UmbilicalDoor;
+                    Ready(go);
+                    umbilical._enterEvent.AddListener(() => done++);
+                    Open("UmbilicalDoor\nExamine\nOpen");
+                    Choose(1);
+                    Wait(0.5f);
+                    Assert.True(umbilical._animator.GetCurrentAnimatorStateInfo(0).IsName("Enter"));
+                    Assert.Equal(0, done);
+                    Wait(0.7f);
+                    Assert.True(umbilical._animator.GetCurrentAnimatorStateInfo(0).IsName("Idle"));
+                    break;
+                case "UmbilicalDoorScripted":
+                    InteractiveUmbillicalDoorScripted scripted = go.AddComponent<InteractiveUmbillicalDoorScripted>();
+                    scripted._interactiveItem = InteractiveItem.UmbilicalDoor;
+                    Ready(go);
+                    scripted._enterEvent.AddListener(() => done++);
+                    Open("UmbilicalDoor\nExamine\nOpen");
+                    Choose(1);
+                    Assert.Equal(1, done);
+                    Wait(0.2f);
+                    break;
+                case "BunkDrink":
+                    Interactive_BunkDrink drink = go.AddComponent<Interactive_BunkDrink>();
+                    drink._interactiveItem = InteractiveItem.BunkDrink;
+                    drink._useTime = 0.2f;
+                    Ready(go);
+                    drink._emptyGlass.SetActive(false);
+                    drink._fullGlass.SetActive(false);
+                    drink._completeEvent.AddListener(() => done++);
+                    Open("BunkDrink\nExamine\nPour Drink");
+                    Assert.True(drink._emptyGlass.activeSelf);
+                    Choose(1);
+                    Wait(0.5f);
+                    Assert.True(drink._fullGlass.activeSelf && !drink._emptyGlass.activeSelf);
+                    Assert.Equal(0, done);
+                    Wait(1.2f);
+                    Assert.False(drink._fullGlass.activeSelf);
+                    break;
+                case "DeadHarold":
+                    Interactive_DeadHarold harold = go.AddComponent<Interactive_DeadHarold>();
+                    harold._interactiveItem = InteractiveItem.DeadHarold;
+                    Ready(go);
+                    harold._exitEvent.AddListener(() => done++);
+                    Open("DeadHarold\nExamine");
+                    Assert.Contains(FMODUnity.RuntimeManager.instances, i => i.path == "event:/Stings/A4D1ExamineHarold");
+                    Run("mouse 1");
+                    Wait(1.5f);
+                    break;
+            }
+            Assert.Equal(1, done);
+            Assert.Equal(string.Empty, Shown());
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Empty(errors);
+        }
     }
 }

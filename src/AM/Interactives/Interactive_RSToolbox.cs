@@ -221,6 +221,8 @@ namespace AM.Interactives
 
 		private void ObserveEmpty()
 		{
+			MessagePanel.ShowMessage(_emptyMessage, true);
+
 			StartCoroutine(OnObserveEmpty());
 		}
 

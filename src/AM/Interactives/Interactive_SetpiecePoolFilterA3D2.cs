@@ -126,6 +126,7 @@ namespace AM.Interactives {
 			m_targetRotation = _pickupTarget.rotation;
 
 			_salt.gameObject.SetActive(true);
+			AM.UI.MessagePanel.ShowMessage(_collectMessage, true);
 
 			if (_pickupAudio != null) {
 				_pickupAudio.Play();
