@@ -147,6 +147,8 @@ namespace Host
                         if (typeof(AM.Interactives.Interactive_OneState).IsAssignableFrom(t) || typeof(InteractiveDialogueTrigger).IsAssignableFrom(t))
                             go.AddComponent<BoxCollider>().isTrigger = true;
                         Component c = go.AddComponent(t);
+                        if (c is AM.Interactives.Interactive_OneState interactive)
+                            interactive._collider = go.GetComponent<Collider>();
                         if (c is Renderer r && r.sharedMaterials.Length == 0)
                             r.sharedMaterials = new[] { (Material)MakeAsset(typeof(Material), name) };
                         m_all.Add(c);

@@ -50,6 +50,8 @@ namespace Game.Tests
         /// <summary>The scene's references filled, then Start and the two frames the selection takes.</summary>
         internal static void Ready(GameObject go)
         {
+            foreach (Interactive_OneState interactive in go.GetComponents<Interactive_OneState>())
+                interactive._collider = go.GetComponent<Collider>();
             Wiring.Fill(new[] { go });
             Wait(0.2f);
         }

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using AM.DaySystem;
+using AM.Interactives;
+using AM.UI;
+using Host;
+using PixelCrushers.DialogueSystem;
+using UnityEngine;
+using Xunit;
+using Ingredient = AM.Interactives.Interactive_Drinkmixing.Ingredient;
+
+namespace Game.Tests
+{
+    /// <summary>Jobs C26–C30: the minigames, the ledger, the wall map and the set pieces.</summary>
+    public class MinigameTests : GameTest
+    {
+        static string Shown()
+        {
+            return InteractiveTests.Shown();
+        }
+
+        /// <summary>The opening conversation of the day, continued past as the player does.</summary>
+        static void PastOpeningConversation()
+        {
+            WaitUntil(() => DialogueManager.isConversationActive);
+            Run("key Space");
+            Wait(0.5f);
+        }
+
+        /// <summary>The day's own interactive, stood before the player's eyes as the scene lays it out.</summary>
+        static T Before<T>(T interactive, InteractiveItem item) where T : Interactive_OneState
+        {
+            PlayerProxy.motor.SetLocation(new Vector3(10, 0, 10));
+            Session.Step(2);
+            Transform eye = PlayerProxy.camera.transform;
+            interactive.transform.position = eye.position + eye.forward;
+            interactive.transform.rotation = eye.rotation;
+            typeof(T).GetField("_interactiveItem").SetValue(interactive, item);
+            Wait(0.2f);
+            return interactive;
+        }
+
+        /// <summary>A row of bottles or glasses on the counter, linked left and right.</summary>
+        static List<MixingIngredient> Row(Transform counter, float z, params Ingredient[] kinds)
+        {
+            List<MixingIngredient> row = kinds.Select((k, i) =>
+            {
+                MixingIngredient m = new GameObject(k.ToString()).AddComponent<MixingIngredient>();
+                m.transform.SetParent(counter, false);
+                m.transform.localPosition = new Vector3(i * 0.2f, 0, z);
+                m._selection = k;
+                return m;
+            }).ToList();
+            for (int i = 0; i < row.Count; i++)
+            {
+                row[i]._leftIngredient = i > 0 ? row[i - 1] : null;
+                row[i]._rightIngredient = i < row.Count - 1 ? row[i + 1] : null;
+            }
+            return row;
+        }
+
+        static bool[] Arrows()
+        {
+            MixingArrows arrows = UnityEngine.Object.FindObjectOfType<MixingArrows>();
+            return new[] { arrows._up, arrows._down, arrows._left, arrows._right }.Select(a => a.activeInHierarchy).ToArray();
+        }
+
+        /// <summary>Steps right along the stage's row, picks, and reads the message the pick brings.</summary>
+        static string Pick(int right)
+        {
+            for (int i = 0; i < right; i++)
+            {
+                Run("key D");
+                Wait(0.4f);
+            }
+            Run("mouse 0");
+            Wait(0.8f);
+            string message = Shown();
+            Run("mouse 0");
+            Wait(0.5f);
+            return message;
+        }
+
+        [Theory]
+        [InlineData("3.2")]
+        [InlineData("3.5")]
+        public void DrinkMixingJudgesTheDrinkForTheDayAndCanBeRetried(string day)
+        {
+            StartDay(day);
+            PastOpeningConversation();
+            DayA3D2 a3d2 = UnityEngine.Object.FindObjectOfType<DayA3D2>();
+            FIXEDDayA3D5 a3d5 = UnityEngine.Object.FindObjectOfType<FIXEDDayA3D5>();
+            if (day == "3.2")
+            {
+                Run("Day.A3D2.KaraShudderOut");
+                Wait(2);
+                Run("Day.A3D2.PrimeBettyCocktails");
+            }
+            else
+                a3d5.PrimeBunkMixing();
+            Interactive_Drinkmixing station = Before(day == "3.2" ? a3d2._mixingSetpieceInteractive : a3d5._drinkMixingInteractive, InteractiveItem.DrinkMixing);
+            station._glassIngredients = Row(station.transform, 0.3f, Ingredient.Glass1, Ingredient.Glass2, Ingredient.Glass3, Ingredient.Glass4);
+            station._liquorIngredients = Row(station.transform, 0.5f, Ingredient.Clear, Ingredient.Whiskey);
+            station._flavourIngredients = Row(station.transform, 0.7f, Ingredient.Orange, Ingredient.Green);
+            station._defaultGlass = station._glassIngredients[0];
+            station._defaultLiquor = station._liquorIngredients[0];
+            station._defaultFlavour = station._flavourIngredients[0];
+            station._flavourReferences = new List<Interactive_Drinkmixing.SelectionReference>
+            {
+                new Interactive_Drinkmixing.SelectionReference { ingredients = new Ingredient[0], gameObject = new GameObject("Drink") },
+            };
+            station._interactAnimationTime = station._pickupTime = station._collectTime = 0.1f;
+            Vector3 drinkAt = station._activeItem.position;
+
+            Run("mouse 0");
+            Wait(0.5f);
+            Run("mouse 1");
+            Wait(1.5f);
+            Assert.Equal(drinkAt, station._activeItem.position);
+            Assert.False(PlayerProxy.motor.freeze);
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal("DrinkMixing\nExamine\nMix a drink", Shown());
+            InteractiveTests.Choose(1);
+            Wait(0.5f);
+            Assert.Equal(new[] { false, false, false, true }, Arrows());
+            Run("key D");
+            Wait(0.4f);
+            Assert.Equal(new[] { false, false, true, true }, Arrows());
+            if (day == "3.2")
+            {
+                Assert.Equal("Selected a glass...", Pick(0));
+                Assert.Equal("Selected a liquor...", Pick(0));
+                Assert.Equal("Selected a mixer...", Pick(1));
+            }
+            else
+            {
+                Assert.Equal("Selected a glass...", Pick(0));
+                Assert.Equal("Whiskey", Pick(1));
+            }
+            Assert.Equal("Collected Item", Shown());
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal(string.Empty, Shown());
+            if (day == "3.2")
+            {
+                Assert.True(DialogueLua.GetVariable(a3d2._hasRightCocktailVar).asBool);
+                Assert.False(DialogueLua.GetVariable(a3d2._hasWrongCocktailVar).asBool);
+                Run("Day.A3D2.ResetBettyCocktails");
+            }
+            else
+            {
+                Assert.Equal(QuestState.Active, QuestLog.GetQuestState("A3/D5/BunkMixResults"));
+                Assert.True(DialogueManager.isConversationActive);
+                Run("key Space");
+                Wait(0.5f);
+                a3d5.PrimeBunkMixing();
+            }
+            Assert.False(PlayerProxy.motor.freeze);
+            Before(station, InteractiveItem.DrinkMixing);
+
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal("DrinkMixing\nExamine\nMix a drink", Shown());
+            InteractiveTests.Choose(1);
+            Wait(0.5f);
+            Assert.Equal("Selected a glass...", Pick(day == "3.2" ? 0 : 3));
+            Assert.Equal("Whiskey", Pick(1));
+            Run("mouse 0");
+            Wait(0.5f);
+            if (day == "3.2")
+                Assert.True(DialogueLua.GetVariable(a3d2._hasWrongCocktailVar).asBool);
+            else
+                Assert.Equal(QuestState.Success, QuestLog.GetQuestState("A3/D5/BunkMixResults"));
+            Assert.Empty(errors);
+        }
+    }
+}
