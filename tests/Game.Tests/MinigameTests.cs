@@ -175,5 +175,76 @@ namespace Game.Tests
                 Assert.Equal(QuestState.Success, QuestLog.GetQuestState("A3/D5/BunkMixResults"));
             Assert.Empty(errors);
         }
+
+        [Fact]
+        public void BoilerDialsTurnThroughTheStagesAndGiveTheMercuryOnce()
+        {
+            StartDay("3.3");
+            PastOpeningConversation();
+            Run("Day.A3D3.PrimePressureQuest");
+            Interactive_BoilerPanel boiler = Before(UnityEngine.Object.FindObjectOfType<DayA3D3>()._boilerInteractive, InteractiveItem.BoilerPanel);
+            boiler._item.gameObject.SetActive(false);
+            boiler._pickupTime = boiler._collectTime = 0.1f;
+            int pressure = 0, mercury = 0;
+            boiler._pressureCompleteEvent.AddListener(() => pressure++);
+            boiler._completeEvent.AddListener(() => mercury++);
+            Animator dials = boiler._animator;
+
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal("BoilerPanel\nExamine\nAdjust Controls", Shown());
+            InteractiveTests.Choose(1);
+            Wait(0.2f);
+            Assert.Equal(new[] { false, false, true, true }, Arrows());
+            Run("mouse 0");
+            Wait(0.2f);
+            Assert.True(dials.GetCurrentAnimatorStateInfo(0).IsName("Pressure1"));
+            Assert.Equal(new[] { false, false, false, false }, Arrows());
+            Wait(1);
+            Run("mouse 0");
+            Wait(1.2f);
+            Assert.True(dials.GetCurrentAnimatorStateInfo(0).IsName("Pressure2"));
+            Assert.Equal(1, pressure);
+            Run("mouse 1");
+            Wait(0.2f);
+            Assert.Equal("BoilerPanel\nExamine\nAdjust Controls", Shown());
+            Run("mouse 1");
+            Wait(1.5f);
+            Assert.False(PlayerProxy.motor.freeze);
+
+            Run("Day.A3D3.PrimeHeat");
+            Run("mouse 0");
+            Wait(0.5f);
+            InteractiveTests.Choose(1);
+            Wait(0.2f);
+            Run("key A");
+            Wait(0.5f);
+            Assert.Equal(new[] { false, false, true, true }, Arrows());
+            foreach (string turn in new[] { "Heat1", "Heat2", "Heat3" })
+            {
+                Run("mouse 0");
+                Wait(0.2f);
+                Assert.True(dials.GetCurrentAnimatorStateInfo(0).IsName(turn));
+                Wait(1);
+            }
+            Assert.True(boiler._item.gameObject.activeSelf);
+            Assert.Equal("Collect Mercury", Shown());
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal(1, mercury);
+            Assert.False(boiler._item.gameObject.activeSelf);
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Equal(new[] { false, false, false, false }, Arrows());
+
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal("Best to not touch this any more.", Shown());
+            Run("mouse 0");
+            Wait(0.2f);
+            Assert.Equal(string.Empty, Shown());
+            Assert.Equal(1, mercury);
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Empty(errors);
+        }
     }
 }
