@@ -12,6 +12,7 @@ using TMPro;
 using FMODUnity;
 using AM.Audio;
 using AM.Bespoke;
+using AM.Character;
 using AM.DaySystem;
 using AM.GameManagement;
 using AM.GameManagement.InputManagement;
@@ -306,8 +307,10 @@ namespace Host
             camera.AddComponent<Camera>();
             camera.AddComponent<StudioListener>();
             motor.cameraProxy = camera.AddComponent<CameraProxy>();
+            motor.cameraProxy._shudderEmitter = Emitter("Shudder", camera.transform, "event:/Player/Shudder");
             motor.properties.character.controller = controller;
-            motor.properties.character.collisionLayers = ~0;
+            player.layer = 8;
+            motor.properties.character.collisionLayers = ~(1 << player.layer);
             EVVENEX.Internal.Properties p = motor.properties;
             p.slopes._SpeedCurve = new AnimationCurve(new Keyframe(-90, 1), new Keyframe(90, 1));
             p.fovKick._Curve = AnimationCurve.Linear(0, 0, 1, 0);
@@ -346,6 +349,8 @@ namespace Host
                 sting = s,
                 eventEmitters = new[] { Emitter(s.ToString(), stings.transform, "event:/Stings/" + s) },
             }).ToArray();
+            foreach (StingManager.AudioSting sting in stings._audioStings)
+                sting.eventEmitters[0].pausable = true;
 
             BankPreloader banks = Make<BankPreloader>("BankPreloader");
             banks._preloadBanks = Days.Select(d =>
@@ -355,13 +360,94 @@ namespace Host
                 return new BankPreloader.BankPreloadItem { dayID = d.id, bank = loader };
             }).ToArray();
 
-            Make<DefaultEffectsContainer>("DefaultEffects");
-            Make<ConciergeLights>("ConciergeLights");
+            DefaultEffectsContainer effects = Make<DefaultEffectsContainer>("DefaultEffects");
+            effects._fogColor = new Color(0.6f, 0.7f, 0.8f);
+            effects._fogStart = 20;
+            effects._fogEnd = 300;
+            effects._ambientColor = new Color(0.5f, 0.5f, 0.5f);
+            effects._auraDensity = 0.1f;
+            effects._auraColor = Color.white;
+            effects._auraAmbientStrength = 1;
+            ConciergeLights concierge = Make<ConciergeLights>("ConciergeLights");
+            concierge._dynamicLight = Lamp("Concierge Lamps", concierge.transform);
+
+            // The cast: one character per name, each with its own dialogue trigger, animator,
+            // head look and focus; every day's field of that name points at it.
+            Dictionary<string, DayItemNPC> cast = new[] { "_harold", "_betty", "_bunk", "_sylvia", "_kara" }.ToDictionary(n => n, Npc);
+            foreach (Day day in manager.GetComponents<Day>())
+                foreach (FieldInfo f in day.GetType().GetFields())
+                    if (f.FieldType == typeof(DayItemNPC) && cast.ContainsKey(f.Name))
+                        f.SetValue(day, cast[f.Name]);
+                    else if (f.FieldType == typeof(InteractiveDialogueTrigger) && cast.ContainsKey(f.Name.Replace("Interactive", "")))
+                        f.SetValue(day, cast[f.Name.Replace("Interactive", "")]._dialogueTrigger);
             FillScene();
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);
             DayA4D1 day41 = manager.GetComponent<DayA4D1>();
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
+            // ConciergeLights.SetActive switches its lamps, never its object, which stays on.
+            concierge.gameObject.SetActive(true);
+            // A jump's target interactive is selected like any other: it has a collider.
+            foreach (JumpTrigger jump in Resources.FindObjectsOfTypeAll<JumpTrigger>())
+                if (jump._targetInteraction != null && jump._targetInteraction._collider == null)
+                    jump._targetInteraction._collider = jump._targetInteraction.gameObject.AddComponent<BoxCollider>();
+
+            // Day 1's beach: the couple to the left of the spawn, Bunk to the right.
+            DayA1D2 day12 = manager.GetComponent<DayA1D2>();
+            day12._haroldSpawn.position = new Vector3(-2, 0, 2);
+            day12._bettySpawn.position = new Vector3(-3, 0, 2);
+            day12._bunkSpawn.position = new Vector3(2, 0, 2.5f);
+            day12._coupleFocus.position = new Vector3(-2.5f, 1.6f, 2);
+
+            // The pool flits: targets ahead of the spawn, a three-step sequence, and the ritual's throbbing light.
+            A4D1Flits flits = day41._flitSetpiece;
+            flits._distanceLimit = 12;
+            flits._flitTimeRange = new Vector3(6, 8);
+            flits._sequenceGap = 0.25f;
+            foreach (Vector3 p in new[] { new Vector3(0, 0, 6), new Vector3(3, 0, 8), new Vector3(-3, 0, 8) })
+                Make("Flit Target", flits._flitHolder.transform).transform.position = p;
+            flits._sequencedFlits = Enumerable.Range(1, 3).Select(i => Make("Sequenced Flit " + i, flits.transform).transform).ToList();
+            for (int i = 0; i < 3; i++)
+                flits._sequencedFlits[i].position = new Vector3(2 * i - 2, 0, 5);
+            RitualThrob throb = day41._ritual.gameObject.AddComponent<RitualThrob>();
+            throb._lights = new[] { Make<Light>("Ritual Light", day41._ritual.transform) };
+            throb._lights[0].intensity = 3;
+            throb._animCurve = new AnimationCurve(new Keyframe(0, 0.2f), new Keyframe(0.5f, 1), new Keyframe(1, 0.2f));
+            throb._animTime = 2;
+        }
+
+        /// <summary>A character: its collider is what the player selects to talk to it.</summary>
+        static DayItemNPC Npc(string name)
+        {
+            DayItemNPC npc = Make<DayItemNPC>(name);
+            npc._animator = Make<Animator>("Model", npc.transform);
+            npc._headLook = npc._animator.gameObject.AddComponent<HeadlookControl>();
+            npc._headLook._animator = npc._animator;
+            CharacterProxy proxy = npc._animator.gameObject.AddComponent<CharacterProxy>();
+            proxy._animator = npc._animator;
+            proxy._headLook = npc._headLook;
+            npc._defaultConversationFocus = Make("Focus", npc.transform).transform;
+            npc._defaultConversationFocus.localPosition = new Vector3(0, 1.6f, 0);
+            proxy._conversationFocus = npc._defaultConversationFocus;
+            BoxCollider body = Make<BoxCollider>("Dialogue Trigger", npc.transform);
+            body.center = new Vector3(0, 0.9f, 0);
+            body.size = new Vector3(0.6f, 1.8f, 0.6f);
+            npc._dialogueTrigger = body.gameObject.AddComponent<InteractiveDialogueTrigger>();
+            npc._dialogueTrigger._dayItemNPC = npc;
+            npc._dialogueTrigger._lookCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            return npc;
+        }
+
+        /// <summary>A DynamicLight: a light and a lamp whose second material slot is the glowing one.</summary>
+        static DynamicLight Lamp(string name, Transform parent)
+        {
+            DynamicLight lamp = Make<DynamicLight>(name, parent);
+            lamp._lights = new[] { Make<Light>("Light", lamp.transform) };
+            MeshRenderer shade = Make<MeshRenderer>("Shade", lamp.transform);
+            shade.sharedMaterials = new[] { new Material(Shader.Find("Standard")) { name = "Brass" }, new Material(Shader.Find("Standard")) { name = "Glass" } };
+            lamp._lightRenderers = new Renderer[] { shade };
+            lamp._materialIndex = 1;
+            return lamp;
         }
 
         static FieldInfo NextDayField(Day day)
@@ -375,8 +461,85 @@ namespace Host
             BoxCollider floor = Make<BoxCollider>("Floor");
             floor.size = new Vector3(400, 1, 400);
             floor.transform.position = new Vector3(0, -0.5f, 0);
-            Make<SunControlTrigger>("Sun").gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            // The zones along the walk ahead of the spawn (+z), each a trigger the player walks through.
+            LocalEffectsTrigger fogA = Zone<LocalEffectsTrigger>("Fog A", 3, 4);
+            LocalEffectsTrigger fogB = Zone<LocalEffectsTrigger>("Fog B", 6, 4);
+            foreach ((LocalEffectsTrigger fog, Color color) in new[] { (fogA, Color.red), (fogB, Color.blue) })
+            {
+                fog._postProcessVolume = fog.gameObject.AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessVolume>();
+                fog._fogColor = fog._auraColor = fog._ambientColor = color;
+                fog._fogStart = fog == fogA ? 2 : 4;
+                fog._fogEnd = fog == fogA ? 30 : 40;
+                fog._auraDensity = fog == fogA ? 0.5f : 0.8f;
+                fog._showTime = fog._hideTime = 1;
+            }
+            LightControlTrigger lights = Zone<LightControlTrigger>("Lights", 11, 1);
+            lights._lights = new[] { Make<Light>("Lantern", lights.transform) };
+            lights._lights[0].intensity = 2;
+            lights._showTime = lights._hideTime = 1;
+            Zone<SunControlTrigger>("Sun", 13, 1)._hideTime = 1;
+            EventPlayManager ambience = Make<EventPlayManager>("Pool Ambience");
+            ambience._eventPlayer = Emitter("Pool Ambience Emitter", ambience.transform, "event:/Ambience/Pool");
+            ambience._stopDelay = 1;
+            Zone<EventPlayProxy>("Pool Ambience 1", 15, 1.5f)._eventPlayManager = ambience;
+            Zone<EventPlayProxy>("Pool Ambience 2", 16, 1.5f)._eventPlayManager = ambience;
+            ExclusiveSnapshotTrigger indoors = Zone<ExclusiveSnapshotTrigger>("Indoors", 19, 0.5f);
+            indoors._eventEmitter = Emitter("Indoors Snapshot", indoors.transform, "snapshot:/Indoors");
+            ExclusiveSnapshotTrigger outdoors = Zone<ExclusiveSnapshotTrigger>("Outdoors", 21, 0.5f);
+            outdoors._eventEmitter = Emitter("Outdoors Snapshot", outdoors.transform, "snapshot:/Outdoors");
+
+            // A doorway: a lamp switched by its enter and exit events, an exit-only event (a bell),
+            // the door's motif, the occlusion portal and the rooms' level of detail.
+            AM.Triggers.Trigger_Event doorway = Zone<AM.Triggers.Trigger_Event>("Doorway", 23, 0.5f);
+            GameObject lamp = Make("Doorway Lamp", doorway.transform, false);
+            GameObject bell = Make("Doorway Bell", doorway.transform, false);
+            doorway._enterEvent = new UnityEngine.Events.UnityEvent();
+            doorway._enterEvent.AddListener(() => lamp.SetActive(true));
+            doorway._exitEvent = new UnityEngine.Events.UnityEvent();
+            doorway._exitEvent.AddListener(() => lamp.SetActive(false));
+            AM.Triggers.Trigger_Event exitOnly = doorway.gameObject.AddComponent<AM.Triggers.Trigger_Event>();
+            exitOnly._exitEvent = new UnityEngine.Events.UnityEvent();
+            exitOnly._exitEvent.AddListener(() => bell.SetActive(true));
+            Trigger_Motif motif = doorway.gameObject.AddComponent<Trigger_Motif>();
+            motif._sting = Sting.A3D2MSpaceMotif;
+            motif._recurMode = Trigger_Motif.RecurMode.EnterStartStop;
+            doorway.gameObject.AddComponent<TriggerOcclusionPortal>()._occlusionPortal = Make<OcclusionPortal>("Portal", doorway.transform);
+            LODTrigger lod = doorway.gameObject.AddComponent<LODTrigger>();
+            lod._activeObjects = new[] { Make("Room Detail", doorway.transform, false) };
+            lod._inactiveObjects = new[] { Make("Room Impostor", doorway.transform) };
+
+            // Two jumps: the first, taken only from its approach, ends in a remote interaction at
+            // its target; the second is plain. Then the concierge jump.
+            JumpTrigger jump = Zone<JumpTrigger>("Jump", 26, 0.5f);
+            jump._trackingTrigger = Zone<TrackingTrigger>("Jump Approach", 25, 2);
+            jump._target = Make("Jump Target", jump.transform).transform;
+            jump._target.position = new Vector3(0, 0, 40);
+            jump._targetInteraction = Make<BoxCollider>("Jump Target Interactive", jump._target).gameObject.AddComponent<AM.Interactives.Interactive_OneState>();
+            jump._targetInteraction.transform.localPosition = new Vector3(2, 1, 0);
+            JumpTrigger secondJump = Zone<JumpTrigger>("Second Jump", 42, 0.5f);
+            secondJump._target = Make("Second Jump Target", secondJump.transform).transform;
+            secondJump._target.position = new Vector3(0, 0, 60);
+            secondJump._setRotation = true;
+            AM.DaySystem.TriggerConciergeJump concierge = Zone<AM.DaySystem.TriggerConciergeJump>("Concierge Jump", 62, 0.5f);
+            concierge._relocationTarget = Make("Concierge", concierge.transform).transform;
+            concierge._relocationTarget.position = new Vector3(0, 0, 80);
+
             FillScene();
+            // What the scene leaves empty: the bell's enter event, the plain jump's extras.
+            exitOnly._enterEvent = null;
+            secondJump._targetInteraction = null;
+            secondJump._secondJump = null;
+            secondJump._trackingTrigger = null;
+        }
+
+        /// <summary>A trigger zone across the walk (x -3..3), from z over the given depth.</summary>
+        static T Zone<T>(string name, float z, float depth) where T : Component
+        {
+            BoxCollider box = Make<BoxCollider>(name);
+            box.isTrigger = true;
+            box.transform.position = new Vector3(0, 1.5f, z + depth / 2);
+            box.size = new Vector3(6, 3, depth);
+            return box.gameObject.AddComponent<T>();
         }
 
         static void BuildAudio()

@@ -156,12 +156,18 @@ namespace UnityEngine
             return new AnimatorStateInfo { m_name = m_state, m_length = length, m_normalizedTime = m_time / length, m_speed = speed };
         }
 
+        /// <summary>Stand-in only: the look-at target and weight given in this frame's IK pass (weight 0 when none).</summary>
+        public Vector3 lookAtPosition { get; private set; }
+        public float lookAtWeight { get; private set; }
+
         public void SetLookAtPosition(Vector3 lookAtPosition)
         {
+            this.lookAtPosition = lookAtPosition;
         }
 
         public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight)
         {
+            lookAtWeight = weight;
         }
 
         /// <summary>Starts a pending Play or trigger, then moves the state's time on.</summary>
@@ -184,11 +190,23 @@ namespace UnityEngine
             m_time += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
         }
 
+        /// <summary>The IK pass (every layer taken as IK-enabled): look-at is set afresh by OnAnimatorIK on this object.</summary>
+        void IKPass()
+        {
+            lookAtWeight = 0f;
+            foreach (Behaviour b in GetComponents<Behaviour>())
+                if (b.isActiveAndEnabled)
+                    Messages.Send(b, "OnAnimatorIK", 0);
+        }
+
         static void AdvanceAll()
         {
             foreach (Animator a in Object.FindObjectsOfType<Animator>())
                 if (a.isActiveAndEnabled)
+                {
                     a.Advance();
+                    a.IKPass();
+                }
         }
     }
 }

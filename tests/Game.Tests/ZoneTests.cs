@@ -1,0 +1,105 @@
+using AM.Audio;
+using AM.Bespoke;
+using AM.DaySystem;
+using AM.Utilities;
+using FMODUnity;
+using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ZoneTests : GameTest
+    {
+        static float Z => PlayerProxy.motor.transform.position.z;
+
+        static GameObject Thing(string zone, string name = null)
+        {
+            Transform t = GameObject.Find(zone).transform;
+            return name == null ? t.gameObject : t.Find(name).gameObject;
+        }
+
+        static bool Playing(string zone, string emitter)
+        {
+            return Thing(zone, emitter).GetComponent<StudioEventEmitter>().IsPlaying();
+        }
+
+        /// <summary>The player walks forward (W held) until past z.</summary>
+        static void WalkTo(float z)
+        {
+            Input.SetKey(KeyCode.W, true);
+            WaitUntil(() => Z >= z);
+            Input.SetKey(KeyCode.W, false);
+            Wait(0.1f);
+        }
+
+        /// <summary>Job 33: the walk through the zones ahead of day 1.2's spawn, each to its effect, then the day's reset.</summary>
+        [Fact]
+        public void WalkingThroughTheZones()
+        {
+            StartDay("1.2");
+            PostProcessVolume volumeA = Thing("Fog A").GetComponent<PostProcessVolume>();
+            PostProcessVolume volumeB = Thing("Fog B").GetComponent<PostProcessVolume>();
+            WalkTo(4);
+            Wait(1.2f);
+            Assert.Equal(Color.red, RenderSettings.fogColor);
+            Assert.Equal(1, volumeA.weight);
+            WalkTo(8.5f); // into B, then out of A: B has taken over and keeps its fog
+            Wait(1.2f);
+            Assert.Equal(Color.blue, RenderSettings.fogColor);
+            Assert.Equal(40, RenderSettings.fogEndDistance);
+            Assert.Equal(0.8f, PlayerProxy.cameraProxy._aura.frustum.settings.density, 3);
+            Assert.Equal((0f, 1f), (volumeA.weight, volumeB.weight));
+
+            WalkTo(11.5f); // out of B, into the lights
+            Wait(1.2f);
+            Assert.Equal(DefaultEffectsContainer.fogColor, RenderSettings.fogColor);
+            Assert.False(volumeB.enabled);
+            Light lantern = Thing("Lights", "Lantern").GetComponent<Light>();
+            Assert.True(lantern.gameObject.activeSelf);
+            Assert.Equal(2, lantern.intensity);
+            WalkTo(13.5f); // out of the lights, into the sun's shade
+            Wait(1.2f);
+            Assert.False(lantern.gameObject.activeSelf);
+            Assert.False(Thing("Sun").GetComponent<SunControlTrigger>()._sunLight.enabled);
+
+            WalkTo(16.5f); // both ambience zones
+            Assert.True(Playing("Pool Ambience", "Pool Ambience Emitter"));
+            WalkTo(19.3f); // out of both, into the indoors snapshot: the ambience stops after its delay
+            Assert.True(Playing("Pool Ambience", "Pool Ambience Emitter"));
+            Wait(1.2f);
+            Assert.False(Playing("Pool Ambience", "Pool Ambience Emitter"));
+            Assert.True(Playing("Indoors", "Indoors Snapshot"));
+            WalkTo(21.3f);
+            Assert.True(Playing("Outdoors", "Outdoors Snapshot"));
+            Assert.False(Playing("Indoors", "Indoors Snapshot"));
+
+            WalkTo(23.2f); // in the doorway
+            Assert.True(Thing("Doorway", "Doorway Lamp").activeSelf);
+            Assert.True(Thing("Doorway", "Portal").GetComponent<OcclusionPortal>().open);
+            Assert.True(Thing("Doorway", "Room Detail").activeSelf);
+            Assert.False(Thing("Doorway", "Room Impostor").activeSelf);
+            Assert.True(StingManager.instance._audioStings[(int)Sting.A3D2MSpaceMotif].eventEmitters[0].IsPlaying());
+            WalkTo(24.5f); // through it
+            Assert.False(Thing("Doorway", "Doorway Lamp").activeSelf);
+            Assert.True(Thing("Doorway", "Doorway Bell").activeSelf);
+            Assert.False(Thing("Doorway", "Portal").GetComponent<OcclusionPortal>().open);
+            Assert.True(Thing("Doorway", "Room Impostor").activeSelf);
+            Assert.False(StingManager.instance._audioStings[(int)Sting.A3D2MSpaceMotif].eventEmitters[0].IsPlaying());
+
+            WalkTo(26); // the jump to its target's interaction, then the second jump, then the concierge's
+            WaitUntil(() => Z > 39.9f && !PlayerProxy.motor.freeze, 3);
+            WalkTo(42.1f);
+            WaitUntil(() => Z > 59.9f && !PlayerProxy.motor.freeze, 3);
+            WalkTo(62.1f);
+            WaitUntil(() => Z > 79.9f, 5);
+            Assert.Null(GameObject.Find("Concierge Jump"));
+
+            Run("DayManager.SetDay 1.2"); // the day's start resets the zones
+            Assert.False(Playing("Outdoors", "Outdoors Snapshot"));
+            Assert.Null(ExclusiveSnapshotTrigger.currentEventEmitter);
+            Assert.False(volumeA.enabled);
+            Assert.Empty(errors);
+        }
+    }
+}
