@@ -101,5 +101,34 @@ namespace Game.Tests
             Assert.False(volumeA.enabled);
             Assert.Empty(errors);
         }
+
+        /// <summary>Job 34: day 4.1's concierge lamps, the pool flits and their sequence, the ritual's throb.</summary>
+        [Fact]
+        public void LightsAndFlitsOfTheRitualDay()
+        {
+            StartDay("4.1");
+            DynamicLight lamps = ConciergeLights.instance._dynamicLight;
+            Assert.True(lamps._lights[0].gameObject.activeSelf);
+            Assert.Equal(lamps._onMaterial, lamps._lightRenderers[0].sharedMaterials[1]);
+            Assert.True(StingManager.instance._audioStings[(int)Sting.ConciergeLightOn].eventEmitters[0].IsPlaying());
+
+            DayA4D1 day = Object.FindObjectOfType<DayA4D1>();
+            A4D1Flits flits = day._flitSetpiece;
+            Run("Day.A4D1.BeginLookForHarold");
+            WaitUntil(() => flits._sylvia.gameObject.activeSelf, 1);
+            Assert.Contains(flits._sylvia.transform.position.z, new[] { 6f, 8f });
+            // The sequence follows the pending flit's wait (6-8 s), then its three flits 0.25 s apart.
+            Run("Day.A4D1.BeginFlits");
+            WaitUntil(() => !flits.gameObject.activeInHierarchy, 16);
+            Assert.True(StingManager.instance._audioStings[(int)Sting.A4D1PoolFlitEnd].eventEmitters[0].IsPlaying());
+
+            Run("Day.A4D1.MoveToGovernor");
+            Light ritual = day._ritual.GetComponent<RitualThrob>()._lights[0];
+            float first = ritual.intensity;
+            Wait(0.5f);
+            Assert.InRange(ritual.intensity, 0.6f, 3);
+            Assert.NotEqual(first, ritual.intensity);
+            Assert.Empty(errors);
+        }
     }
 }
