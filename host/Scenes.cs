@@ -119,7 +119,7 @@ namespace Host
         // ---------------------------------------------------------------- Menu (boot scene)
         static void BuildMenu()
         {
-            Make<EventSystem>("EventSystem");
+            Make<EventSystem>("EventSystem").gameObject.AddComponent<PointerInput>();
             GameObject input = Make("Input");
             input.AddComponent<GlobalInput>();
             input.AddComponent<KeybindManager>();
@@ -183,6 +183,8 @@ namespace Host
             Transform keybinds = Make("Keybinds Screen", screens, false).transform;
             Transform exit = Make("Exit Screen", screens, false).transform;
             menu._allScreens = new[] { main.gameObject, system.gameObject, controls.gameObject, keybinds.gameObject, exit.gameObject };
+            foreach (GameObject screen in menu._allScreens)
+                screen.AddComponent<MenuScreen>();
 
             menu._continueButton = Button(menu, main, "Continue", _ => menu.FunctionContinue("Continue"));
             menu._newGameButton = Button(menu, main, "New Game", _ => menu.FunctionPlay("PlayGame"));
@@ -214,6 +216,7 @@ namespace Host
                 button = row.AddComponent<KeybindButton>();
                 button.actionKey = key;
                 button._menuOptionPair = row.GetComponent<MenuOptionPair>();
+                On(row.GetComponent<EventTrigger>(), EventTriggerType.UpdateSelected, _ => button.UpdateText());
             }
             Button(menu, keybinds, "Back", _ => menu.FunctionSetScreen("ReturnFromKeybinds"));
 
@@ -258,6 +261,8 @@ namespace Host
             MenuOptionPair pair = row.AddComponent<MenuOptionPair>();
             pair._label = row.GetComponent<TextMeshProUGUI>();
             pair._value = Label(label + " Value", row.transform, string.Empty);
+            if (show != null)
+                On(row.GetComponent<EventTrigger>(), EventTriggerType.UpdateSelected, _ => show(pair._value));
             return row;
         }
 
@@ -280,10 +285,15 @@ namespace Host
             message._text = Make<TextMeshProUGUI>("Message Text", message._display.transform);
             MixingArrows arrows = Make<MixingArrows>("Mixing Arrows", hud);
             arrows._holder = Make("Arrows", arrows.transform, false);
+            arrows._up = Make("Arrow Up", arrows._holder.transform);
+            arrows._down = Make("Arrow Down", arrows._holder.transform);
+            arrows._left = Make("Arrow Left", arrows._holder.transform);
+            arrows._right = Make("Arrow Right", arrows._holder.transform);
             GameTitle title = Make<GameTitle>("Game Title", hud);
             title._title = Make("Title", title.transform, false);
             DialogueCharacterAvatar avatar = Make<DialogueCharacterAvatar>("Character Avatar", hud);
             avatar._avatar = Make("Avatar", avatar.transform, false);
+            avatar._canvasGroup = avatar._avatar.AddComponent<CanvasGroup>();
             Credits credits = Make<Credits>("Credits", hud);
             credits._creditsHolder = Make("Credits Holder", credits.transform, false);
             credits._creditsText = Make<RectTransform>("Credits Text", credits._creditsHolder.transform);
@@ -306,21 +316,34 @@ namespace Host
             camera.transform.localPosition = new Vector3(0, 0.8f, 0);
             camera.AddComponent<Camera>();
             camera.AddComponent<StudioListener>();
+            camera.AddComponent<cakeslice.OutlineEffect>();
             motor.cameraProxy = camera.AddComponent<CameraProxy>();
             motor.cameraProxy._shudderEmitter = Emitter("Shudder", camera.transform, "event:/Player/Shudder");
             motor.properties.character.controller = controller;
-            player.layer = 8;
-            motor.properties.character.collisionLayers = ~(1 << player.layer);
+            // The player is on its own layer 8, outside what its casts test, so they never hit its own capsule.
+            player.layer = camera.layer = 8;
+            motor.properties.character.collisionLayers = ~(1 << 8);
             EVVENEX.Internal.Properties p = motor.properties;
             p.slopes._SpeedCurve = new AnimationCurve(new Keyframe(-90, 1), new Keyframe(90, 1));
-            p.fovKick._Curve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.fovKick._Curve = AnimationCurve.Linear(0, 0, 1, 1);
             p.jumpKick._Curve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.viewTilt._Curve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.landingbob._Curve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.viewTilt._Curve = AnimationCurve.Linear(0, 1, 1, 0.2f);
+            p.landingbob._Curve = AnimationCurve.Linear(0, 0, 1, 1);
             p.crouch._ShiftCurve = AnimationCurve.Linear(0, 0, 1, 1);
-            p.headbob._XCurve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.headbob._YCurve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.headbob._SwingCurve = AnimationCurve.Linear(0, 0, 1, 0);
+            // A step cycle (phase 0..2, 0.5 at rest) bobs twice and sways once.
+            p.headbob._XCurve = new AnimationCurve(new Keyframe(0, -1), new Keyframe(0.5f, 0), new Keyframe(1, 1), new Keyframe(1.5f, 0), new Keyframe(2, -1));
+            p.headbob._YCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 0), new Keyframe(1, 1), new Keyframe(1.5f, 0), new Keyframe(2, 1));
+            p.headbob._SwingCurve = p.headbob._XCurve;
+            p.footsteps._surfaceAudio = new[]
+            {
+                new EVVENEX.Internal.Footsteps.SurfaceAudio
+                {
+                    m_tag = "Concrete",
+                    jumpEmitter = Emitter("Jump Concrete", player.transform, "event:/Player/JumpConcrete"),
+                    landingEmitter = Emitter("Landing Concrete", player.transform, "event:/Player/LandingConcrete"),
+                    footstepEmitter = Emitter("Footstep Concrete", player.transform, "event:/Player/FootstepConcrete"),
+                },
+            };
             Wiring.Fill(new[] { player });
             return player;
         }
@@ -335,6 +358,7 @@ namespace Host
                 Day day = (Day)manager.gameObject.AddComponent(type);
                 day.dayID = id;
                 day._playerSpawn = Make("Spawn " + id).transform;
+                day._playerSpawn.position = new Vector3(0, 0.1f, 0);
                 if (previous != null)
                     NextDayField(previous).SetValue(previous, day);
                 previous = day;
@@ -342,6 +366,10 @@ namespace Host
             manager.GetComponent<DayA4D1>()._partyDay = manager.GetComponents<Day>().Single(d => d.dayID == "4.3");
             foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
                 f.SetValue(manager, Make(f.Name.TrimStart('_')).transform);
+            // Each place the player can be moved to stands somewhere of its own.
+            int place = 0;
+            foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
+                ((Transform)f.GetValue(manager)).position = new Vector3(20 * ++place, 0, 10 * place);
 
             StingManager stings = Make<StingManager>("StingManager");
             stings._audioStings = Enum.GetValues(typeof(Sting)).Cast<Sting>().Select(s => new StingManager.AudioSting
@@ -371,6 +399,9 @@ namespace Host
             ConciergeLights concierge = Make<ConciergeLights>("ConciergeLights");
             concierge._dynamicLight = Lamp("Concierge Lamps", concierge.transform);
 
+            AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions");
+            foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
+                descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "About the " + item });
             // The cast: one character per name, each with its own dialogue trigger, animator,
             // head look and focus; every day's field of that name points at it.
             Dictionary<string, DayItemNPC> cast = new[] { "_harold", "_betty", "_bunk", "_sylvia", "_kara" }.ToDictionary(n => n, Npc);
@@ -381,16 +412,44 @@ namespace Host
                     else if (f.FieldType == typeof(InteractiveDialogueTrigger) && cast.ContainsKey(f.Name.Replace("Interactive", "")))
                         f.SetValue(day, cast[f.Name.Replace("Interactive", "")]._dialogueTrigger);
             FillScene();
+            foreach (InteractiveDialogueTrigger talk in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>())
+                if (talk.GetComponent<Collider>() == null)
+                    talk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            foreach (AM.Interactives.Interactive_OneState one in Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>())
+                if (one._collider == null)
+                {
+                    one._collider = one.gameObject.AddComponent<BoxCollider>();
+                    one._collider.isTrigger = true;
+                }
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);
+            foreach (ConciergeLights lights in Resources.FindObjectsOfTypeAll<ConciergeLights>())
+                lights.gameObject.SetActive(true);
             DayA4D1 day41 = manager.GetComponent<DayA4D1>();
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
-            // ConciergeLights.SetActive switches its lamps, never its object, which stays on.
-            concierge.gameObject.SetActive(true);
-            // A jump's target interactive is selected like any other: it has a collider.
-            foreach (JumpTrigger jump in Resources.FindObjectsOfTypeAll<JumpTrigger>())
-                if (jump._targetInteraction != null && jump._targetInteraction._collider == null)
-                    jump._targetInteraction._collider = jump._targetInteraction.gameObject.AddComponent<BoxCollider>();
+            // Days 4.1 to 7.1: the animators a day switches on and the post-processing passthroughs (one per flit) start
+            // off, with the flit clips 2 s long; setpiece animators sit on their setpiece; the standoff spawn lies between its two
+            // thresholds; the carpark fade and the seat are set.
+            DayA4D2 day42 = manager.GetComponent<DayA4D2>();
+            DayA4D3 day43 = manager.GetComponent<DayA4D3>();
+            DayA5D1 day51 = manager.GetComponent<DayA5D1>();
+            foreach (Animator a in new[] { day41._governorAnimator, day42._animator1, day42._animator2, day42._animator3, day42._animator4,
+                day42._approachAnimator, day42._entryAnimator, day43._sitdownAnimator, day51._pyreAnimator, manager.GetComponent<DayA5D2>()._lightFlickerAnimator })
+                a.enabled = false;
+            PostProcessingPassthrough[] posts = Enumerable.Range(1, 4).Select(i => Make<PostProcessingPassthrough>("Flit Post " + i, day42.transform)).ToArray();
+            foreach (PostProcessingPassthrough p in posts)
+                p._volume = Make<UnityEngine.Rendering.PostProcessing.PostProcessVolume>("Volume", p.transform);
+            (day42._post1, day42._post2, day42._post3, day42._post4) = (posts[0], posts[1], posts[2], posts[3]);
+            foreach (PostProcessingPassthrough p in new[] { day41._governorPostFXPassthrough, day42._post1, day42._post2, day42._post3, day42._post4 })
+                p.enabled = p._volume.enabled = false;
+            foreach (Animator a in new[] { day42._animator1, day42._animator2, day42._animator3, day42._animator4 })
+                a.SetStateLength("", 2f);
+            day43._gunSetpieceAnimator.transform.SetParent(day43._gunSetpiece.transform, false);
+            day43._drowningAnimator.transform.SetParent(day43._drowningSetpiece.transform, false);
+            day51._doomAnimator.transform.SetParent(day51._doomSetpiece.transform, false);
+            day42._playerStandoffSpawn.position = new Vector3(3.6f, 0, 0);
+            manager.GetComponent<DayA5D2>()._enterFadeTime = 1f;
+            manager.GetComponent<DayA7D1>()._sitdownCameraMount.position = new Vector3(0, 1.2f, 3);
 
             // Day 1's beach: the couple to the left of the spawn, Bunk to the right.
             DayA1D2 day12 = manager.GetComponent<DayA1D2>();
@@ -399,16 +458,14 @@ namespace Host
             day12._bunkSpawn.position = new Vector3(2, 0, 2.5f);
             day12._coupleFocus.position = new Vector3(-2.5f, 1.6f, 2);
 
-            // The pool flits: targets ahead of the spawn, a three-step sequence, and the ritual's throbbing light.
+            // The pool flits: targets ahead of the spawn, the sequence's flit, and the ritual's throbbing light.
             A4D1Flits flits = day41._flitSetpiece;
             flits._distanceLimit = 12;
             flits._flitTimeRange = new Vector3(6, 8);
             flits._sequenceGap = 0.25f;
             foreach (Vector3 p in new[] { new Vector3(0, 0, 6), new Vector3(3, 0, 8), new Vector3(-3, 0, 8) })
                 Make("Flit Target", flits._flitHolder.transform).transform.position = p;
-            flits._sequencedFlits = Enumerable.Range(1, 3).Select(i => Make("Sequenced Flit " + i, flits.transform).transform).ToList();
-            for (int i = 0; i < 3; i++)
-                flits._sequencedFlits[i].position = new Vector3(2 * i - 2, 0, 5);
+            flits._sequencedFlits[0].position = new Vector3(0, 0, 5);
             RitualThrob throb = day41._ritual.gameObject.AddComponent<RitualThrob>();
             throb._lights = new[] { Make<Light>("Ritual Light", day41._ritual.transform) };
             throb._lights[0].intensity = 3;
@@ -461,6 +518,7 @@ namespace Host
             BoxCollider floor = Make<BoxCollider>("Floor");
             floor.size = new Vector3(400, 1, 400);
             floor.transform.position = new Vector3(0, -0.5f, 0);
+            floor.tag = "Concrete";
             // The zones along the walk ahead of the spawn (+z), each a trigger the player walks through.
             LocalEffectsTrigger fogA = Zone<LocalEffectsTrigger>("Fog A", 3, 4);
             LocalEffectsTrigger fogB = Zone<LocalEffectsTrigger>("Fog B", 6, 4);

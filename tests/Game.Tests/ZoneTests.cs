@@ -117,9 +117,9 @@ namespace Game.Tests
             Run("Day.A4D1.BeginLookForHarold");
             WaitUntil(() => flits._sylvia.gameObject.activeSelf, 1);
             Assert.Contains(flits._sylvia.transform.position.z, new[] { 6f, 8f });
-            // The sequence follows the pending flit's wait (6-8 s), then its three flits 0.25 s apart.
+            // The sequence follows the running flit and its wait (6-8 s); its own flit ends it 0.25 s later.
             Run("Day.A4D1.BeginFlits");
-            WaitUntil(() => !flits.gameObject.activeInHierarchy, 16);
+            WaitUntil(() => !flits.gameObject.activeInHierarchy, 13);
             Assert.True(StingManager.instance._audioStings[(int)Sting.A4D1PoolFlitEnd].eventEmitters[0].IsPlaying());
 
             Run("Day.A4D1.MoveToGovernor");
