@@ -12,7 +12,6 @@ using TMPro;
 using FMODUnity;
 using AM.Audio;
 using AM.Bespoke;
-using AM.Character;
 using AM.DaySystem;
 using AM.GameManagement;
 using AM.GameManagement.InputManagement;
@@ -402,16 +401,27 @@ namespace Host
             AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions");
             foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
                 descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "About the " + item });
-            // The cast: one character per name, each with its own dialogue trigger, animator,
-            // head look and focus; every day's field of that name points at it.
-            Dictionary<string, DayItemNPC> cast = new[] { "_harold", "_betty", "_bunk", "_sylvia", "_kara" }.ToDictionary(n => n, Npc);
-            foreach (Day day in manager.GetComponents<Day>())
-                foreach (FieldInfo f in day.GetType().GetFields())
-                    if (f.FieldType == typeof(DayItemNPC) && cast.ContainsKey(f.Name))
-                        f.SetValue(day, cast[f.Name]);
-                    else if (f.FieldType == typeof(InteractiveDialogueTrigger) && cast.ContainsKey(f.Name.Replace("Interactive", "")))
-                        f.SetValue(day, cast[f.Name.Replace("Interactive", "")]._dialogueTrigger);
             FillScene();
+            // Each guest holds its own collider (a trigger: every spot starts at the origin), dialogue trigger, animator and
+            // head-look, in place of the one trigger the fill made for all of them.
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+                if (npc != null && npc._dialogueTrigger != null)
+                    UnityEngine.Object.DestroyImmediate(npc._dialogueTrigger.gameObject);
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+            {
+                npc.gameObject.AddComponent<CapsuleCollider>().isTrigger = true;
+                npc._dialogueTrigger = npc.gameObject.AddComponent<InteractiveDialogueTrigger>();
+                npc._dialogueTrigger._dayItemNPC = npc;
+                npc._animator = npc.gameObject.AddComponent<Animator>();
+                npc._headLook = npc.gameObject.AddComponent<AM.Character.HeadlookControl>();
+                npc._headLook._animator = npc._animator;
+                Wiring.Fill(new[] { npc.gameObject });
+                // The guest stands on the ground; the view turns to its own head along a straight curve.
+                npc.GetComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
+                npc._defaultConversationFocus = Make("Focus", npc.transform).transform;
+                npc._defaultConversationFocus.localPosition = new Vector3(0, 1.6f, 0);
+                npc._dialogueTrigger._lookCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            }
             foreach (InteractiveDialogueTrigger talk in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>())
                 if (talk.GetComponent<Collider>() == null)
                     talk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
@@ -429,12 +439,14 @@ namespace Host
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
             // Days 4.1 to 7.1: the animators a day switches on and the post-processing passthroughs (one per flit) start
             // off, with the flit clips 2 s long; setpiece animators sit on their setpiece; the standoff spawn lies between its two
-            // thresholds; the carpark fade and the seat are set.
+            // thresholds, every other place of these days stands somewhere of its own; the carpark fade and the seat are set.
             DayA4D2 day42 = manager.GetComponent<DayA4D2>();
             DayA4D3 day43 = manager.GetComponent<DayA4D3>();
             DayA5D1 day51 = manager.GetComponent<DayA5D1>();
+            DayA5D2 day52 = manager.GetComponent<DayA5D2>();
+            DayA7D1 day71 = manager.GetComponent<DayA7D1>();
             foreach (Animator a in new[] { day41._governorAnimator, day42._animator1, day42._animator2, day42._animator3, day42._animator4,
-                day42._approachAnimator, day42._entryAnimator, day43._sitdownAnimator, day51._pyreAnimator, manager.GetComponent<DayA5D2>()._lightFlickerAnimator })
+                day42._approachAnimator, day42._entryAnimator, day43._sitdownAnimator, day51._pyreAnimator, day52._lightFlickerAnimator })
                 a.enabled = false;
             PostProcessingPassthrough[] posts = Enumerable.Range(1, 4).Select(i => Make<PostProcessingPassthrough>("Flit Post " + i, day42.transform)).ToArray();
             foreach (PostProcessingPassthrough p in posts)
@@ -447,9 +459,13 @@ namespace Host
             day43._gunSetpieceAnimator.transform.SetParent(day43._gunSetpiece.transform, false);
             day43._drowningAnimator.transform.SetParent(day43._drowningSetpiece.transform, false);
             day51._doomAnimator.transform.SetParent(day51._doomSetpiece.transform, false);
+            int spot = 0;
+            foreach (Day d in new Day[] { day41, day42, day43, day51, day52, day71 })
+                foreach (FieldInfo f in d.GetType().GetFields().Where(f => f.DeclaringType == d.GetType() && f.FieldType == typeof(Transform)))
+                    ((Transform)f.GetValue(d)).position = new Vector3(-100 + 1.5f * ++spot, 0, -50);
             day42._playerStandoffSpawn.position = new Vector3(3.6f, 0, 0);
-            manager.GetComponent<DayA5D2>()._enterFadeTime = 1f;
-            manager.GetComponent<DayA7D1>()._sitdownCameraMount.position = new Vector3(0, 1.2f, 3);
+            day52._enterFadeTime = 1f;
+            day71._sitdownCameraMount.position = new Vector3(0, 1.2f, 3);
 
             // Day 1's beach: the couple to the left of the spawn, Bunk to the right.
             DayA1D2 day12 = manager.GetComponent<DayA1D2>();
@@ -458,41 +474,20 @@ namespace Host
             day12._bunkSpawn.position = new Vector3(2, 0, 2.5f);
             day12._coupleFocus.position = new Vector3(-2.5f, 1.6f, 2);
 
-            // The pool flits: targets ahead of the spawn, the sequence's flit, and the ritual's throbbing light.
+            // The pool flits: targets ahead of where the player wakes, the sequence's flit, and the ritual's throbbing light.
             A4D1Flits flits = day41._flitSetpiece;
             flits._distanceLimit = 12;
             flits._flitTimeRange = new Vector3(6, 8);
             flits._sequenceGap = 0.25f;
+            flits._flitHolder.transform.position = day41._wakeupMount.position;
             foreach (Vector3 p in new[] { new Vector3(0, 0, 6), new Vector3(3, 0, 8), new Vector3(-3, 0, 8) })
-                Make("Flit Target", flits._flitHolder.transform).transform.position = p;
-            flits._sequencedFlits[0].position = new Vector3(0, 0, 5);
+                Make("Flit Target", flits._flitHolder.transform).transform.localPosition = p;
+            flits._sequencedFlits[0].position = day41._wakeupMount.position + new Vector3(0, 0, 5);
             RitualThrob throb = day41._ritual.gameObject.AddComponent<RitualThrob>();
             throb._lights = new[] { Make<Light>("Ritual Light", day41._ritual.transform) };
             throb._lights[0].intensity = 3;
             throb._animCurve = new AnimationCurve(new Keyframe(0, 0.2f), new Keyframe(0.5f, 1), new Keyframe(1, 0.2f));
             throb._animTime = 2;
-        }
-
-        /// <summary>A character: its collider is what the player selects to talk to it.</summary>
-        static DayItemNPC Npc(string name)
-        {
-            DayItemNPC npc = Make<DayItemNPC>(name);
-            npc._animator = Make<Animator>("Model", npc.transform);
-            npc._headLook = npc._animator.gameObject.AddComponent<HeadlookControl>();
-            npc._headLook._animator = npc._animator;
-            CharacterProxy proxy = npc._animator.gameObject.AddComponent<CharacterProxy>();
-            proxy._animator = npc._animator;
-            proxy._headLook = npc._headLook;
-            npc._defaultConversationFocus = Make("Focus", npc.transform).transform;
-            npc._defaultConversationFocus.localPosition = new Vector3(0, 1.6f, 0);
-            proxy._conversationFocus = npc._defaultConversationFocus;
-            BoxCollider body = Make<BoxCollider>("Dialogue Trigger", npc.transform);
-            body.center = new Vector3(0, 0.9f, 0);
-            body.size = new Vector3(0.6f, 1.8f, 0.6f);
-            npc._dialogueTrigger = body.gameObject.AddComponent<InteractiveDialogueTrigger>();
-            npc._dialogueTrigger._dayItemNPC = npc;
-            npc._dialogueTrigger._lookCurve = AnimationCurve.Linear(0, 0, 1, 1);
-            return npc;
         }
 
         /// <summary>A DynamicLight: a light and a lamp whose second material slot is the glowing one.</summary>

@@ -116,7 +116,7 @@ namespace Game.Tests
             A4D1Flits flits = day._flitSetpiece;
             Run("Day.A4D1.BeginLookForHarold");
             WaitUntil(() => flits._sylvia.gameObject.activeSelf, 1);
-            Assert.Contains(flits._sylvia.transform.position.z, new[] { 6f, 8f });
+            Assert.Contains(flits._sylvia.transform.position.z - day._wakeupMount.position.z, new[] { 6f, 8f });
             // The sequence follows the running flit and its wait (6-8 s); its own flit ends it 0.25 s later.
             Run("Day.A4D1.BeginFlits");
             WaitUntil(() => !flits.gameObject.activeInHierarchy, 13);
