@@ -12,7 +12,6 @@ using TMPro;
 using FMODUnity;
 using AM.Audio;
 using AM.Bespoke;
-using AM.Character;
 using AM.DaySystem;
 using AM.GameManagement;
 using AM.GameManagement.InputManagement;
@@ -410,17 +409,32 @@ namespace Host
             AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions");
             foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
                 descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "About the " + item });
-            // The cast: one character per name, each with its own dialogue trigger, animator,
-            // head look and focus; every day's field of that name points at it.
-            Dictionary<string, DayItemNPC> cast = new[] { "_harold", "_betty", "_bunk", "_sylvia", "_kara" }.ToDictionary(n => n, Npc);
-            foreach (Day day in manager.GetComponents<Day>())
-                foreach (FieldInfo f in day.GetType().GetFields())
-                    if (f.FieldType == typeof(DayItemNPC) && cast.ContainsKey(f.Name))
-                        f.SetValue(day, cast[f.Name]);
-                    else if (f.FieldType == typeof(InteractiveDialogueTrigger) && cast.ContainsKey(f.Name.Replace("Interactive", "")))
-                        f.SetValue(day, cast[f.Name.Replace("Interactive", "")]._dialogueTrigger);
             FillScene();
+            // Each guest holds its own collider (a trigger: every spot starts at the origin), dialogue trigger, animator and
+            // head-look, in place of the one trigger the fill made for all of them.
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+                if (npc != null && npc._dialogueTrigger != null)
+                    UnityEngine.Object.DestroyImmediate(npc._dialogueTrigger.gameObject);
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+            {
+                npc.gameObject.AddComponent<CapsuleCollider>().isTrigger = true;
+                npc._dialogueTrigger = npc.gameObject.AddComponent<InteractiveDialogueTrigger>();
+                npc._dialogueTrigger._dayItemNPC = npc;
+                npc._animator = npc.gameObject.AddComponent<Animator>();
+                npc._headLook = npc.gameObject.AddComponent<AM.Character.HeadlookControl>();
+                npc._headLook._animator = npc._animator;
+                Wiring.Fill(new[] { npc.gameObject });
+                // The guest stands on the ground; the view turns to its own head along a straight curve.
+                npc.GetComponent<CapsuleCollider>().center = new Vector3(0, 1, 0);
+                npc._defaultConversationFocus = Make("Focus", npc.transform).transform;
+                npc._defaultConversationFocus.localPosition = new Vector3(0, 1.6f, 0);
+                npc._dialogueTrigger._lookCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            }
             DayA2D1 day21 = manager.GetComponent<DayA2D1>();
+            UnityEngine.Object.DestroyImmediate(day21._bettyInteractive.gameObject);
+            UnityEngine.Object.DestroyImmediate(day21._haroldInteractive.gameObject);
+            day21._bettyInteractive = day21._betty._dialogueTrigger;
+            day21._haroldInteractive = day21._harold._dialogueTrigger;
             day21._elevatorEmitter.Event = "event:/A2D1/Elevator";
             // Day 1.1's keycard: the pickup sits on the keycard item, and its completion calls the day.
             DayA1D1 day11 = manager.GetComponent<DayA1D1>();
@@ -489,41 +503,20 @@ namespace Host
             day12._bunkSpawn.position = new Vector3(2, 0, 2.5f);
             day12._coupleFocus.position = new Vector3(-2.5f, 1.6f, 2);
 
-            // The pool flits: targets ahead of the spawn, the sequence's flit, and the ritual's throbbing light.
+            // The pool flits: targets ahead of where the player wakes, the sequence's flit, and the ritual's throbbing light.
             A4D1Flits flits = day41._flitSetpiece;
             flits._distanceLimit = 12;
             flits._flitTimeRange = new Vector3(6, 8);
             flits._sequenceGap = 0.25f;
+            flits._flitHolder.transform.position = day41._wakeupMount.position;
             foreach (Vector3 p in new[] { new Vector3(0, 0, 6), new Vector3(3, 0, 8), new Vector3(-3, 0, 8) })
-                Make("Flit Target", flits._flitHolder.transform).transform.position = p;
-            flits._sequencedFlits[0].position = new Vector3(0, 0, 5);
+                Make("Flit Target", flits._flitHolder.transform).transform.localPosition = p;
+            flits._sequencedFlits[0].position = day41._wakeupMount.position + new Vector3(0, 0, 5);
             RitualThrob throb = day41._ritual.gameObject.AddComponent<RitualThrob>();
             throb._lights = new[] { Make<Light>("Ritual Light", day41._ritual.transform) };
             throb._lights[0].intensity = 3;
             throb._animCurve = new AnimationCurve(new Keyframe(0, 0.2f), new Keyframe(0.5f, 1), new Keyframe(1, 0.2f));
             throb._animTime = 2;
-        }
-
-        /// <summary>A character: its collider is what the player selects to talk to it.</summary>
-        static DayItemNPC Npc(string name)
-        {
-            DayItemNPC npc = Make<DayItemNPC>(name);
-            npc._animator = Make<Animator>("Model", npc.transform);
-            npc._headLook = npc._animator.gameObject.AddComponent<HeadlookControl>();
-            npc._headLook._animator = npc._animator;
-            CharacterProxy proxy = npc._animator.gameObject.AddComponent<CharacterProxy>();
-            proxy._animator = npc._animator;
-            proxy._headLook = npc._headLook;
-            npc._defaultConversationFocus = Make("Focus", npc.transform).transform;
-            npc._defaultConversationFocus.localPosition = new Vector3(0, 1.6f, 0);
-            proxy._conversationFocus = npc._defaultConversationFocus;
-            BoxCollider body = Make<BoxCollider>("Dialogue Trigger", npc.transform);
-            body.center = new Vector3(0, 0.9f, 0);
-            body.size = new Vector3(0.6f, 1.8f, 0.6f);
-            npc._dialogueTrigger = body.gameObject.AddComponent<InteractiveDialogueTrigger>();
-            npc._dialogueTrigger._dayItemNPC = npc;
-            npc._dialogueTrigger._lookCurve = AnimationCurve.Linear(0, 0, 1, 1);
-            return npc;
         }
 
         /// <summary>A DynamicLight: a light and a lamp whose second material slot is the glowing one.</summary>
