@@ -408,7 +408,7 @@ namespace Host
 
             AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions");
             foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
-                descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "About the " + item });
+                descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "The " + item + " up close." });
             FillScene();
             // Each guest holds its own collider (a trigger: every spot starts at the origin), dialogue trigger, animator and
             // head-look, in place of the one trigger the fill made for all of them.
