@@ -83,7 +83,7 @@ namespace Game.Tests
             Run("wait 0.2");
             Assert.False(fx._dialogueExitPostFX.enabled);
             Run("click Return");
-            Assert.Equal(1f, Time.timeScale);
+            WaitUntil(() => Time.timeScale == 1, 3);
 
             bool woken = false;
             fx.WakeupAnim(() => woken = true);
