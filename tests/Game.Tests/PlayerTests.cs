@@ -55,7 +55,7 @@ namespace Game.Tests
             return (min, max);
         }
 
-        /// <summary>A one-state interactive box with an outline, whose use is counted, as a scene would hold it.</summary>
+        /// <summary>A one-state interactive box with an outline, whose use runs the action given, as a scene would hold it.</summary>
         internal static Interactive_OneState Interactive(string name, Vector3 centre, Action used)
         {
             GameObject box = Box(name, centre, Vector3.one * 0.4f);
