@@ -308,7 +308,8 @@ namespace Host
             camera.AddComponent<StudioListener>();
             motor.cameraProxy = camera.AddComponent<CameraProxy>();
             motor.properties.character.controller = controller;
-            motor.properties.character.collisionLayers = ~0;
+            player.layer = 8;
+            motor.properties.character.collisionLayers = ~(1 << player.layer);
             EVVENEX.Internal.Properties p = motor.properties;
             p.slopes._SpeedCurve = new AnimationCurve(new Keyframe(-90, 1), new Keyframe(90, 1));
             p.fovKick._Curve = AnimationCurve.Linear(0, 0, 1, 0);
@@ -338,6 +339,25 @@ namespace Host
                 previous = day;
             }
             manager.GetComponent<DayA4D1>()._partyDay = manager.GetComponents<Day>().Single(d => d.dayID == "4.3");
+            // The five guests, each with its own model, head-look and talk trigger; every day and the
+            // ledger refer to them by field name (left to the wiring, all would share one object).
+            Dictionary<string, DayItemNPC> guests = new[] { "_harold", "_betty", "_bunk", "_sylvia", "_kara" }.ToDictionary(n => n, n =>
+            {
+                DayItemNPC npc = Make<DayItemNPC>(n.TrimStart('_'), null, false);
+                npc._animator = Make<Animator>(npc.name + " Model", npc.transform);
+                npc._headLook = npc._animator.gameObject.AddComponent<AM.Character.HeadlookControl>();
+                npc._headLook._animator = npc._animator;
+                npc._dialogueTrigger = Make<InteractiveDialogueTrigger>(npc.name + " Talk", npc.transform);
+                npc._dialogueTrigger._dayItemNPC = npc;
+                return npc;
+            });
+            void Seat(MonoBehaviour owner)
+            {
+                foreach (FieldInfo f in owner.GetType().GetFields().Where(f => f.FieldType == typeof(DayItemNPC) && guests.ContainsKey(f.Name)))
+                    f.SetValue(owner, guests[f.Name]);
+            }
+            foreach (Day day in manager.GetComponents<Day>())
+                Seat(day);
             foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
                 f.SetValue(manager, Make(f.Name.TrimStart('_')).transform);
 
@@ -357,10 +377,30 @@ namespace Host
             }).ToArray();
 
             Make<DefaultEffectsContainer>("DefaultEffects");
-            Make<ConciergeLights>("ConciergeLights");
+            Make<ConciergeLights>("ConciergeLights")._dynamicLight = Make<DynamicLight>("Concierge Light");
+            DynamicLight truss = Make<DynamicLight>("Truss Light");
+            truss._lights = new[] { Make<Light>("Truss Lamp", truss.transform) };
+            manager.GetComponent<DayA3D2>()._trussLight = truss;
+            manager.GetComponent<DayA3D4>()._bottleSlideEmitter = Emitter("Bottle Slide", manager.transform, "event:/Setpieces/BottleSlide");
+            AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions");
+            foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
+                descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "About the " + item });
             FillScene();
+            foreach (AM.Interactives.LedgerInteractive ledger in Resources.FindObjectsOfTypeAll<AM.Interactives.LedgerInteractive>())
+                Seat(ledger);
+            foreach (InteractiveDialogueTrigger talk in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>())
+                if (talk.GetComponent<Collider>() == null)
+                    talk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            foreach (AM.Interactives.Interactive_OneState one in Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>())
+                if (one._collider == null || !one._collider.transform.IsChildOf(one.transform))
+                {
+                    one._collider = one.gameObject.AddComponent<BoxCollider>();
+                    one._collider.isTrigger = true;
+                }
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);
+            foreach (ConciergeLights lights in Resources.FindObjectsOfTypeAll<ConciergeLights>())
+                lights.gameObject.SetActive(true);
             DayA4D1 day41 = manager.GetComponent<DayA4D1>();
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
         }
