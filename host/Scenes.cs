@@ -362,25 +362,6 @@ namespace Host
                 previous = day;
             }
             manager.GetComponent<DayA4D1>()._partyDay = manager.GetComponents<Day>().Single(d => d.dayID == "4.3");
-            // The five guests, each with its own model, head-look and talk trigger; every day and the
-            // ledger refer to them by field name (left to the wiring, all would share one object).
-            Dictionary<string, DayItemNPC> guests = new[] { "_harold", "_betty", "_bunk", "_sylvia", "_kara" }.ToDictionary(n => n, n =>
-            {
-                DayItemNPC npc = Make<DayItemNPC>(n.TrimStart('_'), null, false);
-                npc._animator = Make<Animator>(npc.name + " Model", npc.transform);
-                npc._headLook = npc._animator.gameObject.AddComponent<AM.Character.HeadlookControl>();
-                npc._headLook._animator = npc._animator;
-                npc._dialogueTrigger = Make<InteractiveDialogueTrigger>(npc.name + " Talk", npc.transform);
-                npc._dialogueTrigger._dayItemNPC = npc;
-                return npc;
-            });
-            void Seat(MonoBehaviour owner)
-            {
-                foreach (FieldInfo f in owner.GetType().GetFields().Where(f => f.FieldType == typeof(DayItemNPC) && guests.ContainsKey(f.Name)))
-                    f.SetValue(owner, guests[f.Name]);
-            }
-            foreach (Day day in manager.GetComponents<Day>())
-                Seat(day);
             foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
                 f.SetValue(manager, Make(f.Name.TrimStart('_')).transform);
             // Each place the player can be moved to stands somewhere of its own.
@@ -404,6 +385,7 @@ namespace Host
             }).ToArray();
 
             Make<DefaultEffectsContainer>("DefaultEffects");
+            // The concierge lights and the pool truss are two lights, the truss with its own lamp; the bar bottle slides with a sound.
             Make<ConciergeLights>("ConciergeLights")._dynamicLight = Make<DynamicLight>("Concierge Light");
             DynamicLight truss = Make<DynamicLight>("Truss Light");
             truss._lights = new[] { Make<Light>("Truss Lamp", truss.transform) };
@@ -413,11 +395,25 @@ namespace Host
             foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
                 descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "About the " + item });
             FillScene();
-            foreach (AM.Interactives.LedgerInteractive ledger in Resources.FindObjectsOfTypeAll<AM.Interactives.LedgerInteractive>())
-                Seat(ledger);
+            // Each guest holds its own collider (a trigger: every spot starts at the origin), dialogue trigger, animator and
+            // head-look, in place of the one trigger the fill made for all of them.
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+                if (npc != null && npc._dialogueTrigger != null)
+                    UnityEngine.Object.DestroyImmediate(npc._dialogueTrigger.gameObject);
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+            {
+                npc.gameObject.AddComponent<CapsuleCollider>().isTrigger = true;
+                npc._dialogueTrigger = npc.gameObject.AddComponent<InteractiveDialogueTrigger>();
+                npc._dialogueTrigger._dayItemNPC = npc;
+                npc._animator = npc.gameObject.AddComponent<Animator>();
+                npc._headLook = npc.gameObject.AddComponent<AM.Character.HeadlookControl>();
+                npc._headLook._animator = npc._animator;
+                Wiring.Fill(new[] { npc.gameObject });
+            }
             foreach (InteractiveDialogueTrigger talk in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>())
                 if (talk.GetComponent<Collider>() == null)
                     talk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            // An interactive's collider is its own, not the one "_collider" the fill shares by name.
             foreach (AM.Interactives.Interactive_OneState one in Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>())
                 if (one._collider == null || !one._collider.transform.IsChildOf(one.transform))
                 {
@@ -432,12 +428,14 @@ namespace Host
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
             // Days 4.1 to 7.1: the animators a day switches on and the post-processing passthroughs (one per flit) start
             // off, with the flit clips 2 s long; setpiece animators sit on their setpiece; the standoff spawn lies between its two
-            // thresholds; the carpark fade and the seat are set.
+            // thresholds, every other place of these days stands somewhere of its own; the carpark fade and the seat are set.
             DayA4D2 day42 = manager.GetComponent<DayA4D2>();
             DayA4D3 day43 = manager.GetComponent<DayA4D3>();
             DayA5D1 day51 = manager.GetComponent<DayA5D1>();
+            DayA5D2 day52 = manager.GetComponent<DayA5D2>();
+            DayA7D1 day71 = manager.GetComponent<DayA7D1>();
             foreach (Animator a in new[] { day41._governorAnimator, day42._animator1, day42._animator2, day42._animator3, day42._animator4,
-                day42._approachAnimator, day42._entryAnimator, day43._sitdownAnimator, day51._pyreAnimator, manager.GetComponent<DayA5D2>()._lightFlickerAnimator })
+                day42._approachAnimator, day42._entryAnimator, day43._sitdownAnimator, day51._pyreAnimator, day52._lightFlickerAnimator })
                 a.enabled = false;
             PostProcessingPassthrough[] posts = Enumerable.Range(1, 4).Select(i => Make<PostProcessingPassthrough>("Flit Post " + i, day42.transform)).ToArray();
             foreach (PostProcessingPassthrough p in posts)
@@ -450,9 +448,13 @@ namespace Host
             day43._gunSetpieceAnimator.transform.SetParent(day43._gunSetpiece.transform, false);
             day43._drowningAnimator.transform.SetParent(day43._drowningSetpiece.transform, false);
             day51._doomAnimator.transform.SetParent(day51._doomSetpiece.transform, false);
+            int spot = 0;
+            foreach (Day d in new Day[] { day41, day42, day43, day51, day52, day71 })
+                foreach (FieldInfo f in d.GetType().GetFields().Where(f => f.DeclaringType == d.GetType() && f.FieldType == typeof(Transform)))
+                    ((Transform)f.GetValue(d)).position = new Vector3(-100 + 1.5f * ++spot, 0, -50);
             day42._playerStandoffSpawn.position = new Vector3(3.6f, 0, 0);
-            manager.GetComponent<DayA5D2>()._enterFadeTime = 1f;
-            manager.GetComponent<DayA7D1>()._sitdownCameraMount.position = new Vector3(0, 1.2f, 3);
+            day52._enterFadeTime = 1f;
+            day71._sitdownCameraMount.position = new Vector3(0, 1.2f, 3);
         }
 
         static FieldInfo NextDayField(Day day)
