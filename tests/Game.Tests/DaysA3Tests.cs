@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -15,13 +16,24 @@ namespace Game.Tests
     /// console commands (or, where none exists, the public step its scene trigger or dialogue calls),
     /// through to the start of the next day.
     /// </summary>
-    public class DaysA3Tests : GameTest
+    public class DaysA3Tests : GameTest, IDisposable
     {
         readonly List<string> m_log = new List<string>();
 
         public DaysA3Tests()
         {
-            Application.logMessageReceived += (text, stack, type) => m_log.Add(text);
+            Application.logMessageReceived += OnLog;
+        }
+
+        void IDisposable.Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            Dispose();
+        }
+
+        void OnLog(string text, string stackTrace, LogType type)
+        {
+            m_log.Add(text);
         }
 
         /// <summary>
@@ -32,7 +44,7 @@ namespace Game.Tests
         static T Begin<T>() where T : Day
         {
             NewGame();
-            T day = Object.FindObjectOfType<T>();
+            T day = UnityEngine.Object.FindObjectOfType<T>();
             int i = 0;
             foreach (FieldInfo f in typeof(T).GetFields().Where(f => f.FieldType == typeof(Transform)))
                 ((Transform)f.GetValue(day)).position = new Vector3(3 * ++i, 0, 7);
