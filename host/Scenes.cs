@@ -342,6 +342,15 @@ namespace Host
                     footstepEmitter = Emitter("Footstep Concrete", player.transform, "event:/Player/FootstepConcrete"),
                 },
             };
+            // The camera effects: swelling shudder and comedown curves, rising A2D1 curves, the
+            // wake-up animation off until played.
+            CameraProxy effects = motor.cameraProxy;
+            AnimationCurve swell = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
+            effects._genericBrightness = effects._genericChrome = effects._genericLens = effects._genericColours = effects._comedownCurve = swell;
+            AnimationCurve rise = AnimationCurve.Linear(0, 0, 1, 1);
+            effects._a1d1Brightness = effects._a1d1Chrome = effects._a1d1Lens = effects._a1d1Colours = effects._a1d1Growth = rise;
+            effects._wakeupAnimator = Make<Animator>("Wakeup", camera.transform, false);
+            effects._shudderEmitter = Emitter("Shudder", camera.transform, "event:/Player/Shudder");
             Wiring.Fill(new[] { player });
             return player;
         }
@@ -356,7 +365,6 @@ namespace Host
                 Day day = (Day)manager.gameObject.AddComponent(type);
                 day.dayID = id;
                 day._playerSpawn = Make("Spawn " + id).transform;
-                day._playerSpawn.position = new Vector3(0, 0.1f, 0);
                 if (previous != null)
                     NextDayField(previous).SetValue(previous, day);
                 previous = day;
@@ -410,6 +418,19 @@ namespace Host
                 npc._headLook._animator = npc._animator;
                 Wiring.Fill(new[] { npc.gameObject });
             }
+            DayA2D1 day21 = manager.GetComponent<DayA2D1>();
+            UnityEngine.Object.DestroyImmediate(day21._bettyInteractive.gameObject);
+            UnityEngine.Object.DestroyImmediate(day21._haroldInteractive.gameObject);
+            day21._bettyInteractive = day21._betty._dialogueTrigger;
+            day21._haroldInteractive = day21._harold._dialogueTrigger;
+            day21._elevatorEmitter.Event = "event:/A2D1/Elevator";
+            // Day 1.1's keycard: the pickup sits on the keycard item, and its completion calls the day.
+            DayA1D1 day11 = manager.GetComponent<DayA1D1>();
+            UnityEngine.Object.DestroyImmediate(day11._keycardInteractive.gameObject);
+            day11._keycardInteractive = day11._keycard.gameObject.AddComponent<AM.Interactives.Interactive_RSPickup>();
+            Wiring.Fill(new[] { day11._keycard.gameObject });
+            day11._keycardInteractive._interactiveItem = AM.Interactives.InteractiveItem.Keycard;
+            day11._keycardInteractive._completeEvent.AddListener(day11.PickupKeycard);
             foreach (InteractiveDialogueTrigger talk in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>())
                 if (talk.GetComponent<Collider>() == null)
                     talk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
@@ -420,6 +441,14 @@ namespace Host
                     one._collider = one.gameObject.AddComponent<BoxCollider>();
                     one._collider.isTrigger = true;
                 }
+            // Each dynamic light switches its own lamp.
+            foreach (DynamicLight light in Resources.FindObjectsOfTypeAll<DynamicLight>())
+                light._lights = new[] { Make<Light>("Lamp", light.transform) };
+            // Day 2.1's tentacle set piece waits hidden; its clip raises the flags that end it.
+            AM.RS.SetpieceA2D1Tentacles tentacles = day21._tentacleSetpiece;
+            tentacles.gameObject.SetActive(false);
+            tentacles.gameObject.AddComponent<FlagClip>().Key(tentacles, 0, "_reposition", false).Key(tentacles, 0, "_endShudder", false)
+                .Key(tentacles, 1, "_flareSky", true).Key(tentacles, 2, "_reposition", true).Key(tentacles, 4, "_endShudder", true);
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);
             foreach (ConciergeLights lights in Resources.FindObjectsOfTypeAll<ConciergeLights>())
@@ -477,6 +506,32 @@ namespace Host
         {
             Make<Stings>("Stings");
             FillScene();
+        }
+    }
+
+    /// <summary>Plays the part of an animation clip that keys a component's bool fields, from the time its object is shown.</summary>
+    public class FlagClip : MonoBehaviour
+    {
+        readonly List<(float time, Component target, FieldInfo field, bool value)> m_keys = new List<(float, Component, FieldInfo, bool)>();
+        float m_time;
+
+        public FlagClip Key(Component target, float time, string field, bool value)
+        {
+            m_keys.Add((time, target, target.GetType().GetField(field), value));
+            return this;
+        }
+
+        void OnEnable()
+        {
+            m_time = 0;
+        }
+
+        void LateUpdate()
+        {
+            foreach ((float time, Component target, FieldInfo field, bool value) in m_keys)
+                if (time <= m_time)
+                    field.SetValue(target, value);
+            m_time += Time.deltaTime;
         }
     }
 
