@@ -405,6 +405,11 @@ namespace Host
             effects._auraAmbientStrength = 1;
             ConciergeLights concierge = Make<ConciergeLights>("ConciergeLights");
             concierge._dynamicLight = Lamp("Concierge Lamps", concierge.transform);
+            // The pool truss is a light of its own, with its own lamp; the bar bottle slides with a sound.
+            DynamicLight truss = Make<DynamicLight>("Truss Light");
+            truss._lights = new[] { Make<Light>("Truss Lamp", truss.transform) };
+            manager.GetComponent<DayA3D2>()._trussLight = truss;
+            manager.GetComponent<DayA3D4>()._bottleSlideEmitter = Emitter("Bottle Slide", manager.transform, "event:/Setpieces/BottleSlide");
 
             AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions");
             foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
@@ -446,8 +451,9 @@ namespace Host
             foreach (InteractiveDialogueTrigger talk in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>())
                 if (talk.GetComponent<Collider>() == null)
                     talk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            // An interactive's collider is its own, not the one "_collider" the fill shares by name.
             foreach (AM.Interactives.Interactive_OneState one in Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>())
-                if (one._collider == null)
+                if (one._collider == null || !one._collider.transform.IsChildOf(one.transform))
                 {
                     one._collider = one.gameObject.AddComponent<BoxCollider>();
                     one._collider.isTrigger = true;
