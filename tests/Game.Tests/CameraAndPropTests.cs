@@ -238,6 +238,8 @@ namespace Game.Tests
         public void PlaceholderGunIsPickedUpAndShootsKaraOrTheWall()
         {
             StartDay("4.3");
+            foreach (AM.DaySystem.DayItemNPC guest in Object.FindObjectsOfType<AM.DaySystem.DayItemNPC>())
+                guest.transform.position = new Vector3(20, 0, 20);
             GameObject kara = PlayerTests.Box("Kara", Position + new Vector3(0, 0.6f, 4), new Vector3(0.6f, 1.8f, 0.6f));
             GameObject wall = PlayerTests.Box("Wall", Position + new Vector3(4, 0.6f, 0), new Vector3(0.2f, 3, 3));
             PlaceholderGunObject gun = Place<PlaceholderGunObject>("Gun", g =>

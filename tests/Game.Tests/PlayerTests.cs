@@ -319,6 +319,8 @@ namespace Game.Tests
             Assert.Equal(0, used);
 
             Run("Day.A2D1.MoveInside");
+            foreach (AM.DaySystem.DayItemNPC guest in UnityEngine.Object.FindObjectsOfType<AM.DaySystem.DayItemNPC>())
+                guest.transform.position = new Vector3(20, 0, 20);
             Run("wait 0.5");
             Assert.True(outline.enabled);
             Assert.True(crosshair._selected.activeSelf);
