@@ -28,6 +28,17 @@ namespace Game.Tests
             Wait(0.5f);
         }
 
+        /// <summary>Past the day's opening, any conversation continued, until the player walks free.</summary>
+        static void Free()
+        {
+            WaitUntil(() =>
+            {
+                if (DialogueManager.isConversationActive)
+                    Run("key Space");
+                return !PlayerProxy.motor.freeze && !DialogueManager.isConversationActive;
+            }, 15);
+        }
+
         /// <summary>The day's own interactive, stood before the player's eyes as the scene lays it out.</summary>
         static T Before<T>(T interactive, InteractiveItem item) where T : Interactive_OneState
         {
@@ -243,6 +254,69 @@ namespace Game.Tests
             Wait(0.2f);
             Assert.Equal(string.Empty, Shown());
             Assert.Equal(1, mercury);
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Empty(errors);
+        }
+
+        [Theory]
+        [InlineData("3.2", "A3/D2/BunkParty1", "Party Guest List.", "Bunk's name is conspicuously absent.")]
+        [InlineData("3.3", "A3/D3/HaroldSauna", "Book a sauna appointment for Betty.", "Appointment booked. With a male masseur.")]
+        [InlineData("3.4", "A3/D4/BunkLiquor", "Order a liquor restock for the bar.", "A liquor delivery has been arranged.")]
+        [InlineData("4.3", null, "Guest Activity", "_A4D3Daily")]
+        [InlineData("2.4", "A2/D4/OnSylvia", "Write: Checking in - Again.", null)]
+        public void LedgerOffersTheDaysPagesAndEachOptionStartsItsPart(string day, string state, string option, string page)
+        {
+            StartDay(day);
+            if (day == "3.2")
+            {
+                PastOpeningConversation();
+                Run("Day.A3D2.KaraShudderOut");
+            }
+            Free();
+            LedgerInteractive ledger = UnityEngine.Object.FindObjectOfType<LedgerInteractive>();
+            ledger._animator = ledger.gameObject.AddComponent<Animator>();
+            ledger._interactiveItem = InteractiveItem.Ledger;
+            if (day == "2.4")
+            {
+                Run("Day.A2D4.FirstHandbagShudderRelocate");
+                WaitUntil(() => DialogueManager.isConversationActive, 60);
+                Assert.Equal("_sylviaConversation", DialogueManager.lastConversationStarted);
+                Run("key Space");
+                Run("Dialogue.SetVariable A2/D4/OnSylvia true");
+                Run("Dialogue.SetVariable A2/D4/SylviaCount 2");
+                Run("Day.A2D4.LedgerInteract");
+                Wait(2);
+                Assert.Equal("Ledger\nExamine\nWrite: Checking in - Sylvia.\n" + option + "\nWrite nothing.", Shown());
+                Run("mouse 1");
+                Wait(1.5f);
+                Assert.Equal("Ledger\nExamine\nWrite: Checking in - Sylvia.\n" + option + "\nWrite nothing.", Shown());
+                InteractiveTests.Choose(2);
+                Wait(0.2f);
+                Assert.True(DialogueManager.isConversationActive);
+                Assert.True(ledger._animator.GetCurrentAnimatorStateInfo(0).IsName("Close"));
+                Assert.Empty(errors);
+                return;
+            }
+            if (state != null)
+                Run("Dialogue.SetQuest " + state + " active");
+            Before(ledger, InteractiveItem.Ledger);
+
+            Run("mouse 0");
+            Wait(1.5f);
+            Assert.True(PlayerProxy.motor.freeze);
+            Assert.Equal("Ledger\nExamine\n" + option + (state != null ? "\nGuest Activity" : ""), Shown());
+            InteractiveTests.Choose(1);
+            Wait(0.2f);
+            Assert.Equal(page, Shown());
+            if (state != null)
+                Assert.Equal(QuestState.Success, QuestLog.GetQuestState(state));
+            Run("mouse 0");
+            Wait(0.2f);
+            Assert.Equal("Ledger\nExamine\nGuest Activity", Shown());
+            Run("mouse 1");
+            Wait(1.5f);
+            Assert.Equal(string.Empty, Shown());
+            Assert.True(ledger._animator.GetCurrentAnimatorStateInfo(0).IsName("Close"));
             Assert.False(PlayerProxy.motor.freeze);
             Assert.Empty(errors);
         }
