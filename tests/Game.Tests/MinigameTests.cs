@@ -320,5 +320,65 @@ namespace Game.Tests
             Assert.False(PlayerProxy.motor.freeze);
             Assert.Empty(errors);
         }
+
+        [Fact]
+        public void WallMapMovesBetweenPlacesWithTheArrows()
+        {
+            StartDay("1.2");
+            GameObject go = InteractiveTests.Spot("Wall Map");
+            InteractiveMap map = go.AddComponent<InteractiveMap>();
+            map._interactiveItem = InteractiveItem.Map;
+            map._lookAtTime = 0.2f;
+            map._moveAnim = AnimationCurve.Linear(0, 0, 1, 1);
+            Dictionary<string, MapItem> places = new[] { "Beach", "Lobby", "Pool", "Villas" }.Select((name, i) =>
+            {
+                MapItem item = new GameObject(name).AddComponent<MapItem>();
+                item._name = name;
+                item._cameraTarget = new GameObject(name + " View").transform;
+                item._cameraTarget.position = go.transform.position + new Vector3(i, 0, -0.5f);
+                return item;
+            }).ToDictionary(i => i._name);
+            places["Lobby"]._right = places["Pool"];
+            places["Pool"]._left = places["Lobby"];
+            places["Pool"]._up = places["Villas"];
+            places["Villas"]._down = places["Pool"];
+            map._defaultItem = places["Beach"];
+            map._defaultItemReverse = places["Lobby"];
+            InteractiveTests.Ready(go);
+            map._cameraTargetReverse.position = go.transform.position + new Vector3(0, 0, -0.8f);
+            map._cameraTarget.position = go.transform.position + new Vector3(0, 0, 0.8f);
+            Vector3 eye = PlayerProxy.camera.transform.position;
+
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal(map._cameraTargetReverse.position, PlayerProxy.camera.transform.position);
+            Assert.Equal("Map\nExamine\nView Map", Shown());
+            InteractiveTests.Choose(1);
+            Assert.Equal("Lobby", Shown());
+            Assert.True(Vector3.Distance(map._cameraTargetReverse.position, PlayerProxy.camera.transform.position) < 0.2f);
+            Wait(0.3f);
+            Assert.Equal(places["Lobby"]._cameraTarget.position, PlayerProxy.camera.transform.position);
+            Assert.Equal(new[] { false, false, false, true }, Arrows());
+            Run("key D");
+            Wait(0.3f);
+            Assert.Equal("Pool", Shown());
+            Assert.Equal(new[] { true, false, true, false }, Arrows());
+            Run("key S");
+            Run("key W");
+            Wait(0.3f);
+            Assert.Equal("Villas", Shown());
+            Assert.Equal(places["Villas"]._cameraTarget.position, PlayerProxy.camera.transform.position);
+            Assert.Equal(new[] { false, true, false, false }, Arrows());
+            Run("mouse 1");
+            Wait(0.2f);
+            Assert.Equal("Map\nExamine\nView Map", Shown());
+            Assert.Equal(new[] { false, false, false, false }, Arrows());
+            Run("mouse 1");
+            Wait(1.5f);
+            Assert.Equal(string.Empty, Shown());
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Equal(eye, PlayerProxy.camera.transform.position);
+            Assert.Empty(errors);
+        }
     }
 }
