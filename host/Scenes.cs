@@ -373,6 +373,9 @@ namespace Host
             Resources.FindObjectsOfTypeAll<ConciergeLights>()[0].gameObject.SetActive(true);
             DayA4D1 day41 = manager.GetComponent<DayA4D1>();
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
+            AM.RS.SetpieceA2D1Tentacles tentacles = manager.GetComponent<DayA2D1>()._tentacleSetpiece;
+            tentacles.gameObject.SetActive(false);
+            tentacles.gameObject.AddComponent<TentacleClip>().setpiece = tentacles;
         }
 
         static FieldInfo NextDayField(Day day)
@@ -394,6 +397,30 @@ namespace Host
         {
             Make<Stings>("Stings");
             FillScene();
+        }
+    }
+
+    /// <summary>
+    /// Plays the part of the A2D1 tentacle set piece's animation clip, which starts when the set piece
+    /// is shown: it raises the set piece's animated flags in turn, the relocation, the flare, the end.
+    /// </summary>
+    public class TentacleClip : MonoBehaviour
+    {
+        public AM.RS.SetpieceA2D1Tentacles setpiece;
+        float m_time;
+
+        void OnEnable()
+        {
+            m_time = 0f;
+            setpiece._reposition = setpiece._flareSky = setpiece._endShudder = false;
+        }
+
+        void Update()
+        {
+            m_time += Time.deltaTime;
+            setpiece._reposition = m_time >= 1f;
+            setpiece._flareSky = m_time >= 1.5f;
+            setpiece._endShudder = m_time >= 3f;
         }
     }
 

@@ -380,5 +380,117 @@ namespace Game.Tests
             Assert.Equal(eye, PlayerProxy.camera.transform.position);
             Assert.Empty(errors);
         }
+
+        [Theory]
+        [InlineData("Bullet")]
+        [InlineData("DoorA2D2")]
+        [InlineData("PoolFilter")]
+        [InlineData("Tentacles")]
+        public void SetPiecesPlayToTheirEnd(string piece)
+        {
+            StartDay(piece == "Bullet" ? "3.4" : piece == "Tentacles" ? "2.1" : "1.2");
+            Free();
+            int done = 0;
+            switch (piece)
+            {
+                case "Bullet":
+                    Interactive_SetpieceBullet bullet = UnityEngine.Object.FindObjectOfType<DayA3D4>()._bullet;
+                    bullet._interactiveItem = InteractiveItem.Bullet;
+                    bullet._completeEvent.AddListener(() => done++);
+                    Run("Day.A3D4.GiveBullet");
+                    Wait(0.5f);
+                    Assert.Equal("Bullet\nExamine\nCollect", Shown());
+                    Run("mouse 1");
+                    Wait(1.5f);
+                    InteractiveTests.Choose(1);
+                    Wait(0.2f);
+                    Assert.True(bullet._sulfur.gameObject.activeSelf);
+                    Assert.Equal(bullet._sulfurCameraTarget.position, PlayerProxy.camera.transform.position);
+                    Assert.Equal("Collect ...sulfur?", Shown());
+                    Run("mouse 0");
+                    Wait(0.2f);
+                    Assert.False(bullet.gameObject.activeSelf);
+                    break;
+                case "DoorA2D2":
+                    GameObject go = InteractiveTests.Spot("Screwdriver Panel");
+                    Interactive_SetpieceDoorA2D2 door = go.AddComponent<Interactive_SetpieceDoorA2D2>();
+                    door._useMessage = "The screwdriver fits.";
+                    door._expiredMessage = "It's open now.";
+                    door._pickupTime = 0.1f;
+                    InteractiveTests.Ready(go);
+                    door._item.gameObject.SetActive(false);
+                    door._useActivate.SetActive(false);
+                    door._useEvent.AddListener(() => done++);
+                    Run("mouse 0");
+                    Wait(0.5f);
+                    Assert.True(door._item.gameObject.activeSelf);
+                    Assert.Equal("The screwdriver fits.", Shown());
+                    Run("mouse 0");
+                    Wait(0.2f);
+                    Assert.Equal(1, done);
+                    Assert.False(door._item.gameObject.activeSelf || door._useDeactivate.enabled);
+                    Assert.True(door._useActivate.activeSelf);
+                    Assert.Equal("It's open now.", Shown());
+                    Wait(1.2f);
+                    Assert.Equal("It's open now.", Shown());
+                    Run("mouse 0");
+                    Wait(0.2f);
+                    Assert.False(PlayerProxy.motor.freeze);
+                    Run("mouse 0");
+                    Wait(0.5f);
+                    Assert.Equal("It's open now.", Shown());
+                    Run("mouse 0");
+                    Wait(0.2f);
+                    break;
+                case "PoolFilter":
+                    GameObject filterGo = InteractiveTests.Spot("Pool Filter");
+                    Interactive_SetpiecePoolFilterA3D2 filter = filterGo.AddComponent<Interactive_SetpiecePoolFilterA3D2>();
+                    filter._interactiveItem = InteractiveItem.PoolFilter;
+                    filter._saltMessage = "Salt in the filter.";
+                    filter._pickupTime = filter._collectTime = 0.1f;
+                    InteractiveTests.Ready(filterGo);
+                    filter._salt.gameObject.SetActive(false);
+                    filter._collectEvent.AddListener(() => done++);
+                    Run("mouse 0");
+                    Wait(0.5f);
+                    Assert.Equal("PoolFilter\nExamine\nOpen Filter", Shown());
+                    InteractiveTests.Choose(1);
+                    Wait(0.2f);
+                    Assert.True(filter._filterAnimator.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+                    Wait(1);
+                    Assert.Equal("Salt in the filter.", Shown());
+                    Run("mouse 0");
+                    Wait(0.2f);
+                    Assert.True(filter._filterAnimator.GetCurrentAnimatorStateInfo(0).IsName("Salt"));
+                    Wait(1.2f);
+                    Assert.True(filter._salt.gameObject.activeSelf);
+                    Assert.Equal("Collect Salt", Shown());
+                    Run("mouse 0");
+                    Wait(0.5f);
+                    Assert.False(filter._salt.gameObject.activeSelf);
+                    break;
+                case "Tentacles":
+                    DayA2D1 day = UnityEngine.Object.FindObjectOfType<DayA2D1>();
+                    day._midTentacleRelocate.position = new Vector3(5, 0, 5);
+                    day._playerRelocateInside.position = new Vector3(-5, 0, -5);
+                    Material sky = RenderSettings.skybox;
+                    Run("Day.A2D1.TentacleSetpiece");
+                    Assert.True(day._tentacleSetpiece._flareSun.activeSelf);
+                    Assert.Equal(day._tentacleSetpiece._flareSkyMaterial, RenderSettings.skybox);
+                    Wait(1.2f);
+                    Assert.Equal(5, PlayerProxy.motor.transform.position.x, 2);
+                    Wait(2);
+                    Assert.False(day._tentacleSetpiece.gameObject.activeSelf || day._tentacleSetpiece._flareSun.activeSelf);
+                    Assert.Equal(sky, RenderSettings.skybox);
+                    Assert.Equal(CameraClearFlags.Skybox, PlayerProxy.camera.clearFlags);
+                    Assert.Equal(-5, PlayerProxy.motor.transform.position.x, 2);
+                    done = 1;
+                    break;
+            }
+            Assert.Equal(1, done);
+            Assert.Equal(string.Empty, Shown());
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Empty(errors);
+        }
     }
 }
