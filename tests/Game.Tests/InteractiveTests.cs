@@ -176,9 +176,11 @@ namespace Game.Tests
             go.AddComponent<Interactive_OneState>();
             Control_InventoryLockMultiple locks = go.AddComponent<Control_InventoryLockMultiple>();
             Control_VariableToggle toggle = go.AddComponent<Control_VariableToggle>();
+            Control_InventoryLock screwdriverLock = go.AddComponent<Control_InventoryLock>();
             Behaviour_AlertMessage alert = go.AddComponent<Behaviour_AlertMessage>();
             Behaviour_RS_AnimatedBase closeUp = go.AddComponent<Behaviour_RS_AnimatedBase>();
             Behaviour_BoltEvent bolt = go.AddComponent<Behaviour_BoltEvent>();
+            Behaviour_Event opened = go.AddComponent<Behaviour_Event>();
             locks._keyInventoryItemVariables = new[] { "Keycard", "Screwdriver" };
             locks._lockedBehaviours = new BehaviourBase[] { alert };
             locks._unlockedBehaviours = new BehaviourBase[] { closeUp };
@@ -186,20 +188,25 @@ namespace Game.Tests
             toggle._targetValue = "TRUE";
             toggle._whenTrueBehaviours = new BehaviourBase[] { bolt };
             toggle._whenFalseBehaviours = new BehaviourBase[0];
+            screwdriverLock._keyInventoryItemVariable = "Screwdriver";
+            screwdriverLock._lockedBehaviours = new BehaviourBase[0];
+            screwdriverLock._unlockedBehaviours = new BehaviourBase[] { opened };
             alert._messageText = "It won't budge.";
             closeUp._message = "A screwdriver fits.";
             closeUp._messageDelay = 0.2f;
             Ready(go);
             closeUp._lookatAnimation = AnimationCurve.Linear(0, 0, 1, 1);
             Vector3 eye = PlayerProxy.camera.transform.position;
-            int called = 0;
+            int called = 0, unlocked = 0;
             closeUp._interactEvent.AddListener(() => called++);
+            opened._activateEvent.AddListener(() => unlocked++);
 
             Run("mouse 0");
             Wait(0.2f);
             Assert.Contains("Dialogue System alert: It won't budge.", logs);
             Assert.DoesNotContain("Redundant Bolt signal being called", logs);
             Assert.False(PlayerProxy.motor.freeze);
+            Assert.Equal(0, unlocked);
             Run("Dialogue.SetItemCollected Screwdriver true");
             Run("Dialogue.SetVariable A1/D1/SpokenToBunk true");
             logs.Clear();
@@ -217,6 +224,7 @@ namespace Game.Tests
             Assert.False(PlayerProxy.motor.freeze);
             Assert.Equal(eye, PlayerProxy.camera.transform.position);
             Assert.Equal(0, called);
+            Assert.Equal(1, unlocked);
             Assert.Empty(errors);
         }
 
