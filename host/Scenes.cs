@@ -118,7 +118,7 @@ namespace Host
         // ---------------------------------------------------------------- Menu (boot scene)
         static void BuildMenu()
         {
-            Make<EventSystem>("EventSystem");
+            Make<EventSystem>("EventSystem").gameObject.AddComponent<PointerInput>();
             GameObject input = Make("Input");
             input.AddComponent<GlobalInput>();
             input.AddComponent<KeybindManager>();
@@ -182,6 +182,8 @@ namespace Host
             Transform keybinds = Make("Keybinds Screen", screens, false).transform;
             Transform exit = Make("Exit Screen", screens, false).transform;
             menu._allScreens = new[] { main.gameObject, system.gameObject, controls.gameObject, keybinds.gameObject, exit.gameObject };
+            foreach (GameObject screen in menu._allScreens)
+                screen.AddComponent<MenuScreen>();
 
             menu._continueButton = Button(menu, main, "Continue", _ => menu.FunctionContinue("Continue"));
             menu._newGameButton = Button(menu, main, "New Game", _ => menu.FunctionPlay("PlayGame"));
@@ -213,6 +215,7 @@ namespace Host
                 button = row.AddComponent<KeybindButton>();
                 button.actionKey = key;
                 button._menuOptionPair = row.GetComponent<MenuOptionPair>();
+                On(row.GetComponent<EventTrigger>(), EventTriggerType.UpdateSelected, _ => button.UpdateText());
             }
             Button(menu, keybinds, "Back", _ => menu.FunctionSetScreen("ReturnFromKeybinds"));
 
@@ -257,6 +260,8 @@ namespace Host
             MenuOptionPair pair = row.AddComponent<MenuOptionPair>();
             pair._label = row.GetComponent<TextMeshProUGUI>();
             pair._value = Label(label + " Value", row.transform, string.Empty);
+            if (show != null)
+                On(row.GetComponent<EventTrigger>(), EventTriggerType.UpdateSelected, _ => show(pair._value));
             return row;
         }
 
@@ -287,6 +292,7 @@ namespace Host
             title._title = Make("Title", title.transform, false);
             DialogueCharacterAvatar avatar = Make<DialogueCharacterAvatar>("Character Avatar", hud);
             avatar._avatar = Make("Avatar", avatar.transform, false);
+            avatar._canvasGroup = avatar._avatar.AddComponent<CanvasGroup>();
             Credits credits = Make<Credits>("Credits", hud);
             credits._creditsHolder = Make("Credits Holder", credits.transform, false);
             credits._creditsText = Make<RectTransform>("Credits Text", credits._creditsHolder.transform);
@@ -309,20 +315,42 @@ namespace Host
             camera.transform.localPosition = new Vector3(0, 0.8f, 0);
             camera.AddComponent<Camera>();
             camera.AddComponent<StudioListener>();
+            camera.AddComponent<cakeslice.OutlineEffect>();
             motor.cameraProxy = camera.AddComponent<CameraProxy>();
             motor.properties.character.controller = controller;
-            player.layer = 8;
-            motor.properties.character.collisionLayers = ~(1 << player.layer);
+            // The player is on its own layer 8, outside what its casts test, so they never hit its own capsule.
+            player.layer = camera.layer = 8;
+            motor.properties.character.collisionLayers = ~(1 << 8);
             EVVENEX.Internal.Properties p = motor.properties;
             p.slopes._SpeedCurve = new AnimationCurve(new Keyframe(-90, 1), new Keyframe(90, 1));
-            p.fovKick._Curve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.fovKick._Curve = AnimationCurve.Linear(0, 0, 1, 1);
             p.jumpKick._Curve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.viewTilt._Curve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.landingbob._Curve = AnimationCurve.Linear(0, 0, 1, 0);
+            p.viewTilt._Curve = AnimationCurve.Linear(0, 1, 1, 0.2f);
+            p.landingbob._Curve = AnimationCurve.Linear(0, 0, 1, 1);
             p.crouch._ShiftCurve = AnimationCurve.Linear(0, 0, 1, 1);
-            p.headbob._XCurve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.headbob._YCurve = AnimationCurve.Linear(0, 0, 1, 0);
-            p.headbob._SwingCurve = AnimationCurve.Linear(0, 0, 1, 0);
+            // A step cycle (phase 0..2, 0.5 at rest) bobs twice and sways once.
+            p.headbob._XCurve = new AnimationCurve(new Keyframe(0, -1), new Keyframe(0.5f, 0), new Keyframe(1, 1), new Keyframe(1.5f, 0), new Keyframe(2, -1));
+            p.headbob._YCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(0.5f, 0), new Keyframe(1, 1), new Keyframe(1.5f, 0), new Keyframe(2, 1));
+            p.headbob._SwingCurve = p.headbob._XCurve;
+            p.footsteps._surfaceAudio = new[]
+            {
+                new EVVENEX.Internal.Footsteps.SurfaceAudio
+                {
+                    m_tag = "Concrete",
+                    jumpEmitter = Emitter("Jump Concrete", player.transform, "event:/Player/JumpConcrete"),
+                    landingEmitter = Emitter("Landing Concrete", player.transform, "event:/Player/LandingConcrete"),
+                    footstepEmitter = Emitter("Footstep Concrete", player.transform, "event:/Player/FootstepConcrete"),
+                },
+            };
+            // The camera effects: swelling shudder and comedown curves, rising A2D1 curves, the
+            // wake-up animation off until played.
+            CameraProxy effects = motor.cameraProxy;
+            AnimationCurve swell = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
+            effects._genericBrightness = effects._genericChrome = effects._genericLens = effects._genericColours = effects._comedownCurve = swell;
+            AnimationCurve rise = AnimationCurve.Linear(0, 0, 1, 1);
+            effects._a1d1Brightness = effects._a1d1Chrome = effects._a1d1Lens = effects._a1d1Colours = effects._a1d1Growth = rise;
+            effects._wakeupAnimator = Make<Animator>("Wakeup", camera.transform, false);
+            effects._shudderEmitter = Emitter("Shudder", camera.transform, "event:/Player/Shudder");
             Wiring.Fill(new[] { player });
             return player;
         }
@@ -344,6 +372,10 @@ namespace Host
             manager.GetComponent<DayA4D1>()._partyDay = manager.GetComponents<Day>().Single(d => d.dayID == "4.3");
             foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
                 f.SetValue(manager, Make(f.Name.TrimStart('_')).transform);
+            // Each place the player can be moved to stands somewhere of its own.
+            int place = 0;
+            foreach (FieldInfo f in typeof(DayManager).GetFields().Where(f => f.FieldType == typeof(Transform)))
+                ((Transform)f.GetValue(manager)).position = new Vector3(20 * ++place, 0, 10 * place);
 
             StingManager stings = Make<StingManager>("StingManager");
             stings._audioStings = Enum.GetValues(typeof(Sting)).Cast<Sting>().Select(s => new StingManager.AudioSting
@@ -362,20 +394,90 @@ namespace Host
 
             Make<DefaultEffectsContainer>("DefaultEffects");
             Make<ConciergeLights>("ConciergeLights");
-            AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions", null, false);
-            descriptions._descriptions = Enum.GetValues(typeof(AM.Interactives.InteractiveItem)).Cast<AM.Interactives.InteractiveItem>()
-                .Select(i => new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = i, name = i.ToString(), description = "The " + i + " up close." }).ToList();
-            descriptions.gameObject.SetActive(true);
+            AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions");
+            foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
+                descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "About the " + item });
             FillScene();
+            // Each guest holds its own collider (a trigger: every spot starts at the origin), dialogue trigger, animator and
+            // head-look, in place of the one trigger the fill made for all of them.
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+                if (npc != null && npc._dialogueTrigger != null)
+                    UnityEngine.Object.DestroyImmediate(npc._dialogueTrigger.gameObject);
+            foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
+            {
+                npc.gameObject.AddComponent<CapsuleCollider>().isTrigger = true;
+                npc._dialogueTrigger = npc.gameObject.AddComponent<InteractiveDialogueTrigger>();
+                npc._dialogueTrigger._dayItemNPC = npc;
+                npc._animator = npc.gameObject.AddComponent<Animator>();
+                npc._headLook = npc.gameObject.AddComponent<AM.Character.HeadlookControl>();
+                npc._headLook._animator = npc._animator;
+                Wiring.Fill(new[] { npc.gameObject });
+            }
+            DayA2D1 day21 = manager.GetComponent<DayA2D1>();
+            UnityEngine.Object.DestroyImmediate(day21._bettyInteractive.gameObject);
+            UnityEngine.Object.DestroyImmediate(day21._haroldInteractive.gameObject);
+            day21._bettyInteractive = day21._betty._dialogueTrigger;
+            day21._haroldInteractive = day21._harold._dialogueTrigger;
+            day21._elevatorEmitter.Event = "event:/A2D1/Elevator";
+            // Day 1.1's keycard: the pickup sits on the keycard item, and its completion calls the day.
+            DayA1D1 day11 = manager.GetComponent<DayA1D1>();
+            UnityEngine.Object.DestroyImmediate(day11._keycardInteractive.gameObject);
+            day11._keycardInteractive = day11._keycard.gameObject.AddComponent<AM.Interactives.Interactive_RSPickup>();
+            Wiring.Fill(new[] { day11._keycard.gameObject });
+            day11._keycardInteractive._interactiveItem = AM.Interactives.InteractiveItem.Keycard;
+            day11._keycardInteractive._completeEvent.AddListener(day11.PickupKeycard);
+            foreach (InteractiveDialogueTrigger talk in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>())
+                if (talk.GetComponent<Collider>() == null)
+                    talk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            foreach (AM.Interactives.Interactive_OneState one in Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>())
+                if (one._collider == null)
+                {
+                    one._collider = one.gameObject.AddComponent<BoxCollider>();
+                    one._collider.isTrigger = true;
+                }
+            // Each dynamic light switches its own lamp.
+            foreach (DynamicLight light in Resources.FindObjectsOfTypeAll<DynamicLight>())
+                light._lights = new[] { Make<Light>("Lamp", light.transform) };
+            // Day 2.1's tentacle set piece waits hidden; its clip raises the flags that end it.
+            AM.RS.SetpieceA2D1Tentacles tentacles = day21._tentacleSetpiece;
+            tentacles.gameObject.SetActive(false);
+            tentacles.gameObject.AddComponent<FlagClip>().Key(tentacles, 0, "_reposition", false).Key(tentacles, 0, "_endShudder", false)
+                .Key(tentacles, 1, "_flareSky", true).Key(tentacles, 2, "_reposition", true).Key(tentacles, 4, "_endShudder", true);
             foreach (DayItem item in Resources.FindObjectsOfTypeAll<DayItem>())
                 item.gameObject.SetActive(item._defaultActive);
-            // ConciergeLights switches its light, never its own object, which the scene holds active.
-            Resources.FindObjectsOfTypeAll<ConciergeLights>()[0].gameObject.SetActive(true);
+            foreach (ConciergeLights lights in Resources.FindObjectsOfTypeAll<ConciergeLights>())
+                lights.gameObject.SetActive(true);
             DayA4D1 day41 = manager.GetComponent<DayA4D1>();
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
-            AM.RS.SetpieceA2D1Tentacles tentacles = manager.GetComponent<DayA2D1>()._tentacleSetpiece;
-            tentacles.gameObject.SetActive(false);
-            tentacles.gameObject.AddComponent<TentacleClip>().setpiece = tentacles;
+            // Days 4.1 to 7.1: the animators a day switches on and the post-processing passthroughs (one per flit) start
+            // off, with the flit clips 2 s long; setpiece animators sit on their setpiece; the standoff spawn lies between its two
+            // thresholds, every other place of these days stands somewhere of its own; the carpark fade and the seat are set.
+            DayA4D2 day42 = manager.GetComponent<DayA4D2>();
+            DayA4D3 day43 = manager.GetComponent<DayA4D3>();
+            DayA5D1 day51 = manager.GetComponent<DayA5D1>();
+            DayA5D2 day52 = manager.GetComponent<DayA5D2>();
+            DayA7D1 day71 = manager.GetComponent<DayA7D1>();
+            foreach (Animator a in new[] { day41._governorAnimator, day42._animator1, day42._animator2, day42._animator3, day42._animator4,
+                day42._approachAnimator, day42._entryAnimator, day43._sitdownAnimator, day51._pyreAnimator, day52._lightFlickerAnimator })
+                a.enabled = false;
+            PostProcessingPassthrough[] posts = Enumerable.Range(1, 4).Select(i => Make<PostProcessingPassthrough>("Flit Post " + i, day42.transform)).ToArray();
+            foreach (PostProcessingPassthrough p in posts)
+                p._volume = Make<UnityEngine.Rendering.PostProcessing.PostProcessVolume>("Volume", p.transform);
+            (day42._post1, day42._post2, day42._post3, day42._post4) = (posts[0], posts[1], posts[2], posts[3]);
+            foreach (PostProcessingPassthrough p in new[] { day41._governorPostFXPassthrough, day42._post1, day42._post2, day42._post3, day42._post4 })
+                p.enabled = p._volume.enabled = false;
+            foreach (Animator a in new[] { day42._animator1, day42._animator2, day42._animator3, day42._animator4 })
+                a.SetStateLength("", 2f);
+            day43._gunSetpieceAnimator.transform.SetParent(day43._gunSetpiece.transform, false);
+            day43._drowningAnimator.transform.SetParent(day43._drowningSetpiece.transform, false);
+            day51._doomAnimator.transform.SetParent(day51._doomSetpiece.transform, false);
+            int spot = 0;
+            foreach (Day d in new Day[] { day41, day42, day43, day51, day52, day71 })
+                foreach (FieldInfo f in d.GetType().GetFields().Where(f => f.DeclaringType == d.GetType() && f.FieldType == typeof(Transform)))
+                    ((Transform)f.GetValue(d)).position = new Vector3(-100 + 1.5f * ++spot, 0, -50);
+            day42._playerStandoffSpawn.position = new Vector3(3.6f, 0, 0);
+            day52._enterFadeTime = 1f;
+            day71._sitdownCameraMount.position = new Vector3(0, 1.2f, 3);
         }
 
         static FieldInfo NextDayField(Day day)
@@ -389,6 +491,7 @@ namespace Host
             BoxCollider floor = Make<BoxCollider>("Floor");
             floor.size = new Vector3(400, 1, 400);
             floor.transform.position = new Vector3(0, -0.5f, 0);
+            floor.tag = "Concrete";
             Make<SunControlTrigger>("Sun").gameObject.AddComponent<BoxCollider>().isTrigger = true;
             FillScene();
         }
@@ -400,27 +503,29 @@ namespace Host
         }
     }
 
-    /// <summary>
-    /// Plays the part of the A2D1 tentacle set piece's animation clip, which starts when the set piece
-    /// is shown: it raises the set piece's animated flags in turn, the relocation, the flare, the end.
-    /// </summary>
-    public class TentacleClip : MonoBehaviour
+    /// <summary>Plays the part of an animation clip that keys a component's bool fields, from the time its object is shown.</summary>
+    public class FlagClip : MonoBehaviour
     {
-        public AM.RS.SetpieceA2D1Tentacles setpiece;
+        readonly List<(float time, Component target, FieldInfo field, bool value)> m_keys = new List<(float, Component, FieldInfo, bool)>();
         float m_time;
+
+        public FlagClip Key(Component target, float time, string field, bool value)
+        {
+            m_keys.Add((time, target, target.GetType().GetField(field), value));
+            return this;
+        }
 
         void OnEnable()
         {
-            m_time = 0f;
-            setpiece._reposition = setpiece._flareSky = setpiece._endShudder = false;
+            m_time = 0;
         }
 
-        void Update()
+        void LateUpdate()
         {
+            foreach ((float time, Component target, FieldInfo field, bool value) in m_keys)
+                if (time <= m_time)
+                    field.SetValue(target, value);
             m_time += Time.deltaTime;
-            setpiece._reposition = m_time >= 1f;
-            setpiece._flareSky = m_time >= 1.5f;
-            setpiece._endShudder = m_time >= 3f;
         }
     }
 

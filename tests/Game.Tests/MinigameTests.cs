@@ -273,7 +273,8 @@ namespace Game.Tests
                 Run("Day.A3D2.KaraShudderOut");
             }
             Free();
-            LedgerInteractive ledger = UnityEngine.Object.FindObjectOfType<LedgerInteractive>();
+            LedgerInteractive ledger = day == "2.4" ? UnityEngine.Object.FindObjectOfType<AM.DaySystem.DayA2D4>()._sylviaLedgerInteractive
+                : UnityEngine.Object.FindObjectOfType<LedgerInteractive>();
             ledger._animator = ledger.gameObject.AddComponent<Animator>();
             ledger._interactiveItem = InteractiveItem.Ledger;
             if (day == "2.4")
@@ -477,7 +478,7 @@ namespace Game.Tests
                     Run("Day.A2D1.TentacleSetpiece");
                     Assert.True(day._tentacleSetpiece._flareSun.activeSelf);
                     Assert.Equal(day._tentacleSetpiece._flareSkyMaterial, RenderSettings.skybox);
-                    Wait(1.2f);
+                    Wait(2.2f);
                     Assert.Equal(5, PlayerProxy.motor.transform.position.x, 2);
                     Wait(2);
                     Assert.False(day._tentacleSetpiece.gameObject.activeSelf || day._tentacleSetpiece._flareSun.activeSelf);
