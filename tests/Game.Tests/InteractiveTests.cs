@@ -80,7 +80,7 @@ namespace Game.Tests
             Assert.Equal("Keycard\nExamine", Shown());
             Run("mouse 0");
             Wait(0.2f);
-            Assert.Equal("About the Keycard", Shown());
+            Assert.Equal("The Keycard up close.", Shown());
             Run("mouse 0");
             Wait(0.2f);
             Assert.Equal("Keycard\nExamine", Shown());
