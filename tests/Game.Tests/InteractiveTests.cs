@@ -1,7 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using AM.Interactives;
-using AM.UI;
 using FMODUnity;
 using Host;
 using PixelCrushers.DialogueSystem;
@@ -14,7 +14,7 @@ namespace Game.Tests
     /// <summary>Jobs C21–C25: the interaction panel and the interactives, used as a player uses them.</summary>
     public class InteractiveTests : GameTest, IDisposable
     {
-        readonly System.Collections.Generic.List<string> logs = new System.Collections.Generic.List<string>();
+        readonly List<string> logs = new List<string>();
 
         public InteractiveTests()
         {
@@ -331,7 +331,7 @@ namespace Game.Tests
             StartDay(kind == "GovernorDoor" ? "4.1" : "1.2");
             if (kind == "GovernorDoor")
             {
-                WaitUntil(() => PixelCrushers.DialogueSystem.DialogueManager.isConversationActive);
+                WaitUntil(() => DialogueManager.isConversationActive);
                 Run("key Space");
                 Wait(1);
             }
@@ -447,7 +447,7 @@ namespace Game.Tests
                     Ready(go);
                     harold._exitEvent.AddListener(() => done++);
                     Open("DeadHarold\nExamine");
-                    Assert.Contains(FMODUnity.RuntimeManager.instances, i => i.path == "event:/Stings/A4D1ExamineHarold");
+                    Assert.Contains(RuntimeManager.instances, i => i.path == "event:/Stings/A4D1ExamineHarold");
                     Run("mouse 1");
                     Wait(1.5f);
                     break;

@@ -273,7 +273,7 @@ namespace Game.Tests
                 Run("Day.A3D2.KaraShudderOut");
             }
             Free();
-            LedgerInteractive ledger = day == "2.4" ? UnityEngine.Object.FindObjectOfType<AM.DaySystem.DayA2D4>()._sylviaLedgerInteractive
+            LedgerInteractive ledger = day == "2.4" ? UnityEngine.Object.FindObjectOfType<DayA2D4>()._sylviaLedgerInteractive
                 : UnityEngine.Object.FindObjectOfType<LedgerInteractive>();
             ledger._animator = ledger.gameObject.AddComponent<Animator>();
             ledger._interactiveItem = InteractiveItem.Ledger;
