@@ -28,6 +28,17 @@ namespace Game.Tests
             Wait(0.5f);
         }
 
+        /// <summary>Past the day's opening, any conversation continued, until the player walks free.</summary>
+        static void Free()
+        {
+            WaitUntil(() =>
+            {
+                if (DialogueManager.isConversationActive)
+                    Run("key Space");
+                return !PlayerProxy.motor.freeze && !DialogueManager.isConversationActive;
+            }, 15);
+        }
+
         /// <summary>The day's own interactive, stood before the player's eyes as the scene lays it out.</summary>
         static T Before<T>(T interactive, InteractiveItem item) where T : Interactive_OneState
         {
@@ -243,6 +254,242 @@ namespace Game.Tests
             Wait(0.2f);
             Assert.Equal(string.Empty, Shown());
             Assert.Equal(1, mercury);
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Empty(errors);
+        }
+
+        [Theory]
+        [InlineData("3.2", "A3/D2/BunkParty1", "Party Guest List.", "Bunk's name is conspicuously absent.")]
+        [InlineData("3.3", "A3/D3/HaroldSauna", "Book a sauna appointment for Betty.", "Appointment booked. With a male masseur.")]
+        [InlineData("3.4", "A3/D4/BunkLiquor", "Order a liquor restock for the bar.", "A liquor delivery has been arranged.")]
+        [InlineData("4.3", null, "Guest Activity", "_A4D3Daily")]
+        [InlineData("2.4", "A2/D4/OnSylvia", "Write: Checking in - Again.", null)]
+        public void LedgerOffersTheDaysPagesAndEachOptionStartsItsPart(string day, string state, string option, string page)
+        {
+            StartDay(day);
+            if (day == "3.2")
+            {
+                PastOpeningConversation();
+                Run("Day.A3D2.KaraShudderOut");
+            }
+            Free();
+            LedgerInteractive ledger = day == "2.4" ? UnityEngine.Object.FindObjectOfType<DayA2D4>()._sylviaLedgerInteractive
+                : UnityEngine.Object.FindObjectOfType<LedgerInteractive>();
+            ledger._animator = ledger.gameObject.AddComponent<Animator>();
+            ledger._interactiveItem = InteractiveItem.Ledger;
+            if (day == "2.4")
+            {
+                Run("Day.A2D4.FirstHandbagShudderRelocate");
+                WaitUntil(() => DialogueManager.isConversationActive, 60);
+                Assert.Equal("_sylviaConversation", DialogueManager.lastConversationStarted);
+                Run("key Space");
+                Run("Dialogue.SetVariable A2/D4/OnSylvia true");
+                Run("Dialogue.SetVariable A2/D4/SylviaCount 2");
+                Run("Day.A2D4.LedgerInteract");
+                Wait(2);
+                Assert.Equal("Ledger\nExamine\nWrite: Checking in - Sylvia.\n" + option + "\nWrite nothing.", Shown());
+                Run("mouse 1");
+                Wait(1.5f);
+                Assert.Equal("Ledger\nExamine\nWrite: Checking in - Sylvia.\n" + option + "\nWrite nothing.", Shown());
+                InteractiveTests.Choose(2);
+                Wait(0.2f);
+                Assert.True(DialogueManager.isConversationActive);
+                Assert.True(ledger._animator.GetCurrentAnimatorStateInfo(0).IsName("Close"));
+                Assert.Empty(errors);
+                return;
+            }
+            if (state != null)
+                Run("Dialogue.SetQuest " + state + " active");
+            Before(ledger, InteractiveItem.Ledger);
+
+            Run("mouse 0");
+            Wait(1.5f);
+            Assert.True(PlayerProxy.motor.freeze);
+            Assert.Equal("Ledger\nExamine\n" + option + (state != null ? "\nGuest Activity" : ""), Shown());
+            InteractiveTests.Choose(1);
+            Wait(0.2f);
+            Assert.Equal(page, Shown());
+            if (state != null)
+                Assert.Equal(QuestState.Success, QuestLog.GetQuestState(state));
+            Run("mouse 0");
+            Wait(0.2f);
+            Assert.Equal("Ledger\nExamine\nGuest Activity", Shown());
+            Run("mouse 1");
+            Wait(1.5f);
+            Assert.Equal(string.Empty, Shown());
+            Assert.True(ledger._animator.GetCurrentAnimatorStateInfo(0).IsName("Close"));
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void WallMapMovesBetweenPlacesWithTheArrows()
+        {
+            StartDay("1.2");
+            GameObject go = InteractiveTests.Spot("Wall Map");
+            InteractiveMap map = go.AddComponent<InteractiveMap>();
+            map._interactiveItem = InteractiveItem.Map;
+            map._lookAtTime = 0.2f;
+            map._moveAnim = AnimationCurve.Linear(0, 0, 1, 1);
+            Dictionary<string, MapItem> places = new[] { "Beach", "Lobby", "Pool", "Villas" }.Select((name, i) =>
+            {
+                MapItem item = new GameObject(name).AddComponent<MapItem>();
+                item._name = name;
+                item._cameraTarget = new GameObject(name + " View").transform;
+                item._cameraTarget.position = go.transform.position + new Vector3(i, 0, -0.5f);
+                return item;
+            }).ToDictionary(i => i._name);
+            places["Lobby"]._right = places["Pool"];
+            places["Pool"]._left = places["Lobby"];
+            places["Pool"]._up = places["Villas"];
+            places["Villas"]._down = places["Pool"];
+            map._defaultItem = places["Beach"];
+            map._defaultItemReverse = places["Lobby"];
+            InteractiveTests.Ready(go);
+            map._cameraTargetReverse.position = go.transform.position + new Vector3(0, 0, -0.8f);
+            map._cameraTarget.position = go.transform.position + new Vector3(0, 0, 0.8f);
+            Vector3 eye = PlayerProxy.camera.transform.position;
+
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.Equal(map._cameraTargetReverse.position, PlayerProxy.camera.transform.position);
+            Assert.Equal("Map\nExamine\nView Map", Shown());
+            InteractiveTests.Choose(1);
+            Assert.Equal("Lobby", Shown());
+            Assert.True(Vector3.Distance(map._cameraTargetReverse.position, PlayerProxy.camera.transform.position) < 0.2f);
+            Wait(0.3f);
+            Assert.Equal(places["Lobby"]._cameraTarget.position, PlayerProxy.camera.transform.position);
+            Assert.Equal(new[] { false, false, false, true }, Arrows());
+            Run("key D");
+            Wait(0.3f);
+            Assert.Equal("Pool", Shown());
+            Assert.Equal(new[] { true, false, true, false }, Arrows());
+            Run("key S");
+            Run("key W");
+            Wait(0.3f);
+            Assert.Equal("Villas", Shown());
+            Assert.Equal(places["Villas"]._cameraTarget.position, PlayerProxy.camera.transform.position);
+            Assert.Equal(new[] { false, true, false, false }, Arrows());
+            Run("mouse 1");
+            Wait(0.2f);
+            Assert.Equal("Map\nExamine\nView Map", Shown());
+            Assert.Equal(new[] { false, false, false, false }, Arrows());
+            Run("mouse 1");
+            Wait(1.5f);
+            Assert.Equal(string.Empty, Shown());
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.Equal(eye, PlayerProxy.camera.transform.position);
+            Assert.Empty(errors);
+        }
+
+        [Theory]
+        [InlineData("Bullet")]
+        [InlineData("DoorA2D2")]
+        [InlineData("PoolFilter")]
+        [InlineData("Tentacles")]
+        public void SetPiecesPlayToTheirEnd(string piece)
+        {
+            StartDay(piece == "Bullet" ? "3.4" : piece == "Tentacles" ? "2.1" : "1.2");
+            Free();
+            int done = 0;
+            switch (piece)
+            {
+                case "Bullet":
+                    Interactive_SetpieceBullet bullet = UnityEngine.Object.FindObjectOfType<DayA3D4>()._bullet;
+                    bullet._interactiveItem = InteractiveItem.Bullet;
+                    bullet._completeEvent.AddListener(() => done++);
+                    Run("Day.A3D4.GiveBullet");
+                    Wait(0.5f);
+                    Assert.Equal("Bullet\nExamine\nCollect", Shown());
+                    Run("mouse 1");
+                    Wait(1.5f);
+                    InteractiveTests.Choose(1);
+                    Wait(0.2f);
+                    Assert.True(bullet._sulfur.gameObject.activeSelf);
+                    Assert.Equal(bullet._sulfurCameraTarget.position, PlayerProxy.camera.transform.position);
+                    Assert.Equal("Collect ...sulfur?", Shown());
+                    Run("mouse 0");
+                    Wait(0.2f);
+                    Assert.False(bullet.gameObject.activeSelf);
+                    break;
+                case "DoorA2D2":
+                    GameObject go = InteractiveTests.Spot("Screwdriver Panel");
+                    Interactive_SetpieceDoorA2D2 door = go.AddComponent<Interactive_SetpieceDoorA2D2>();
+                    door._useMessage = "The screwdriver fits.";
+                    door._expiredMessage = "It's open now.";
+                    door._pickupTime = 0.1f;
+                    InteractiveTests.Ready(go);
+                    door._item.gameObject.SetActive(false);
+                    door._useActivate.SetActive(false);
+                    door._useEvent.AddListener(() => done++);
+                    Run("mouse 0");
+                    Wait(0.5f);
+                    Assert.True(door._item.gameObject.activeSelf);
+                    Assert.Equal("The screwdriver fits.", Shown());
+                    Run("mouse 0");
+                    Wait(0.2f);
+                    Assert.Equal(1, done);
+                    Assert.False(door._item.gameObject.activeSelf || door._useDeactivate.enabled);
+                    Assert.True(door._useActivate.activeSelf);
+                    Assert.Equal("It's open now.", Shown());
+                    Wait(1.2f);
+                    Assert.Equal("It's open now.", Shown());
+                    Run("mouse 0");
+                    Wait(0.2f);
+                    Assert.False(PlayerProxy.motor.freeze);
+                    Run("mouse 0");
+                    Wait(0.5f);
+                    Assert.Equal("It's open now.", Shown());
+                    Run("mouse 0");
+                    Wait(0.2f);
+                    break;
+                case "PoolFilter":
+                    GameObject filterGo = InteractiveTests.Spot("Pool Filter");
+                    Interactive_SetpiecePoolFilterA3D2 filter = filterGo.AddComponent<Interactive_SetpiecePoolFilterA3D2>();
+                    filter._interactiveItem = InteractiveItem.PoolFilter;
+                    filter._saltMessage = "Salt in the filter.";
+                    filter._pickupTime = filter._collectTime = 0.1f;
+                    InteractiveTests.Ready(filterGo);
+                    filter._salt.gameObject.SetActive(false);
+                    filter._collectEvent.AddListener(() => done++);
+                    Run("mouse 0");
+                    Wait(0.5f);
+                    Assert.Equal("PoolFilter\nExamine\nOpen Filter", Shown());
+                    InteractiveTests.Choose(1);
+                    Wait(0.2f);
+                    Assert.True(filter._filterAnimator.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+                    Wait(1);
+                    Assert.Equal("Salt in the filter.", Shown());
+                    Run("mouse 0");
+                    Wait(0.2f);
+                    Assert.True(filter._filterAnimator.GetCurrentAnimatorStateInfo(0).IsName("Salt"));
+                    Wait(1.2f);
+                    Assert.True(filter._salt.gameObject.activeSelf);
+                    Assert.Equal("Collect Salt", Shown());
+                    Run("mouse 0");
+                    Wait(0.5f);
+                    Assert.False(filter._salt.gameObject.activeSelf);
+                    break;
+                case "Tentacles":
+                    DayA2D1 day = UnityEngine.Object.FindObjectOfType<DayA2D1>();
+                    day._midTentacleRelocate.position = new Vector3(5, 0, 5);
+                    day._playerRelocateInside.position = new Vector3(-5, 0, -5);
+                    Material sky = RenderSettings.skybox;
+                    Run("Day.A2D1.TentacleSetpiece");
+                    Assert.True(day._tentacleSetpiece._flareSun.activeSelf);
+                    Assert.Equal(day._tentacleSetpiece._flareSkyMaterial, RenderSettings.skybox);
+                    Wait(2.2f);
+                    Assert.Equal(5, PlayerProxy.motor.transform.position.x, 2);
+                    Wait(2);
+                    Assert.False(day._tentacleSetpiece.gameObject.activeSelf || day._tentacleSetpiece._flareSun.activeSelf);
+                    Assert.Equal(sky, RenderSettings.skybox);
+                    Assert.Equal(CameraClearFlags.Skybox, PlayerProxy.camera.clearFlags);
+                    Assert.Equal(-5, PlayerProxy.motor.transform.position.x, 2);
+                    done = 1;
+                    break;
+            }
+            Assert.Equal(1, done);
+            Assert.Equal(string.Empty, Shown());
             Assert.False(PlayerProxy.motor.freeze);
             Assert.Empty(errors);
         }
