@@ -16,26 +16,8 @@ namespace Game.Tests
     /// console commands (or, where none exists, the public step its scene trigger or dialogue calls),
     /// through to the start of the next day.
     /// </summary>
-    public class DaysA3Tests : GameTest, IDisposable
+    public class DaysA3Tests : GameTest
     {
-        readonly List<string> m_log = new List<string>();
-
-        public DaysA3Tests()
-        {
-            Application.logMessageReceived += OnLog;
-        }
-
-        void IDisposable.Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            Dispose();
-        }
-
-        void OnLog(string text, string stackTrace, LogType type)
-        {
-            m_log.Add(text);
-        }
-
         /// <summary>
         /// A new game set to the day from the console, past its title card. The day's points are
         /// spread apart first, as a scene holds them (the wiring leaves them all at the origin), so
@@ -195,7 +177,7 @@ namespace Game.Tests
 
             Run("Debug.ShowEvents true");
             Run("Day.A3D2.GetHaroldBookQuest");
-            Assert.Contains("Calling: A3/D2/GetHaroldBookQuest", m_log);
+            Assert.Contains("Calling: A3/D2/GetHaroldBookQuest", log);
             Run("Day.A3D2.CollectBookA");
             Run("Day.A3D2.CollectBookB");
             Assert.True(On(day._haroldBookA) && On(day._haroldBookB) && Lua(day._bookAVariable) && Lua(day._bookBVariable));

@@ -16,27 +16,8 @@ namespace Game.Tests
     /// Story days 4.1 to 7.1: each day started from the console, its steps run from their console commands, or called
     /// as the scene's trigger, interactive or dialogue event calls them, to the end of the day.
     /// </summary>
-    public class DaysA4A7Tests : GameTest, IDisposable
+    public class DaysA4A7Tests : GameTest
     {
-        /// <summary>What the game logs (the days' "Calling: …" labels while Debug.ShowEvents is on).</summary>
-        readonly List<string> m_log = new List<string>();
-
-        public DaysA4A7Tests()
-        {
-            Application.logMessageReceived += OnLog;
-        }
-
-        void IDisposable.Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            Dispose();
-        }
-
-        void OnLog(string text, string stackTrace, LogType type)
-        {
-            m_log.Add(text);
-        }
-
         static T Day<T>() where T : Day
         {
             return Object.FindObjectOfType<T>();
@@ -231,10 +212,10 @@ namespace Game.Tests
             day.NewGhostLine();
             day.NewGhostLine();
             Assert.Equal(2, DialogueLua.GetVariable("A4/D3/GhostLine").asInt);
-            Assert.Contains("Calling: A4/D3/NewGhostLine", m_log);
+            Assert.Contains("Calling: A4/D3/NewGhostLine", log);
 
             Run("Day.A4D3.GoDown");
-            Assert.True(Frozen && Blackout == 1f && m_log.Contains("Calling: A4/D3/GoDown"));
+            Assert.True(Frozen && Blackout == 1f && log.Contains("Calling: A4/D3/GoDown"));
             Wait(5.7f);
             Assert.True(!Frozen && Blackout == 0f && Mathf.Abs(PlayerProxy.motor.transform.position.z - day._elevatorBottomSpawn.position.z) < 0.01f);
 
@@ -285,7 +266,7 @@ namespace Game.Tests
             Assert.True(Playing(Sting.TMPA5D1DayStart) && RenderSettings.skybox == day._doomSky);
             Run("Day.A5D1.OpeningConversation");
             Talk(day._karaConversation);
-            Assert.Contains("Calling: A5/D1/OpeningConversation", m_log);
+            Assert.Contains("Calling: A5/D1/OpeningConversation", log);
             Run("Day.A5D1.PrimePyre");
             Assert.True(At(day._kara, day._karaPyreLocation) && On(day._karaPyreTrigger) && DialogueLua.GetVariable(stage).asInt == 2);
 
@@ -325,7 +306,7 @@ namespace Game.Tests
             Assert.True(At(day._kara, day._karaCarparkLocation) && Playing(Sting.A5D2EnterCarpark));
             WaitUntil(() => !Frozen, 3);
             WaitUntil(() => Playing(Sting.A5D2LightFlicker), 3);
-            Assert.True(day._lightFlickerAnimator.enabled && m_log.Contains("Calling: A5/D2/WaitForAnimation"));
+            Assert.True(day._lightFlickerAnimator.enabled && log.Contains("Calling: A5/D2/WaitForAnimation"));
             Talk(day._karaCarparkConversation);
             Assert.True(Playing(Sting.A5D2CarparkJump));
 

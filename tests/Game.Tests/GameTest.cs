@@ -18,6 +18,8 @@ namespace Game.Tests
     {
         readonly string m_prefs = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         protected readonly List<string> errors = new List<string>();
+        /// <summary>Every message the game logged, in order.</summary>
+        protected readonly List<string> log = new List<string>();
 
         protected GameTest()
         {
@@ -35,6 +37,7 @@ namespace Game.Tests
 
         void OnLog(string condition, string stackTrace, LogType type)
         {
+            log.Add(condition);
             if (type == LogType.Exception)
                 errors.Add(condition + "\n" + stackTrace);
         }

@@ -22,26 +22,8 @@ namespace Game.Tests
     /// The pieces only scene events, animation events or timeline signals call (jobs 32, 34, 35),
     /// placed as a scene file would place them and called as their caller would.
     /// </summary>
-    public class GlueTests : GameTest, IDisposable
+    public class GlueTests : GameTest
     {
-        readonly List<string> m_logs = new List<string>();
-
-        public GlueTests()
-        {
-            Application.logMessageReceived += OnLog;
-        }
-
-        void IDisposable.Dispose()
-        {
-            Application.logMessageReceived -= OnLog;
-            Dispose();
-        }
-
-        void OnLog(string condition, string stackTrace, LogType type)
-        {
-            m_logs.Add(condition);
-        }
-
         /// <summary>An inactive object with the components added, so their values are set before it wakes.</summary>
         static GameObject Place(string name, params Type[] components)
         {
@@ -110,9 +92,9 @@ namespace Game.Tests
             StudioEventEmitter composition = marker.transform.Find("eventEmitter").GetComponent<StudioEventEmitter>();
             composition.Event = "event:/Glue/Composition";
             composition.Play();
-            m_logs.Clear();
+            log.Clear();
             Assert.True(RuntimeManager.FireTimelineMarker(composition.EventInstance, "Chorus"));
-            Assert.Contains("Redundant Bolt signal being called", m_logs);
+            Assert.Contains("Redundant Bolt signal being called", log);
             Assert.False(RuntimeManager.FireTimelineMarker(named.EventInstance, "Chorus"));
 
             // RailAudioEmitter: its emitter sits on the spline point nearest the player.
@@ -144,16 +126,16 @@ namespace Game.Tests
             Run("Events.SetLogging true");
             Assert.True(EventBridge.logEvents);
             bridge.GetComponent<EventBridge>().CallBoltEvent("Glue Door,Open,fast");
-            Assert.Contains("Event Log: Open", m_logs);
+            Assert.Contains("Event Log: Open", log);
             bridge.GetComponent<EventBridge>().CallBoltEvent("Nowhere,Open");
-            Assert.Contains("Unable to locate GameObject with name Nowhere", m_logs);
+            Assert.Contains("Unable to locate GameObject with name Nowhere", log);
             bridge.GetComponent<EventBridge>().CallBoltEvent("Glue Door");
-            Assert.Contains(m_logs, l => l.StartsWith("Cannot call bolt event"));
+            Assert.Contains(log, l => l.StartsWith("Cannot call bolt event"));
 
             Run("Events.SetLogging false");
-            m_logs.Clear();
+            log.Clear();
             bridge.GetComponent<EventBridge>().CallBoltEvent("Glue Door,Close");
-            Assert.DoesNotContain("Event Log: Close", m_logs);
+            Assert.DoesNotContain("Event Log: Close", log);
             Assert.Empty(errors);
         }
 
