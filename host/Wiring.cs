@@ -15,7 +15,7 @@ namespace Host
 {
     public static class Wiring
     {
-        const int MaxDepth = 3;
+        const int MaxDepth = 4;
         const int MaxNest = 7;
         static readonly Assembly s_game = typeof(AM.DaySystem.Day).Assembly;
 
