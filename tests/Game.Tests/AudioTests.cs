@@ -9,11 +9,6 @@ namespace Game.Tests
 {
     public class AudioTests : GameTest
     {
-        static StudioEventEmitter EmitterOf(Sting sting)
-        {
-            return StingManager.instance._audioStings.First(a => a.sting == sting).eventEmitters[0];
-        }
-
         static bool Paused(StudioEventEmitter emitter)
         {
             emitter.EventInstance.getPaused(out bool paused);
@@ -32,11 +27,11 @@ namespace Game.Tests
         public void StingsPlayAndStopTheirEmittersAndPauseWithTheGame()
         {
             StartDay("1.2");
-            StudioEventEmitter shudder = EmitterOf(Sting.ShudderGeneric);
+            StudioEventEmitter shudder = StingEmitter(Sting.ShudderGeneric);
             Stings.Play(Sting.ShudderGeneric);
             Assert.True(shudder.IsPlaying());
             Assert.True(PlayerProxy.cameraProxy._shudderEmitter.IsPlaying());
-            Assert.False(EmitterOf(Sting.Jump).IsPlaying());
+            Assert.False(StingEmitter(Sting.Jump).IsPlaying());
 
             Run("key Escape");
             WaitUntil(() => GameManager.gamePaused);
@@ -58,7 +53,7 @@ namespace Game.Tests
             StartDay("2.2");
             Assert.True(RuntimeManager.HasBankLoaded("Day 2.2"));
             Stings.Play(Sting.A2D2CarparkDoorL);
-            StudioEventEmitter emitter = EmitterOf(Sting.A2D2CarparkDoorL);
+            StudioEventEmitter emitter = StingEmitter(Sting.A2D2CarparkDoorL);
             Assert.Equal(2.2f, Parameter(emitter, "CurrentDay"));
 
             Run("DayManager.EndDay");

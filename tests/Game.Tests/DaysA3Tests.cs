@@ -50,11 +50,6 @@ namespace Game.Tests
             return QuestLog.GetQuestState(quest);
         }
 
-        static bool Playing(Sting sting)
-        {
-            return StingManager.instance._audioStings.First(s => s.sting == sting).eventEmitters[0].IsPlaying();
-        }
-
         static void At(Transform spot, DayItemNPC npc, string animation, string conversation = null)
         {
             Assert.True(npc.gameObject.activeSelf, npc.name + " shown");

@@ -23,11 +23,6 @@ namespace Game.Tests
             return Object.FindObjectOfType<T>();
         }
 
-        static bool Playing(Sting sting)
-        {
-            return StingManager.instance._audioStings.First(s => s.sting == sting).eventEmitters[0].IsPlaying();
-        }
-
         static bool At(Component a, Transform b)
         {
             return Vector3.Distance(a.transform.position, b.position) < 0.01f;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using AM.Audio;
 using AM.DaySystem;
 using AM.GameManagement;
 using Host;
@@ -50,6 +52,17 @@ namespace Game.Tests
         protected static void Wait(float seconds)
         {
             Session.Wait(seconds);
+        }
+
+        /// <summary>The emitter of a sting's StingManager entry.</summary>
+        protected static FMODUnity.StudioEventEmitter StingEmitter(Sting sting)
+        {
+            return StingManager.instance._audioStings.First(s => s.sting == sting).eventEmitters[0];
+        }
+
+        protected static bool Playing(Sting sting)
+        {
+            return StingEmitter(sting).IsPlaying();
         }
 
         /// <summary>Steps frames until the condition holds; fails after the time given.</summary>
