@@ -102,6 +102,25 @@ namespace Game.Tests
             Assert.Empty(errors);
         }
 
+        /// <summary>Exit to Menu unloads the zones; after Continue, a day start resets only the new scene's zones, which still set their fog.</summary>
+        [Fact]
+        public void ZonesAfterExitToMenuAndContinue()
+        {
+            StartDay("1.2");
+            Run("key Escape");
+            Wait(1);
+            Run("click Exit to Menu");
+            Wait(4);
+            Run("click Continue");
+            Wait(8);
+            Run("DayManager.SetDay 1.2");
+            Wait(6);
+            Assert.DoesNotContain(log, l => l.StartsWith("Coroutine couldn't be started"));
+            WalkTo(4);
+            Wait(1.2f);
+            Assert.Equal(Color.red, RenderSettings.fogColor);
+        }
+
         /// <summary>Job 34: day 4.1's concierge lamps, the pool flits and their sequence, the ritual's throb.</summary>
         [Fact]
         public void LightsAndFlitsOfTheRitualDay()

@@ -37,6 +37,11 @@ namespace AM.Utilities
             all.Add(this);
         }
 
+        void OnDestroy()
+        {
+            all.Remove(this);
+        }
+
         /// <summary>
         /// Clears the request count without touching the current mode or a pending stop.
         /// </summary>

@@ -55,6 +55,12 @@ namespace AM.Utilities
 		}
 
 
+		private void OnDestroy()
+		{
+			all.Remove(this);
+		}
+
+
 		public void ResetLights()
 		{
 			StopAllCoroutines();

@@ -69,6 +69,14 @@ namespace AM.Utilities
 		}
 
 
+		private void OnDestroy()
+		{
+			// Added in Start, which a zone destroyed before its first frame never ran.
+			if (all != null)
+				all.Remove(this);
+		}
+
+
 		public void ResetEffects()
 		{
 			StopAllCoroutines();
