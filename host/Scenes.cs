@@ -212,6 +212,7 @@ namespace Host
             {
                 KeybindButton button = null;
                 GameObject row = Option(menu, keybinds, key.ToString(), null, _ => menu.FunctionSetKeybind(button));
+                row.name = "Keybind " + key;
                 button = row.AddComponent<KeybindButton>();
                 button.actionKey = key;
                 button._menuOptionPair = row.GetComponent<MenuOptionPair>();
@@ -269,9 +270,6 @@ namespace Host
         static void BuildInterface()
         {
             Transform hud = Make("HUD").transform;
-            Crosshair crosshair = Make<Crosshair>("Crosshair", hud);
-            crosshair._crosshair = Make("Crosshair Dot", crosshair.transform, false);
-            crosshair._selected = Make("Crosshair Selected", crosshair.transform, false);
             InteractionPanel panel = Make<InteractionPanel>("Interaction Panel", hud);
             panel._display = Make("Interaction Display", panel.transform, false);
             panel._title = Make<TextMeshProUGUI>("Interaction Title", panel._display.transform);
@@ -318,6 +316,10 @@ namespace Host
             camera.AddComponent<cakeslice.OutlineEffect>();
             motor.cameraProxy = camera.AddComponent<CameraProxy>();
             motor.cameraProxy._shudderEmitter = Emitter("Shudder", camera.transform, "event:/Player/Shudder");
+            // The crosshair is the player's own, so each new player starts with a plain one and the title menu has none.
+            Crosshair crosshair = Make<Crosshair>("Crosshair", camera.transform);
+            crosshair._crosshair = Make("Crosshair Dot", crosshair.transform, false);
+            crosshair._selected = Make("Crosshair Selected", crosshair.transform, false);
             motor.properties.character.controller = controller;
             // The player is on its own layer 8, outside what its casts test, so they never hit its own capsule.
             player.layer = camera.layer = 8;

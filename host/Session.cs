@@ -14,14 +14,14 @@ namespace Host
     /// <summary>Plays the part of the EventSystem's input module: a click reaches its target during the frame's Update, as in Unity.</summary>
     public class PointerInput : MonoBehaviour
     {
-        public readonly Queue<GameObject> clicks = new Queue<GameObject>();
+        public readonly Queue<(GameObject, PointerEventData.InputButton)> clicks = new Queue<(GameObject, PointerEventData.InputButton)>();
 
         void Update()
         {
             while (clicks.Count > 0)
             {
-                GameObject target = clicks.Dequeue();
-                PointerEventData data = new PointerEventData(EventSystem.current);
+                (GameObject target, PointerEventData.InputButton button) = clicks.Dequeue();
+                PointerEventData data = new PointerEventData(EventSystem.current) { button = button };
                 ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
                 ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
             }
@@ -63,7 +63,10 @@ namespace Host
             switch (words[0])
             {
                 case "click":
-                    return Click(rest);
+                    // "click right <button>" sends the right mouse button.
+                    if (words.Length > 2 && words[1].Equals("right", StringComparison.OrdinalIgnoreCase))
+                        return Click(string.Join(" ", words.Skip(2)), PointerEventData.InputButton.Right);
+                    return Click(rest, PointerEventData.InputButton.Left);
                 case "key":
                     Input.PressKey(Key(words[1]));
                     Step(1);
@@ -123,29 +126,22 @@ namespace Host
             return (KeyCode)Enum.Parse(typeof(KeyCode), word, true);
         }
 
-        /// <summary>The pointer moves onto the button with that label or object name, and clicks it.</summary>
-        static string Click(string label)
+        /// <summary>The pointer moves onto the button with that object name, or else that label, and clicks it.</summary>
+        static string Click(string label, PointerEventData.InputButton button)
         {
-            GameObject target = Object.FindObjectsOfType<EventTrigger>().Select(t => t.gameObject)
+            List<GameObject> shown = Object.FindObjectsOfType<EventTrigger>().Select(t => t.gameObject)
                 .Concat(Object.FindObjectsOfType<UnityEngine.UI.Selectable>().Select(s => s.gameObject))
-                .FirstOrDefault(g => Named(g, label));
+                .Where(g => g.activeInHierarchy).ToList();
+            GameObject target = shown.FirstOrDefault(g => string.Equals(g.name, label, StringComparison.OrdinalIgnoreCase))
+                ?? shown.FirstOrDefault(g => g.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => string.Equals(t.text?.Trim(), label, StringComparison.OrdinalIgnoreCase)));
             if (target == null)
             {
                 Step(1);
                 return "No button \"" + label + "\" on screen.";
             }
-            EventSystem.current.GetComponent<PointerInput>().clicks.Enqueue(target);
+            EventSystem.current.GetComponent<PointerInput>().clicks.Enqueue((target, button));
             Step(1);
             return string.Empty;
-        }
-
-        static bool Named(GameObject g, string label)
-        {
-            if (!g.activeInHierarchy)
-                return false;
-            if (string.Equals(g.name, label, StringComparison.OrdinalIgnoreCase))
-                return true;
-            return g.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => string.Equals(t.text?.Trim(), label, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>What a player would see: visible texts and panels, dials, crosshair, the view.</summary>
@@ -163,8 +159,10 @@ namespace Host
                     s.AppendLine("dial  " + i.name + ": " + i.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
             foreach (CanvasGroup g in Object.FindObjectsOfType<CanvasGroup>())
                 s.AppendLine("panel " + g.name + " alpha " + g.alpha.ToString("0.00", CultureInfo.InvariantCulture));
+            EVVENEX.InteractiveBase selection = PlayerProxy.motor != null ? PlayerProxy.motor.properties.interaction.currentSelection : null;
             foreach (Crosshair c in Object.FindObjectsOfType<Crosshair>())
-                s.AppendLine("crosshair " + (c._crosshair.activeInHierarchy ? "shown" : "hidden") + (c._selected.activeInHierarchy ? ", selected" : ""));
+                s.AppendLine("crosshair " + (c._crosshair.activeInHierarchy ? "shown" : "hidden") + (c._selected.activeInHierarchy ? ", selected" : "")
+                    + (c._selected.activeInHierarchy && selection != null ? ": " + Title(selection) : ""));
             if (PlayerProxy.motor != null)
             {
                 Transform p = PlayerProxy.motor.transform;
@@ -172,7 +170,25 @@ namespace Host
                     + (PlayerProxy.camera != null ? " pitch " + PlayerProxy.camera.transform.localEulerAngles.x.ToString("0", CultureInfo.InvariantCulture) : ""));
             }
             s.AppendLine("time scale " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
+            s.AppendLine("fog " + RenderSettings.fogColor + ", ambient " + RenderSettings.ambientLight);
+            // What a player would hear: the events playing and the banks loaded.
+            foreach (FMOD.Studio.EventInstance e in FMODUnity.RuntimeManager.instances)
+            {
+                e.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+                e.getPaused(out bool paused);
+                if (state == FMOD.Studio.PLAYBACK_STATE.PLAYING)
+                    s.AppendLine("sound " + e.path + (paused ? " (paused)" : ""));
+            }
+            foreach (string bank in FMODUnity.RuntimeManager.loadedBanks.Keys)
+                s.AppendLine("bank  " + bank);
             return s.ToString().TrimEnd();
+        }
+
+        /// <summary>The selected interactive's name, as the panel's title gives it.</summary>
+        static string Title(EVVENEX.InteractiveBase selection)
+        {
+            AM.Interactives.iInteractive item = selection.gameObject.GetComponent<AM.Interactives.iInteractive>();
+            return item != null ? AM.Interactives.InteractiveDescriptions.GetName(item.interactiveItem) : selection.gameObject.name;
         }
     }
 }

@@ -150,6 +150,7 @@ namespace Game.Tests
             Assert.All(manager._sceneNames, s => Assert.False(SceneManager.GetSceneByName(s).isLoaded));
             Assert.True(Shown("Continue"));
             Assert.True(PlayerProxy.motor == null);
+            Assert.Null(Object.FindObjectOfType<Crosshair>());
 
             Run("click New Game");
             WaitUntil(() => GameManager.gamePlaying);
@@ -193,6 +194,8 @@ namespace Game.Tests
             Assert.Equal(1.05f, GlobalInput.settingMouseSensitivity, 3);
             Assert.True(PlayerProxy.motor.properties.movement.runToggle);
             Assert.False(PlayerProxy.motor.properties.crouch.crouchToggle);
+            ClickOption("right Mouse Sensitivity"); // a right click lowers it a step
+            Assert.Equal("100%", Value("Mouse Sensitivity"));
 
             Run("key Escape");
             Wait(1.5f);
