@@ -22,7 +22,7 @@ using EVVENEX;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         /// <summary>Day classes in story order, with their dayIDs.</summary>
         public static readonly (string id, Type type)[] Days =
@@ -416,6 +416,7 @@ namespace Host
             AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions");
             foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
                 descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "The " + item + " up close." });
+            BuildInteractives(manager);
             FillScene();
             // Each guest holds its own collider (a trigger: every spot starts at the origin), dialogue trigger, animator and
             // head-look, in place of the one trigger the fill made for all of them.
@@ -525,6 +526,7 @@ namespace Host
             throb._lights[0].intensity = 3;
             throb._animCurve = new AnimationCurve(new Keyframe(0, 0.2f), new Keyframe(0.5f, 1), new Keyframe(1, 0.2f));
             throb._animTime = 2;
+            JoinInteractives(manager);
         }
 
         /// <summary>A DynamicLight: a light and a lamp whose second material slot is the glowing one.</summary>

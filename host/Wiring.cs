@@ -1,7 +1,8 @@
 // Fills the inspector references a scene file would hold, the way Unity's serializer leaves a
 // scene: a reference to a game class the scene was built with once points at that object, any other unset
-// reference gets a new object named after its field, an unset string gets its field name, arrays
-// get one element, serializable classes and UnityEvents are created.
+// reference gets a new object of its own, named after its field, under the component that refers to it
+// (a guest is one character: each reference of that name points at it); an unset string gets its field name,
+// arrays get one element, serializable classes and UnityEvents are created.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,11 +16,11 @@ namespace Host
 {
     public static class Wiring
     {
-        const int MaxDepth = 4;
+        const int MaxDepth = 3;
         const int MaxNest = 7;
         static readonly Assembly s_game = typeof(AM.DaySystem.Day).Assembly;
 
-        /// <summary>Fills the objects of a scene or a prefab; a new object goes under the object that first refers to it.</summary>
+        /// <summary>Fills the objects of a scene or a prefab; a new object goes under the component that refers to it.</summary>
         public static void Fill(IEnumerable<GameObject> roots)
         {
             new Filler(roots.ToList()).Run();
@@ -33,6 +34,7 @@ namespace Host
             List<Component> m_all;
             int m_nest;
             Transform m_owner;
+            Component m_ownerComponent;
 
             public Filler(List<GameObject> roots)
             {
@@ -48,6 +50,7 @@ namespace Host
                 {
                     (Component c, int depth) = m_work.Dequeue();
                     m_owner = c.transform;
+                    m_ownerComponent = c;
                     if (c.GetType().Assembly == s_game)
                         FillFields(c, c.GetType(), depth);
                 }
@@ -136,7 +139,9 @@ namespace Host
                 if (depth >= MaxDepth)
                     return null;
 
-                string key = name + ":" + t.FullName;
+                // A made object belongs to the component that refers to it; a guest is one character, whoever names it.
+                string owner = typeof(AM.DaySystem.DayItemNPC).IsAssignableFrom(t) ? "" : m_ownerComponent.GetInstanceID() + ":";
+                string key = owner + name + ":" + t.FullName;
                 if (!m_made.TryGetValue(key, out GameObject go))
                 {
                     if (typeof(Component).IsAssignableFrom(t) && t.IsAbstract)

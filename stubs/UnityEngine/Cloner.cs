@@ -83,6 +83,7 @@ namespace UnityEngine
                     ((Behaviour)copy).m_enabled = b.m_enabled;
                 dst.m_components.Add(copy);
                 Engine.s_components.Add(copy);
+                Engine.s_sorted = false;
                 map[c] = copy;
             }
             foreach (Transform child in st.m_children)

@@ -203,13 +203,23 @@ namespace UnityEngine
             return !c.m_destroyed && c.isEnabled && c.m_gameObject.live;
         }
 
+        /// <summary>Cleared when a component is added: s_components is kept in execution order (stable), sorted again on the next pass.</summary>
+        internal static bool s_sorted;
+
         static IEnumerable<Component> Live()
         {
+            if (!s_sorted)
+            {
+                List<Component> sorted = s_components.OrderBy(c => ExecutionOrder(c.GetType())).ToList();
+                s_components.Clear();
+                s_components.AddRange(sorted);
+                s_sorted = true;
+            }
             var list = new List<Component>();
             foreach (Component c in s_components)
                 if (!c.m_destroyed && c.m_gameObject.live)
                     list.Add(c);
-            return list.OrderBy(c => ExecutionOrder(c.GetType())).ToList();
+            return list;
         }
 
         static readonly Dictionary<Type, int> s_order = new Dictionary<Type, int>();
@@ -396,7 +406,7 @@ namespace UnityEngine
             var list = new List<Object>();
             foreach (GameObject go in s_gameObjects)
             {
-                if (go.m_destroyed || go.isPrefab || (!includeInactive && !go.activeInHierarchy))
+                if (go.m_destroyed || (includeInactive ? go.isPrefab : !go.live))
                     continue;
                 if (type.IsInstanceOfType(go))
                     list.Add(go);

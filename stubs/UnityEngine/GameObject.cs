@@ -106,7 +106,17 @@ namespace UnityEngine
         /// <summary>Active in a scene (not a prefab): gets messages and is found.</summary>
         internal bool live
         {
-            get { return activeInHierarchy && !isPrefab; }
+            get
+            {
+                // One walk up to the root, on the fields: the engine asks this of every component several times a frame.
+                for (GameObject g = this; ; g = g.transform.m_parent.m_gameObject)
+                {
+                    if (!g.m_activeSelf || g.m_destroyed)
+                        return false;
+                    if ((object)g.transform.m_parent == null)
+                        return g.m_scene != SceneData.Prefabs;
+                }
+            }
         }
 
         public void SetActive(bool value)
@@ -140,6 +150,7 @@ namespace UnityEngine
             c.m_gameObject = this;
             m_components.Add(c);
             Engine.s_components.Add(c);
+            Engine.s_sorted = false;
             Engine.ComponentAdded(c);
             return c;
         }

@@ -366,8 +366,7 @@ namespace Game.Tests
             PlayerAt(day._fetch2RejectRelocateLobby);
             Assert.True(On(day._fetch2Keycard) && PlayerProxy.motor.freeze);
             Wait(1.2f);
-            Assert.False(PlayerProxy.motor.freeze);
-            Run("Day.A3D5.Fetch2End");
+            InteractiveTests.Choose(1); // the keycard, handed over on its panel, is collected: its event ends the fetch
             Assert.Equal(day._fetch3SylviaConversation, Talked());
             At(day._fetch3SylviaLocationLobby, day._sylvia, day._fetch3SylviaAnimation);
             Run("Day.A3D5.Fetch3Accept");
@@ -392,7 +391,7 @@ namespace Game.Tests
             PlayerAt(day._fetch5RejectRelocateLobby);
             Assert.True(On(day._fetch5Package) && PlayerProxy.motor.freeze);
             Wait(1.2f);
-            Run("Day.A3D5.Fetch5End");
+            InteractiveTests.Choose(1);
 
             // Fetch 6: the package shot is held for the Fetch 6 delay, then Bunk talks.
             Wait(3);
