@@ -31,7 +31,7 @@ namespace Host
             map._cameraTarget = View("Map View", map.transform, new Vector3(0, 0, 0.8f), 180);
             map._cameraTargetReverse = View("Map View Reverse", map.transform, new Vector3(0, 0, -0.8f), 0);
 
-            // The concierge's ledger: each day's own, and the guests' of day 2.4, on one spot of the desk.
+            // The concierge's ledger: each day's own ahead, the guests' of day 2.4 to the right.
             foreach (Day day in manager.GetComponents<Day>())
             {
                 FieldInfo ledger = day.GetType().GetField("_ledger");
@@ -40,7 +40,7 @@ namespace Host
             }
             (day24._haroldLedgerInteractive, day24._bettyLedgerInteractive, day24._bunkLedgerInteractive, day24._sylviaLedgerInteractive) =
                 (Ledger("Harold"), Ledger("Betty"), Ledger("Bunk"), Ledger("Sylvia"));
-            LedgerInteractive Ledger(string guest) => Stand<LedgerInteractive>(Make(guest + "'s Ledger"), manager._conciergeLocation, 0, InteractiveItem.Ledger);
+            LedgerInteractive Ledger(string guest) => Stand<LedgerInteractive>(Make(guest + "'s Ledger"), manager._conciergeLocation, 1, InteractiveItem.Ledger);
             // Day 2.4's keycard waits hidden at the desk until Sylvia's revolver is picked up.
             day24._keycard = Stand<Interactive_RSPickup>(Make("Keycard 2.4", null, false), manager._conciergeLocation, 3, InteractiveItem.Keycard);
 
@@ -127,6 +127,8 @@ namespace Host
             }
             Counter(day32._mixingSetpieceInteractive);
             Counter(day35._drinkMixingInteractive);
+            // Day 3.2 shows its ledger when it takes the player to the concierge.
+            day32._playerConciergeRelocate.position = manager._conciergeLocation.position;
             day43._elevatorTopSpawn.position = manager._terraceLocation.position;
             day43._elevatorBottomSpawn.position = manager._courtyardLocation.position;
 
@@ -149,6 +151,7 @@ namespace Host
             door._jumpTrigger = screwdriver._jumpTrigger = null;
             ((Interactive_RSPickup)day24._keycard)._completeEvent.AddListener(day24.PickupKeycard);
 
+            day34._bullet._interactiveItem = InteractiveItem.Bullet;
             Interactive_SetpiecePoolFilterA3D2 filter = (Interactive_SetpiecePoolFilterA3D2)day32._poolFilterInteractive;
             filter._salt.gameObject.SetActive(false);
             filter._collectEvent.AddListener(day32.FixFilter);

@@ -206,8 +206,7 @@ namespace Game.Tests
             Shown(false, day._elevator);
             Assert.Equal(QuestState.Failure, QuestLog.GetQuestState(day._elevatorVar));
 
-            day._animatorLL1.SetTrigger("Open");
-            Wait(0);
+            // The reader switched on starts its door's animation; the day ends when it has played.
             Run("Day.A2D2.UseBackdoor");
             Assert.True(PlayerProxy.motor.freeze);
             Shown(true, day._readerLL1);

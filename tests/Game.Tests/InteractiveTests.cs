@@ -47,6 +47,15 @@ namespace Game.Tests
             return go;
         }
 
+        /// <summary>To a place the console moves the player to, turned as the README's table says, for the two frames the selection takes.</summary>
+        internal static void Go(string place, int look = 0)
+        {
+            Run("Player.Move" + place);
+            if (look != 0)
+                Run("look " + look + " 0");
+            Wait(0.3f);
+        }
+
         /// <summary>The scene's references filled, then Start and the two frames the selection takes.</summary>
         internal static void Ready(GameObject go)
         {
@@ -95,24 +104,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PickupCollectedWithTheMenuKeysWhenThePanelHasNoExit()
+        public void TowelAtThePoolIsCollectedWithTheMenuKeysAndCompletesTheTowelQuest()
         {
-            StartDay("1.2");
-            GameObject go = Spot("Towel");
-            Interactive_RSPickup towel = go.AddComponent<Interactive_RSPickup>();
-            towel._interactiveItem = InteractiveItem.Towel;
-            towel._collectTime = 0.3f;
-            Ready(go);
-            towel.noPanelExit = true;
+            StartDay("3.4");
+            MinigameTests.Free();
+            AM.DaySystem.DayA3D4 day = UnityEngine.Object.FindObjectOfType<AM.DaySystem.DayA3D4>();
+            Run("Day.A3D4.PrimeTowel");
+            Go("Pool", 45);
+            Interactive_RSPickup towel = day._towel1Interactive;
             int collected = 0, completed = 0;
             towel._collectEvent.AddListener(() => collected++);
-            towel._completeEvent.AddListener(() => completed += go.activeSelf ? 10 : 1);
+            towel._completeEvent.AddListener(() => completed += towel.gameObject.activeSelf ? 10 : 1);
 
             Run("mouse 0");
             Wait(0.5f);
-            Assert.Equal("Towel\nExamine\nCollect", Shown());
-            Run("mouse 1");
-            Wait(1.5f);
             Assert.Equal("Towel\nExamine\nCollect", Shown());
             Run("key S");
             Run("mouse 0");
@@ -120,7 +125,9 @@ namespace Game.Tests
             Wait(1);
             Assert.Equal(1, collected);
             Assert.Equal(1, completed);
-            Assert.False(go.activeSelf);
+            Assert.False(towel.gameObject.activeSelf);
+            Assert.Equal(QuestState.Success, QuestLog.GetQuestState(day._getTowelQuest));
+            Assert.False(day._towel2Interactive.interactive.enabled);
             Assert.False(PlayerProxy.motor.freeze);
             Assert.Equal(string.Empty, Shown());
             Assert.Empty(errors);
@@ -231,14 +238,11 @@ namespace Game.Tests
         [Fact]
         public void KeycardDoorStaysLockedUntilTheDoorsAreOpenedThenOpens()
         {
-            StartDay("1.2");
-            GameObject go = Spot("Keycard Reader");
-            Interactive_RSKeycardDoor reader = go.AddComponent<Interactive_RSKeycardDoor>();
-            reader._interactiveItem = InteractiveItem.KeycardDoor;
-            reader._pickupTime = 0.2f;
-            Ready(go);
-            reader._jumpTrigger = null;
-            Interactive_OneState handle = reader._doorInteractives[0] = new GameObject("Handle", typeof(BoxCollider)).AddComponent<Interactive_OneState>();
+            StartDay("2.4");
+            Run("Dialogue.SetVariable Global/Doors false");
+            Interactive_RSKeycardDoor reader = UnityEngine.Object.FindObjectOfType<AM.DaySystem.DayA2D4>()._carparkSetpieceInteractives[0];
+            Interactive_OneState handle = reader._doorInteractives[0];
+            Go("Boardwalk", -45);
 
             Run("mouse 0");
             Wait(0.5f);
@@ -270,17 +274,8 @@ namespace Game.Tests
         {
             StartDay("2.2");
             Run("Dialogue.SetQuest A2/D2/BunkScrewdriver success");
-            GameObject go = Spot("Carpark Reader");
-            Interactive_RSKeycardDoor reader = go.AddComponent<Interactive_RSKeycardDoor>();
-            reader._interactiveItem = InteractiveItem.KeycardDoor;
-            GameObject setpiece = new GameObject("Screwdriver Setpiece", typeof(BoxCollider));
-            Interactive_RSKeycardDoorScrewdriver screwdriver = setpiece.AddComponent<Interactive_RSKeycardDoorScrewdriver>();
-            screwdriver._interactiveItem = InteractiveItem.ScrewdriverDoor;
-            reader._screwdriverDoorInteractive = screwdriver;
-            Ready(go);
-            Wiring.Fill(new[] { setpiece });
-            reader._screwdriverDoor.SetActive(false);
-            Wait(0.1f);
+            Interactive_RSKeycardDoor reader = UnityEngine.Object.FindObjectOfType<AM.DaySystem.DayA2D4>()._carparkSetpieceInteractives[0];
+            Go("Boardwalk", -45);
 
             Run("mouse 0");
             Wait(0.5f);
@@ -328,25 +323,18 @@ namespace Game.Tests
         [InlineData("DeadHarold")]
         public void OtherInteractivesReachTheirResult(string kind)
         {
-            StartDay(kind == "GovernorDoor" ? "4.1" : "1.2");
-            if (kind == "GovernorDoor")
-            {
-                WaitUntil(() => DialogueManager.isConversationActive);
-                Run("key Space");
-                Wait(1);
-            }
-            GameObject go = Spot(kind);
+            StartDay(kind == "Toolbox" ? "2.2" : kind == "ElevatorPanel" ? "4.3" : kind == "BunkDrink" ? "3.4" : kind.StartsWith("Umbilical") ? "1.2" : "4.1");
+            MinigameTests.Free();
+            // The umbilical doors stand in no day's scene: the test stands one before the player.
+            GameObject go = kind.StartsWith("Umbilical") ? Spot(kind) : null;
             int done = 0;
             switch (kind)
             {
                 case "Toolbox":
-                    Interactive_RSToolbox box = go.AddComponent<Interactive_RSToolbox>();
-                    box._interactiveItem = InteractiveItem.Toolbox;
-                    box._emptyMessage = "Only rust.";
-                    box._collectTime = 0.2f;
-                    Ready(go);
-                    box._item.gameObject.SetActive(false);
+                    AM.DaySystem.DayA2D2 day22 = UnityEngine.Object.FindObjectOfType<AM.DaySystem.DayA2D2>();
+                    Interactive_RSToolbox box = day22._toolBox.GetComponent<Interactive_RSToolbox>();
                     box._completeEvent.AddListener(() => done++);
+                    Go("Boardwalk");
                     Open("Toolbox\nExamine\nOpen");
                     Choose(1);
                     Wait(1.2f);
@@ -355,39 +343,43 @@ namespace Game.Tests
                     Run("mouse 0");
                     Wait(1.5f);
                     Assert.Equal(1, done);
+                    Assert.Equal(QuestState.Success, QuestLog.GetQuestState(day22._toolBoxQuest));
+                    Assert.True(day22._carparkDoorsSetpiece.gameObject.activeSelf);
                     Assert.False(box._item.gameObject.activeSelf);
                     Assert.False(PlayerProxy.motor.freeze);
                     Open("Toolbox\nExamine\nOpen");
                     Choose(1);
                     Wait(1.2f);
-                    Assert.Equal("Only rust.", Shown());
+                    Assert.Equal(box._emptyMessage, Shown());
                     Assert.False(box._item.gameObject.activeSelf);
                     Run("mouse 0");
                     Wait(1.2f);
                     break;
                 case "ElevatorPanel":
-                    Interactive_RSElevatorPanel buttons = go.AddComponent<Interactive_RSElevatorPanel>();
-                    buttons._interactiveItem = InteractiveItem.ElevatorPanel;
-                    buttons._pickupTime = 0.2f;
-                    buttons._animation = "Press Lobby";
-                    buttons._exitOnAnimation = true;
-                    Ready(go);
-                    buttons._useEvent.AddListener(() => done++);
+                    // Down from the terrace's panel, then up from the courtyard's.
+                    AM.DaySystem.DayA4D3 day43 = UnityEngine.Object.FindObjectOfType<AM.DaySystem.DayA4D3>();
+                    Interactive_RSElevatorPanel top = day43._elevatorTopPanel.GetComponent<Interactive_RSElevatorPanel>();
+                    day43._elevatorBottomPanel.GetComponent<Interactive_RSElevatorPanel>()._useEvent.AddListener(() => done++);
+                    Go("Terrace");
                     Open("ElevatorPanel\nExamine\nUse");
                     Choose(1);
                     Wait(0.5f);
-                    Assert.True(buttons._animator.GetCurrentAnimatorStateInfo(0).IsName("Press Lobby"));
+                    Assert.True(top._animator.GetCurrentAnimatorStateInfo(0).IsName("Press Down"));
                     Assert.True(PlayerProxy.motor.freeze);
-                    Assert.Equal(0, done);
-                    Wait(0.7f);
+                    Wait(6.5f);
+                    Assert.Equal(day43._elevatorBottomSpawn.position.z, PlayerProxy.motor.transform.position.z, 2);
+                    Assert.False(PlayerProxy.motor.freeze);
+                    Open("ElevatorPanel\nExamine\nUse");
+                    Choose(1);
+                    Wait(7.2f);
+                    Assert.Equal(day43._elevatorTopSpawn.position.z, PlayerProxy.motor.transform.position.z, 2);
                     break;
                 case "GovernorDoor":
                     Run("Dialogue.SetQuest A4/D1/TalkOutsideGovernor success");
-                    Interactive_GovernorDoor governor = go.AddComponent<Interactive_GovernorDoor>();
-                    governor._interactiveItem = InteractiveItem.GovernorDoor;
-                    Behaviour_Event opened = go.AddComponent<Behaviour_Event>();
-                    Ready(go);
-                    opened._activateEvent.AddListener(() => done++);
+                    AM.DaySystem.DayA4D1 day41 = UnityEngine.Object.FindObjectOfType<AM.DaySystem.DayA4D1>();
+                    Interactive_GovernorDoor governor = day41._governorDoor.GetComponent<Interactive_GovernorDoor>();
+                    governor.GetComponent<Behaviour_Event>()._activateEvent.AddListener(() => done++);
+                    Go("Villas", 45);
                     Open("GovernorDoor\nExamine\nOpen\nPeek\nUnlock with key");
                     Choose(1);
                     Wait(0.2f);
@@ -400,6 +392,7 @@ namespace Game.Tests
                     Assert.True(governor._doorAnimator.GetCurrentAnimatorStateInfo(0).IsName("Open"));
                     Assert.Equal(0, done);
                     Wait(1);
+                    Assert.True(day41._governorAnimator.enabled);
                     break;
                 case "UmbilicalDoor":
                     InteractiveUmbillicalDoor umbilical = go.AddComponent<InteractiveUmbillicalDoor>();
@@ -425,13 +418,11 @@ namespace Game.Tests
                     Wait(0.2f);
                     break;
                 case "BunkDrink":
-                    Interactive_BunkDrink drink = go.AddComponent<Interactive_BunkDrink>();
-                    drink._interactiveItem = InteractiveItem.BunkDrink;
-                    drink._useTime = 0.2f;
-                    Ready(go);
-                    drink._emptyGlass.SetActive(false);
-                    drink._fullGlass.SetActive(false);
+                    AM.DaySystem.DayA3D4 day34 = UnityEngine.Object.FindObjectOfType<AM.DaySystem.DayA3D4>();
+                    Interactive_BunkDrink drink = day34._bunkDrink.GetComponent<Interactive_BunkDrink>();
                     drink._completeEvent.AddListener(() => done++);
+                    Run("Day.A3D4.PrimeBottle");
+                    Go("Bar", -45);
                     Open("BunkDrink\nExamine\nPour Drink");
                     Assert.True(drink._emptyGlass.activeSelf);
                     Choose(1);
@@ -440,12 +431,16 @@ namespace Game.Tests
                     Assert.Equal(0, done);
                     Wait(1.2f);
                     Assert.False(drink._fullGlass.activeSelf);
+                    // The pour is the day's: counted, and Bunk talks.
+                    Assert.Equal(1, DialogueLua.GetVariable(day34._bunkDrinkCountVar).asInt);
+                    WaitUntil(() => DialogueManager.isConversationActive, 1);
+                    Run("key Return");
                     break;
                 case "DeadHarold":
-                    Interactive_DeadHarold harold = go.AddComponent<Interactive_DeadHarold>();
-                    harold._interactiveItem = InteractiveItem.DeadHarold;
-                    Ready(go);
+                    Run("Day.A4D1.BeginLookForHarold");
+                    Interactive_DeadHarold harold = UnityEngine.Object.FindObjectOfType<AM.DaySystem.DayA4D1>()._deadHarold.GetComponent<Interactive_DeadHarold>();
                     harold._exitEvent.AddListener(() => done++);
+                    Go("Villas", -45);
                     Open("DeadHarold\nExamine");
                     Assert.Contains(RuntimeManager.instances, i => i.path == "event:/Stings/A4D1ExamineHarold");
                     Run("mouse 1");

@@ -4,11 +4,9 @@ using System.Linq;
 using AM.DaySystem;
 using AM.Interactives;
 using AM.UI;
-using Host;
 using PixelCrushers.DialogueSystem;
 using UnityEngine;
 using Xunit;
-using Ingredient = AM.Interactives.Interactive_Drinkmixing.Ingredient;
 
 namespace Game.Tests
 {
@@ -29,7 +27,7 @@ namespace Game.Tests
         }
 
         /// <summary>Past the day's opening, any conversation continued, until the player walks free.</summary>
-        static void Free()
+        internal static void Free()
         {
             WaitUntil(() =>
             {
@@ -37,38 +35,6 @@ namespace Game.Tests
                     Run("key Space");
                 return !PlayerProxy.motor.freeze && !DialogueManager.isConversationActive;
             }, 15);
-        }
-
-        /// <summary>The day's own interactive, stood before the player's eyes as the scene lays it out.</summary>
-        static T Before<T>(T interactive, InteractiveItem item) where T : Interactive_OneState
-        {
-            PlayerProxy.motor.SetLocation(new Vector3(10, 0, 10));
-            Session.Step(2);
-            Transform eye = PlayerProxy.camera.transform;
-            interactive.transform.position = eye.position + eye.forward;
-            interactive.transform.rotation = eye.rotation;
-            typeof(T).GetField("_interactiveItem").SetValue(interactive, item);
-            Wait(0.2f);
-            return interactive;
-        }
-
-        /// <summary>A row of bottles or glasses on the counter, linked left and right.</summary>
-        static List<MixingIngredient> Row(Transform counter, float z, params Ingredient[] kinds)
-        {
-            List<MixingIngredient> row = kinds.Select((k, i) =>
-            {
-                MixingIngredient m = new GameObject(k.ToString()).AddComponent<MixingIngredient>();
-                m.transform.SetParent(counter, false);
-                m.transform.localPosition = new Vector3(i * 0.2f, 0, z);
-                m._selection = k;
-                return m;
-            }).ToList();
-            for (int i = 0; i < row.Count; i++)
-            {
-                row[i]._leftIngredient = i > 0 ? row[i - 1] : null;
-                row[i]._rightIngredient = i < row.Count - 1 ? row[i + 1] : null;
-            }
-            return row;
         }
 
         static bool[] Arrows()
@@ -110,18 +76,8 @@ namespace Game.Tests
             }
             else
                 a3d5.PrimeBunkMixing();
-            Interactive_Drinkmixing station = Before(day == "3.2" ? a3d2._mixingSetpieceInteractive : a3d5._drinkMixingInteractive, InteractiveItem.DrinkMixing);
-            station._glassIngredients = Row(station.transform, 0.3f, Ingredient.Glass1, Ingredient.Glass2, Ingredient.Glass3, Ingredient.Glass4);
-            station._liquorIngredients = Row(station.transform, 0.5f, Ingredient.Clear, Ingredient.Whiskey);
-            station._flavourIngredients = Row(station.transform, 0.7f, Ingredient.Orange, Ingredient.Green);
-            station._defaultGlass = station._glassIngredients[0];
-            station._defaultLiquor = station._liquorIngredients[0];
-            station._defaultFlavour = station._flavourIngredients[0];
-            station._flavourReferences = new List<Interactive_Drinkmixing.SelectionReference>
-            {
-                new Interactive_Drinkmixing.SelectionReference { ingredients = new Ingredient[0], gameObject = new GameObject("Drink") },
-            };
-            station._interactAnimationTime = station._pickupTime = station._collectTime = 0.1f;
+            Interactive_Drinkmixing station = day == "3.2" ? a3d2._mixingSetpieceInteractive : a3d5._drinkMixingInteractive;
+            InteractiveTests.Go("Bar", day == "3.2" ? 0 : 45);
             Vector3 drinkAt = station._activeItem.position;
 
             Run("mouse 0");
@@ -143,12 +99,12 @@ namespace Game.Tests
             {
                 Assert.Equal("Selected a glass...", Pick(0));
                 Assert.Equal("Selected a liquor...", Pick(0));
-                Assert.Equal("Selected a mixer...", Pick(1));
+                Assert.Equal("Selected a mixer...", Pick(2)); // Green
             }
             else
             {
                 Assert.Equal("Selected a glass...", Pick(0));
-                Assert.Equal("Whiskey", Pick(1));
+                Assert.Equal("Whiskey", Pick(3));
             }
             Assert.Equal("Collected Item", Shown());
             Run("mouse 0");
@@ -169,7 +125,7 @@ namespace Game.Tests
                 a3d5.PrimeBunkMixing();
             }
             Assert.False(PlayerProxy.motor.freeze);
-            Before(station, InteractiveItem.DrinkMixing);
+            InteractiveTests.Go("Bar", day == "3.2" ? 0 : 45); // back at the station after Kara's word
 
             Run("mouse 0");
             Wait(0.5f);
@@ -177,7 +133,7 @@ namespace Game.Tests
             InteractiveTests.Choose(1);
             Wait(0.5f);
             Assert.Equal("Selected a glass...", Pick(day == "3.2" ? 0 : 3));
-            Assert.Equal("Whiskey", Pick(1));
+            Assert.Equal("Whiskey", Pick(3));
             Run("mouse 0");
             Wait(0.5f);
             if (day == "3.2")
@@ -193,9 +149,9 @@ namespace Game.Tests
             StartDay("3.3");
             PastOpeningConversation();
             Run("Day.A3D3.PrimePressureQuest");
-            Interactive_BoilerPanel boiler = Before(UnityEngine.Object.FindObjectOfType<DayA3D3>()._boilerInteractive, InteractiveItem.BoilerPanel);
-            boiler._item.gameObject.SetActive(false);
-            boiler._pickupTime = boiler._collectTime = 0.1f;
+            DayA3D3 a3d3 = UnityEngine.Object.FindObjectOfType<DayA3D3>();
+            Interactive_BoilerPanel boiler = a3d3._boilerInteractive;
+            InteractiveTests.Go("Villas");
             int pressure = 0, mercury = 0;
             boiler._pressureCompleteEvent.AddListener(() => pressure++);
             boiler._completeEvent.AddListener(() => mercury++);
@@ -216,6 +172,7 @@ namespace Game.Tests
             Wait(1.2f);
             Assert.True(dials.GetCurrentAnimatorStateInfo(0).IsName("Pressure2"));
             Assert.Equal(1, pressure);
+            Assert.Equal(QuestState.Success, QuestLog.GetQuestState(a3d3._fixPressureQuest));
             Run("mouse 1");
             Wait(0.2f);
             Assert.Equal("BoilerPanel\nExamine\nAdjust Controls", Shown());
@@ -243,6 +200,7 @@ namespace Game.Tests
             Run("mouse 0");
             Wait(0.5f);
             Assert.Equal(1, mercury);
+            Assert.Equal(QuestState.Success, QuestLog.GetQuestState(a3d3._fixHeatQuest));
             Assert.False(boiler._item.gameObject.activeSelf);
             Assert.False(PlayerProxy.motor.freeze);
             Assert.Equal(new[] { false, false, false, false }, Arrows());
@@ -271,12 +229,14 @@ namespace Game.Tests
             {
                 PastOpeningConversation();
                 Run("Day.A3D2.KaraShudderOut");
+                Free();
+                Run("Day.A3D2.PlayerToLobby"); // the day takes the player to the concierge and shows its ledger; Harold talks
+                WaitUntil(() => DialogueManager.isConversationActive);
             }
             Free();
-            LedgerInteractive ledger = day == "2.4" ? UnityEngine.Object.FindObjectOfType<DayA2D4>()._sylviaLedgerInteractive
-                : UnityEngine.Object.FindObjectOfType<LedgerInteractive>();
-            ledger._animator = ledger.gameObject.AddComponent<Animator>();
-            ledger._interactiveItem = InteractiveItem.Ledger;
+            Day current = UnityEngine.Object.FindObjectsOfType<Day>().Single(d => d.dayID == day);
+            LedgerInteractive ledger = day == "2.4" ? ((DayA2D4)current)._sylviaLedgerInteractive
+                : ((DayItem)current.GetType().GetField("_ledger").GetValue(current)).GetComponent<LedgerInteractive>();
             if (day == "2.4")
             {
                 Run("Day.A2D4.FirstHandbagShudderRelocate");
@@ -300,7 +260,7 @@ namespace Game.Tests
             }
             if (state != null)
                 Run("Dialogue.SetQuest " + state + " active");
-            Before(ledger, InteractiveItem.Ledger);
+            InteractiveTests.Go("Concierge");
 
             Run("mouse 0");
             Wait(1.5f);
@@ -326,28 +286,9 @@ namespace Game.Tests
         public void WallMapMovesBetweenPlacesWithTheArrows()
         {
             StartDay("1.2");
-            GameObject go = InteractiveTests.Spot("Wall Map");
-            InteractiveMap map = go.AddComponent<InteractiveMap>();
-            map._interactiveItem = InteractiveItem.Map;
-            map._lookAtTime = 0.2f;
-            map._moveAnim = AnimationCurve.Linear(0, 0, 1, 1);
-            Dictionary<string, MapItem> places = new[] { "Beach", "Lobby", "Pool", "Villas" }.Select((name, i) =>
-            {
-                MapItem item = new GameObject(name).AddComponent<MapItem>();
-                item._name = name;
-                item._cameraTarget = new GameObject(name + " View").transform;
-                item._cameraTarget.position = go.transform.position + new Vector3(i, 0, -0.5f);
-                return item;
-            }).ToDictionary(i => i._name);
-            places["Lobby"]._right = places["Pool"];
-            places["Pool"]._left = places["Lobby"];
-            places["Pool"]._up = places["Villas"];
-            places["Villas"]._down = places["Pool"];
-            map._defaultItem = places["Beach"];
-            map._defaultItemReverse = places["Lobby"];
-            InteractiveTests.Ready(go);
-            map._cameraTargetReverse.position = go.transform.position + new Vector3(0, 0, -0.8f);
-            map._cameraTarget.position = go.transform.position + new Vector3(0, 0, 0.8f);
+            InteractiveMap map = UnityEngine.Object.FindObjectOfType<DayA2D2>()._map;
+            Dictionary<string, MapItem> places = map.GetComponentsInChildren<MapItem>().ToDictionary(i => i._name);
+            InteractiveTests.Go("Lobby");
             Vector3 eye = PlayerProxy.camera.transform.position;
 
             Run("mouse 0");
@@ -364,11 +305,11 @@ namespace Game.Tests
             Wait(0.3f);
             Assert.Equal("Pool", Shown());
             Assert.Equal(new[] { true, false, true, false }, Arrows());
-            Run("key S");
+            Run("key S"); // the pool leads nowhere down
             Run("key W");
             Wait(0.3f);
-            Assert.Equal("Villas", Shown());
-            Assert.Equal(places["Villas"]._cameraTarget.position, PlayerProxy.camera.transform.position);
+            Assert.Equal("Bar", Shown());
+            Assert.Equal(places["Bar"]._cameraTarget.position, PlayerProxy.camera.transform.position);
             Assert.Equal(new[] { false, true, false, false }, Arrows());
             Run("mouse 1");
             Wait(0.2f);
@@ -389,14 +330,13 @@ namespace Game.Tests
         [InlineData("Tentacles")]
         public void SetPiecesPlayToTheirEnd(string piece)
         {
-            StartDay(piece == "Bullet" ? "3.4" : piece == "Tentacles" ? "2.1" : "1.2");
+            StartDay(piece == "Bullet" ? "3.4" : piece == "Tentacles" ? "2.1" : piece == "DoorA2D2" ? "2.2" : "3.2");
             Free();
             int done = 0;
             switch (piece)
             {
                 case "Bullet":
                     Interactive_SetpieceBullet bullet = UnityEngine.Object.FindObjectOfType<DayA3D4>()._bullet;
-                    bullet._interactiveItem = InteractiveItem.Bullet;
                     bullet._completeEvent.AddListener(() => done++);
                     Run("Day.A3D4.GiveBullet");
                     Wait(0.5f);
@@ -413,45 +353,39 @@ namespace Game.Tests
                     Assert.False(bullet.gameObject.activeSelf);
                     break;
                 case "DoorA2D2":
-                    GameObject go = InteractiveTests.Spot("Screwdriver Panel");
-                    Interactive_SetpieceDoorA2D2 door = go.AddComponent<Interactive_SetpieceDoorA2D2>();
-                    door._useMessage = "The screwdriver fits.";
-                    door._expiredMessage = "It's open now.";
-                    door._pickupTime = 0.1f;
-                    InteractiveTests.Ready(go);
-                    door._item.gameObject.SetActive(false);
-                    door._useActivate.SetActive(false);
+                    // The set piece shows once the toolbox is collected.
+                    DayA2D2 a2d2 = UnityEngine.Object.FindObjectOfType<DayA2D2>();
+                    Run("Day.A2D2.CollectToolbox");
+                    Interactive_SetpieceDoorA2D2 door = a2d2._carparkDoorsSetpiece.GetComponent<Interactive_SetpieceDoorA2D2>();
                     door._useEvent.AddListener(() => done++);
+                    InteractiveTests.Go("Boardwalk", 45);
                     Run("mouse 0");
                     Wait(0.5f);
                     Assert.True(door._item.gameObject.activeSelf);
-                    Assert.Equal("The screwdriver fits.", Shown());
+                    Assert.Equal(door._useMessage, Shown());
                     Run("mouse 0");
                     Wait(0.2f);
                     Assert.Equal(1, done);
                     Assert.False(door._item.gameObject.activeSelf || door._useDeactivate.enabled);
                     Assert.True(door._useActivate.activeSelf);
-                    Assert.Equal("It's open now.", Shown());
+                    Assert.Equal(door._expiredMessage, Shown());
                     Wait(1.2f);
-                    Assert.Equal("It's open now.", Shown());
+                    Assert.Equal(door._expiredMessage, Shown());
                     Run("mouse 0");
                     Wait(0.2f);
                     Assert.False(PlayerProxy.motor.freeze);
                     Run("mouse 0");
                     Wait(0.5f);
-                    Assert.Equal("It's open now.", Shown());
+                    Assert.Equal(door._expiredMessage, Shown());
                     Run("mouse 0");
                     Wait(0.2f);
                     break;
                 case "PoolFilter":
-                    GameObject filterGo = InteractiveTests.Spot("Pool Filter");
-                    Interactive_SetpiecePoolFilterA3D2 filter = filterGo.AddComponent<Interactive_SetpiecePoolFilterA3D2>();
-                    filter._interactiveItem = InteractiveItem.PoolFilter;
-                    filter._saltMessage = "Salt in the filter.";
-                    filter._pickupTime = filter._collectTime = 0.1f;
-                    InteractiveTests.Ready(filterGo);
-                    filter._salt.gameObject.SetActive(false);
+                    DayA3D2 a3d2 = UnityEngine.Object.FindObjectOfType<DayA3D2>();
+                    Run("Day.A3D2.PrimeFilter");
+                    Interactive_SetpiecePoolFilterA3D2 filter = (Interactive_SetpiecePoolFilterA3D2)a3d2._poolFilterInteractive;
                     filter._collectEvent.AddListener(() => done++);
+                    InteractiveTests.Go("Pool");
                     Run("mouse 0");
                     Wait(0.5f);
                     Assert.Equal("PoolFilter\nExamine\nOpen Filter", Shown());
@@ -459,7 +393,7 @@ namespace Game.Tests
                     Wait(0.2f);
                     Assert.True(filter._filterAnimator.GetCurrentAnimatorStateInfo(0).IsName("Open"));
                     Wait(1);
-                    Assert.Equal("Salt in the filter.", Shown());
+                    Assert.Equal(filter._saltMessage, Shown());
                     Run("mouse 0");
                     Wait(0.2f);
                     Assert.True(filter._filterAnimator.GetCurrentAnimatorStateInfo(0).IsName("Salt"));
@@ -469,6 +403,7 @@ namespace Game.Tests
                     Run("mouse 0");
                     Wait(0.5f);
                     Assert.False(filter._salt.gameObject.activeSelf);
+                    Assert.Equal(QuestState.Success, QuestLog.GetQuestState(a3d2._fixPoolQuest));
                     break;
                 case "Tentacles":
                     DayA2D1 day = UnityEngine.Object.FindObjectOfType<DayA2D1>();
