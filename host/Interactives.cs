@@ -2,6 +2,7 @@
 // the class its field's name shows, on a spot of its own beside a place the console moves the player to
 // (the README lists them), with its description key, its hidden items and its events joined to the day.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -13,8 +14,8 @@ namespace Host
 {
     public static partial class Scenes
     {
-        /// <summary>Before the fill: the objects of the day's interactives, placed.</summary>
-        static void BuildInteractives(DayManager manager)
+        /// <summary>Before the fill: the objects of the days' interactives, placed; returns what the scene does after the fill.</summary>
+        static Action BuildInteractives(DayManager manager)
         {
             DayA2D2 day22 = manager.GetComponent<DayA2D2>();
             DayA2D4 day24 = manager.GetComponent<DayA2D4>();
@@ -38,39 +39,43 @@ namespace Host
                 if (ledger != null)
                     ledger.SetValue(day, Stand<LedgerInteractive>(Make<DayItem>("Ledger " + day.dayID).gameObject, manager._conciergeLocation, 0, InteractiveItem.Ledger).GetComponent<DayItem>());
             }
+            LedgerInteractive Ledger(string guest) => Stand<LedgerInteractive>(Make(guest + "'s Ledger"), manager._conciergeLocation, 1, InteractiveItem.Ledger);
             (day24._haroldLedgerInteractive, day24._bettyLedgerInteractive, day24._bunkLedgerInteractive, day24._sylviaLedgerInteractive) =
                 (Ledger("Harold"), Ledger("Betty"), Ledger("Bunk"), Ledger("Sylvia"));
-            LedgerInteractive Ledger(string guest) => Stand<LedgerInteractive>(Make(guest + "'s Ledger"), manager._conciergeLocation, 1, InteractiveItem.Ledger);
             // Day 2.4's keycard waits hidden at the desk until Sylvia's revolver is picked up.
-            day24._keycard = Stand<Interactive_RSPickup>(Make("Keycard 2.4", null, false), manager._conciergeLocation, 3, InteractiveItem.Keycard);
+            Interactive_RSPickup keycard = Stand<Interactive_RSPickup>(Make("Keycard 2.4", null, false), manager._conciergeLocation, 3, InteractiveItem.Keycard);
+            day24._keycard = keycard;
 
-            // The bar: the two mixing stations, each with its counter, and Bunk's drink of days 3.4 and 3.5.
+            // The bar: the two mixing stations, and Bunk's drink of days 3.4 and 3.5.
             day32._mixingSetpieceInteractive = Stand<Interactive_Drinkmixing>((day32._mixingSetpeice = Make<DayItem>("Mixing Station 3.2")).gameObject, manager._barLocation, 0, InteractiveItem.DrinkMixing);
             day32._mixingSetpieceInteractive._isAct3D2 = true;
             // The guests' flags of day 3.5 are set by its Prime steps.
             day35._drinkMixingInteractive = Stand<Interactive_Drinkmixing>(Make("Mixing Station 3.5"), manager._barLocation, 1, InteractiveItem.DrinkMixing);
             day35._drinkMixingInteractive._isAct3D5 = true;
-            Stand<Interactive_BunkDrink>((day34._bunkDrink = Make<DayItem>("Bunk's Drink 3.4")).gameObject, manager._barLocation, 3, InteractiveItem.BunkDrink);
-            day35._bunkDrinkInteractive = Stand<Interactive_BunkDrink>((day35._bunkDrink = Make<DayItem>("Bunk's Drink 3.5")).gameObject, manager._barLocation, 2, InteractiveItem.BunkDrink);
+            Interactive_BunkDrink drink34 = Stand<Interactive_BunkDrink>((day34._bunkDrink = Make<DayItem>("Bunk's Drink 3.4")).gameObject, manager._barLocation, 3, InteractiveItem.BunkDrink);
+            Interactive_BunkDrink drink35 = Stand<Interactive_BunkDrink>((day35._bunkDrink = Make<DayItem>("Bunk's Drink 3.5")).gameObject, manager._barLocation, 2, InteractiveItem.BunkDrink);
+            day35._bunkDrinkInteractive = drink35;
 
             // The pool: the filter of day 3.2 and the towels of day 3.4.
-            day32._poolFilterInteractive = Stand<Interactive_SetpiecePoolFilterA3D2>((day32._poolFilter = Make<DayItem>("Pool Filter")).gameObject, manager._poolLocation, 0, InteractiveItem.PoolFilter);
+            Interactive_SetpiecePoolFilterA3D2 filter = Stand<Interactive_SetpiecePoolFilterA3D2>((day32._poolFilter = Make<DayItem>("Pool Filter")).gameObject, manager._poolLocation, 0, InteractiveItem.PoolFilter);
+            day32._poolFilterInteractive = filter;
             day34._towel1Interactive = Stand<Interactive_RSPickup>((day34._towel1 = Make<DayItem>("Towel 1")).gameObject, manager._poolLocation, 1, InteractiveItem.Towel);
             day34._towel2Interactive = Stand<Interactive_RSPickup>((day34._towel2 = Make<DayItem>("Towel 2")).gameObject, manager._poolLocation, 3, InteractiveItem.Towel);
 
             // The villas: the boiler of day 3.3, the governor's door and Harold of day 4.1.
-            day33._boilerInteractive = Stand<Interactive_BoilerPanel>(Make("Boiler Panel"), manager._villasLocation, 0, InteractiveItem.BoilerPanel);
-            Stand<Interactive_GovernorDoor>((day41._governorDoor = Make<DayItem>("Governor's Door")).gameObject, manager._villasLocation, 1, InteractiveItem.GovernorDoor)
+            Interactive_BoilerPanel boiler = day33._boilerInteractive = Stand<Interactive_BoilerPanel>(Make("Boiler Panel"), manager._villasLocation, 0, InteractiveItem.BoilerPanel);
+            Behaviour_Event governorOpens = Stand<Interactive_GovernorDoor>((day41._governorDoor = Make<DayItem>("Governor's Door")).gameObject, manager._villasLocation, 1, InteractiveItem.GovernorDoor)
                 .gameObject.AddComponent<Behaviour_Event>();
             Stand<Interactive_DeadHarold>((day41._deadHarold = Make<DayItem>("Dead Harold")).gameObject, manager._villasLocation, 3, InteractiveItem.DeadHarold);
 
             // The boardwalk: day 2.2's toolbox and backdoor set piece, and the carpark's keycard door with its
             // screwdriver panel below the reader.
-            Stand<Interactive_RSToolbox>((day22._toolBox = Make<DayItem>("Toolbox")).gameObject, manager._boardwalkLocation, 0, InteractiveItem.Toolbox);
-            Stand<Interactive_SetpieceDoorA2D2>((day22._carparkDoorsSetpiece = Make<DayItem>("Carpark Doors Set Piece")).gameObject, manager._boardwalkLocation, 1, InteractiveItem.None);
+            Interactive_RSToolbox toolbox = Stand<Interactive_RSToolbox>((day22._toolBox = Make<DayItem>("Toolbox")).gameObject, manager._boardwalkLocation, 0, InteractiveItem.Toolbox);
+            Interactive_SetpieceDoorA2D2 setpiece = Stand<Interactive_SetpieceDoorA2D2>((day22._carparkDoorsSetpiece = Make<DayItem>("Carpark Doors Set Piece")).gameObject, manager._boardwalkLocation, 1, InteractiveItem.None);
             Interactive_RSKeycardDoor door = Stand<Interactive_RSKeycardDoor>(Make("Carpark Keycard Door"), manager._boardwalkLocation, 3, InteractiveItem.KeycardDoor);
-            door._screwdriverDoorInteractive = Stand<Interactive_RSKeycardDoorScrewdriver>(Make("Screwdriver Panel"), manager._boardwalkLocation, 3, InteractiveItem.ScrewdriverDoor);
-            door._screwdriverDoorInteractive.transform.position += Vector3.down;
+            Interactive_RSKeycardDoorScrewdriver screwdriver = Stand<Interactive_RSKeycardDoorScrewdriver>(Make("Screwdriver Panel"), manager._boardwalkLocation, 3, InteractiveItem.ScrewdriverDoor);
+            screwdriver.transform.position += Vector3.down;
+            door._screwdriverDoorInteractive = screwdriver;
             day24._carparkSetpieceInteractives = new[] { door };
             // Each card reader of the backdoor holds its door's animation, which starts when the day switches the reader on.
             foreach (string reader in new[] { "LL1", "LR2", "RL3", "RR4" })
@@ -79,8 +84,8 @@ namespace Host
                 (day22._animatorLL1.gameObject, day22._animatorLR2.gameObject, day22._animatorRL3.gameObject, day22._animatorRR4.gameObject);
 
             // The elevator of day 4.3: a panel at its top, the terrace, and at its bottom, the courtyard.
-            Panel(day43._elevatorTopPanel = Make<DayItem>("Elevator Top Panel"), manager._terraceLocation, "Press Down");
-            Panel(day43._elevatorBottomPanel = Make<DayItem>("Elevator Bottom Panel"), manager._courtyardLocation, "Press Up");
+            Interactive_RSElevatorPanel top = Panel(day43._elevatorTopPanel = Make<DayItem>("Elevator Top Panel"), manager._terraceLocation, "Press Down");
+            Interactive_RSElevatorPanel bottom = Panel(day43._elevatorBottomPanel = Make<DayItem>("Elevator Bottom Panel"), manager._courtyardLocation, "Press Up");
 
             // Day 3.5's fetch items, around the terrace and the courtyard.
             (string name, string field, InteractiveItem item)[] fetches =
@@ -89,95 +94,67 @@ namespace Host
                 ("Manuscript", "_fetch3ManuscriptInteractive", InteractiveItem.Manuscript), ("Bucket", "_fetch4BucketInteractive", InteractiveItem.Bucket),
                 ("Package", "_fetch5PackageInteractive", InteractiveItem.Package), ("Keys", "_fetch6KeysInteractive", InteractiveItem.Keys),
             };
+            Interactive_RSPickup[] pickups = new Interactive_RSPickup[fetches.Length];
             for (int i = 0; i < fetches.Length; i++)
             {
                 DayItem fetch = Make<DayItem>("Fetch " + fetches[i].name);
                 typeof(FIXEDDayA3D5).GetField("_fetch" + (i + 1) + fetches[i].name).SetValue(day35, fetch);
-                typeof(FIXEDDayA3D5).GetField(fetches[i].field).SetValue(day35,
-                    Stand<Interactive_RSPickup>(fetch.gameObject, i < 3 ? manager._terraceLocation : manager._courtyardLocation, 1 + i % 3, fetches[i].item));
+                pickups[i] = Stand<Interactive_RSPickup>(fetch.gameObject, i < 3 ? manager._terraceLocation : manager._courtyardLocation, 1 + i % 3, fetches[i].item);
+                typeof(FIXEDDayA3D5).GetField(fetches[i].field).SetValue(day35, pickups[i]);
             }
-        }
 
-        /// <summary>After the fill: the map's places and the counters, what waits hidden, and the events that call the day's steps.</summary>
-        static void JoinInteractives(DayManager manager)
-        {
-            DayA2D2 day22 = manager.GetComponent<DayA2D2>();
-            DayA2D4 day24 = manager.GetComponent<DayA2D4>();
-            DayA3D2 day32 = manager.GetComponent<DayA3D2>();
-            DayA3D3 day33 = manager.GetComponent<DayA3D3>();
-            DayA3D4 day34 = manager.GetComponent<DayA3D4>();
-            FIXEDDayA3D5 day35 = manager.GetComponent<FIXEDDayA3D5>();
-            DayA4D1 day41 = manager.GetComponent<DayA4D1>();
-            DayA4D3 day43 = manager.GetComponent<DayA4D3>();
-
-            // The wall map's places, each with its view: the lobby's up and down lead nowhere.
-            InteractiveMap map = day22._map;
-            MapItem[] places = new[] { "Lobby", "Pool", "Bar" }.Select((name, i) =>
+            // After the fill: the map's places and the counters, the spots the days take the player to, what
+            // waits hidden, and the events that call the days' steps.
+            return () =>
             {
-                MapItem place = Make<MapItem>(name, map.transform);
-                place._name = name;
-                place._cameraTarget = View(name + " View", map.transform, new Vector3(0.3f * i - 0.3f, 0.2f * i, -0.4f), 0);
-                return place;
-            }).ToArray();
-            (places[0]._right, places[1]._left, places[1]._up, places[2]._down) = (places[1], places[0], places[2], places[1]);
-            foreach (FieldInfo f in typeof(InteractiveMap).GetFields().Where(f => f.FieldType == typeof(MapItem)))
-            {
-                UnityEngine.Object.DestroyImmediate(((MapItem)f.GetValue(map)).gameObject);
-                f.SetValue(map, places[0]);
-            }
-            Counter(day32._mixingSetpieceInteractive);
-            Counter(day35._drinkMixingInteractive);
-            // Day 3.2 shows its ledger when it takes the player to the concierge.
-            day32._playerConciergeRelocate.position = manager._conciergeLocation.position;
-            day43._elevatorTopSpawn.position = manager._terraceLocation.position;
-            day43._elevatorBottomSpawn.position = manager._courtyardLocation.position;
+                // The wall map's places, each with its view: the lobby's up and down, and the pool's down, lead nowhere.
+                MapItem[] places = new[] { "Lobby", "Pool", "Bar" }.Select((name, i) =>
+                {
+                    MapItem place = Make<MapItem>(name, map.transform);
+                    place._name = name;
+                    place._cameraTarget = View(name + " View", map.transform, new Vector3(0.3f * i - 0.3f, 0.2f * i, -0.4f), 0);
+                    return place;
+                }).ToArray();
+                (places[0]._right, places[1]._left, places[1]._up, places[2]._down) = (places[1], places[0], places[2], places[1]);
+                foreach (FieldInfo f in typeof(InteractiveMap).GetFields().Where(f => f.FieldType == typeof(MapItem)))
+                {
+                    UnityEngine.Object.DestroyImmediate(((MapItem)f.GetValue(map)).gameObject);
+                    f.SetValue(map, places[0]);
+                }
+                Counter(day32._mixingSetpieceInteractive);
+                Counter(day35._drinkMixingInteractive);
 
-            Interactive_RSToolbox toolbox = day22._toolBox.GetComponent<Interactive_RSToolbox>();
-            toolbox._item.gameObject.SetActive(false);
-            toolbox._completeEvent.AddListener(day22.CollectToolbox);
-            Interactive_SetpieceDoorA2D2 setpiece = day22._carparkDoorsSetpiece.GetComponent<Interactive_SetpieceDoorA2D2>();
-            setpiece._item.gameObject.SetActive(false);
-            setpiece._useActivate.SetActive(false);
+                // Day 3.2 shows its ledger when it takes the player to the concierge; day 4.3's elevator runs
+                // between the terrace and the courtyard.
+                day32._playerConciergeRelocate.position = manager._conciergeLocation.position;
+                day43._elevatorTopSpawn.position = manager._terraceLocation.position;
+                day43._elevatorBottomSpawn.position = manager._courtyardLocation.position;
 
-            Interactive_RSKeycardDoor door = day24._carparkSetpieceInteractives[0];
-            door._pickupKey.gameObject.SetActive(false);
-            door._screwdriverDoor.SetActive(false);
-            // The door's handle stands a step aside from its card reader.
-            door._doorInteractives[0].transform.position += door.transform.right;
-            // The carpark door opens onto the carpark, not through a jump.
-            Interactive_RSKeycardDoorScrewdriver screwdriver = (Interactive_RSKeycardDoorScrewdriver)door._screwdriverDoorInteractive;
-            UnityEngine.Object.DestroyImmediate(door._jumpTrigger.gameObject);
-            UnityEngine.Object.DestroyImmediate(screwdriver._jumpTrigger.gameObject);
-            door._jumpTrigger = screwdriver._jumpTrigger = null;
-            ((Interactive_RSPickup)day24._keycard)._completeEvent.AddListener(day24.PickupKeycard);
+                foreach (GameObject hidden in new[] { toolbox._item.gameObject, setpiece._item.gameObject, setpiece._useActivate, door._pickupKey.gameObject,
+                    door._screwdriverDoor, filter._salt.gameObject, boiler._item.gameObject, drink34._emptyGlass, drink34._fullGlass, drink35._emptyGlass, drink35._fullGlass })
+                    hidden.SetActive(false);
+                // The door's handle stands a step aside from its card reader; the door opens onto the carpark, not through a jump.
+                door._doorInteractives[0].transform.position += door.transform.right;
+                UnityEngine.Object.DestroyImmediate(door._jumpTrigger.gameObject);
+                UnityEngine.Object.DestroyImmediate(screwdriver._jumpTrigger.gameObject);
+                door._jumpTrigger = screwdriver._jumpTrigger = null;
+                day34._bullet._interactiveItem = InteractiveItem.Bullet;
 
-            day34._bullet._interactiveItem = InteractiveItem.Bullet;
-            Interactive_SetpiecePoolFilterA3D2 filter = (Interactive_SetpiecePoolFilterA3D2)day32._poolFilterInteractive;
-            filter._salt.gameObject.SetActive(false);
-            filter._collectEvent.AddListener(day32.FixFilter);
-
-            day33._boilerInteractive._item.gameObject.SetActive(false);
-            day33._boilerInteractive._pressureCompleteEvent.AddListener(day33.FixPressure);
-            day33._boilerInteractive._completeEvent.AddListener(day33.FixHeat);
-
-            foreach (Interactive_RSPickup towel in new[] { day34._towel1Interactive, day34._towel2Interactive })
-                towel._completeEvent.AddListener(day34.GetTowel);
-            foreach (Interactive_BunkDrink drink in new[] { day34._bunkDrink, day35._bunkDrink }.Select(d => d.GetComponent<Interactive_BunkDrink>()))
-            {
-                drink._emptyGlass.SetActive(false);
-                drink._fullGlass.SetActive(false);
-            }
-            day34._bunkDrink.GetComponent<Interactive_BunkDrink>()._completeEvent.AddListener(day34.UseBottle);
-
-            Action[] fetchEnds = { day35.Fetch1End, day35.Fetch2End, day35.Fetch3End, day35.Fetch4End, day35.Fetch5End };
-            Interactive_OneState[] fetches = { day35._fetch1WhiskeyInteractive, day35._feth2KeycardInteractive, day35._fetch3ManuscriptInteractive,
-                day35._fetch4BucketInteractive, day35._fetch5PackageInteractive };
-            for (int i = 0; i < fetchEnds.Length; i++)
-                ((Interactive_RSPickup)fetches[i])._completeEvent.AddListener(new UnityEngine.Events.UnityAction(fetchEnds[i]));
-
-            day41._governorDoor.GetComponent<Behaviour_Event>()._activateEvent.AddListener(day41.OnOpenGovernorDoor);
-            day43._elevatorTopPanel.GetComponent<Interactive_RSElevatorPanel>()._useEvent.AddListener(day43.GoDown);
-            day43._elevatorBottomPanel.GetComponent<Interactive_RSElevatorPanel>()._useEvent.AddListener(day43.GoUp);
+                toolbox._completeEvent.AddListener(day22.CollectToolbox);
+                keycard._completeEvent.AddListener(day24.PickupKeycard);
+                filter._collectEvent.AddListener(day32.FixFilter);
+                boiler._pressureCompleteEvent.AddListener(day33.FixPressure);
+                boiler._completeEvent.AddListener(day33.FixHeat);
+                day34._towel1Interactive._completeEvent.AddListener(day34.GetTowel);
+                day34._towel2Interactive._completeEvent.AddListener(day34.GetTowel);
+                drink34._completeEvent.AddListener(day34.UseBottle);
+                UnityEngine.Events.UnityAction[] fetchEnds = { day35.Fetch1End, day35.Fetch2End, day35.Fetch3End, day35.Fetch4End, day35.Fetch5End };
+                for (int i = 0; i < fetchEnds.Length; i++)
+                    pickups[i]._completeEvent.AddListener(fetchEnds[i]);
+                governorOpens._activateEvent.AddListener(day41.OnOpenGovernorDoor);
+                top._useEvent.AddListener(day43.GoDown);
+                bottom._useEvent.AddListener(day43.GoUp);
+            };
         }
 
         /// <summary>
@@ -220,9 +197,9 @@ namespace Host
         }
 
         /// <summary>A row of bottles or glasses on the counter, linked left and right.</summary>
-        static System.Collections.Generic.List<MixingIngredient> Row(Transform counter, float z, params Ingredient[] kinds)
+        static List<MixingIngredient> Row(Transform counter, float z, params Ingredient[] kinds)
         {
-            System.Collections.Generic.List<MixingIngredient> row = kinds.Select((k, i) =>
+            List<MixingIngredient> row = kinds.Select((k, i) =>
             {
                 MixingIngredient m = Make<MixingIngredient>(k.ToString(), counter);
                 m.transform.localPosition = new Vector3(i * 0.2f, -0.3f, -z);
@@ -238,11 +215,12 @@ namespace Host
         }
 
         /// <summary>An elevator panel on the DayItem's object, ahead of the place, ending with its button's animation.</summary>
-        static void Panel(DayItem item, Transform place, string animation)
+        static Interactive_RSElevatorPanel Panel(DayItem item, Transform place, string animation)
         {
             Interactive_RSElevatorPanel panel = Stand<Interactive_RSElevatorPanel>(item.gameObject, place, 0, InteractiveItem.ElevatorPanel);
             panel._animation = animation;
             panel._exitOnAnimation = true;
+            return panel;
         }
     }
 }

@@ -416,10 +416,10 @@ namespace Host
             AM.Interactives.InteractiveDescriptions descriptions = Make<AM.Interactives.InteractiveDescriptions>("InteractiveDescriptions");
             foreach (AM.Interactives.InteractiveItem item in Enum.GetValues(typeof(AM.Interactives.InteractiveItem)))
                 descriptions._descriptions.Add(new AM.Interactives.InteractiveDescriptions.InteractiveProperties { item = item, name = item.ToString(), description = "The " + item + " up close." });
-            BuildInteractives(manager);
+            Action joinInteractives = BuildInteractives(manager);
             FillScene();
             // Each guest holds its own collider (a trigger: every spot starts at the origin), dialogue trigger, animator and
-            // head-look, in place of the one trigger the fill made for all of them.
+            // head-look on its own object, in place of the trigger object the fill made for it.
             foreach (DayItemNPC npc in Resources.FindObjectsOfTypeAll<DayItemNPC>())
                 if (npc != null && npc._dialogueTrigger != null)
                     UnityEngine.Object.DestroyImmediate(npc._dialogueTrigger.gameObject);
@@ -454,16 +454,13 @@ namespace Host
             foreach (InteractiveDialogueTrigger talk in Resources.FindObjectsOfTypeAll<InteractiveDialogueTrigger>())
                 if (talk.GetComponent<Collider>() == null)
                     talk.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-            // An interactive's collider is its own, not the one "_collider" the fill shares by name.
+            // An interactive's collider is on its own object (the fill makes none: Collider is abstract).
             foreach (AM.Interactives.Interactive_OneState one in Resources.FindObjectsOfTypeAll<AM.Interactives.Interactive_OneState>())
                 if (one._collider == null || !one._collider.transform.IsChildOf(one.transform))
                 {
                     one._collider = one.gameObject.AddComponent<BoxCollider>();
                     one._collider.isTrigger = true;
                 }
-            // Each dynamic light switches its own lamp.
-            foreach (DynamicLight light in Resources.FindObjectsOfTypeAll<DynamicLight>())
-                light._lights = new[] { Make<Light>("Lamp", light.transform) };
             // Day 2.1's tentacle set piece waits hidden; its clip raises the flags that end it.
             AM.RS.SetpieceA2D1Tentacles tentacles = day21._tentacleSetpiece;
             tentacles.gameObject.SetActive(false);
@@ -526,7 +523,7 @@ namespace Host
             throb._lights[0].intensity = 3;
             throb._animCurve = new AnimationCurve(new Keyframe(0, 0.2f), new Keyframe(0.5f, 1), new Keyframe(1, 0.2f));
             throb._animTime = 2;
-            JoinInteractives(manager);
+            joinInteractives();
         }
 
         /// <summary>A DynamicLight: a light and a lamp whose second material slot is the glowing one.</summary>

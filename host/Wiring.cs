@@ -16,6 +16,7 @@ namespace Host
 {
     public static class Wiring
     {
+        // Made objects are filled two levels down: a made trigger's interactive still gets its outline.
         const int MaxDepth = 3;
         const int MaxNest = 7;
         static readonly Assembly s_game = typeof(AM.DaySystem.Day).Assembly;
@@ -33,8 +34,7 @@ namespace Host
             readonly Queue<(Component, int)> m_work = new Queue<(Component, int)>();
             List<Component> m_all;
             int m_nest;
-            Transform m_owner;
-            Component m_ownerComponent;
+            Component m_owner;
 
             public Filler(List<GameObject> roots)
             {
@@ -49,8 +49,7 @@ namespace Host
                 while (m_work.Count > 0)
                 {
                     (Component c, int depth) = m_work.Dequeue();
-                    m_owner = c.transform;
-                    m_ownerComponent = c;
+                    m_owner = c;
                     if (c.GetType().Assembly == s_game)
                         FillFields(c, c.GetType(), depth);
                 }
@@ -140,7 +139,7 @@ namespace Host
                     return null;
 
                 // A made object belongs to the component that refers to it; a guest is one character, whoever names it.
-                string owner = typeof(AM.DaySystem.DayItemNPC).IsAssignableFrom(t) ? "" : m_ownerComponent.GetInstanceID() + ":";
+                string owner = typeof(AM.DaySystem.DayItemNPC).IsAssignableFrom(t) ? "" : m_owner.GetInstanceID() + ":";
                 string key = owner + name + ":" + t.FullName;
                 if (!m_made.TryGetValue(key, out GameObject go))
                 {
@@ -149,7 +148,7 @@ namespace Host
                     if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject) && t != typeof(Object))
                         return MakeAsset(t, name);
                     go = new GameObject(name);
-                    go.transform.SetParent(m_owner, false);
+                    go.transform.SetParent(m_owner.transform, false);
                     m_made[key] = go;
                     if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform))
                     {
