@@ -39,41 +39,41 @@ namespace Host
                 if (ledger != null)
                     ledger.SetValue(day, Stand<LedgerInteractive>(Make<DayItem>("Ledger " + day.dayID).gameObject, manager._conciergeLocation, 0, InteractiveItem.Ledger).GetComponent<DayItem>());
             }
-            LedgerInteractive Ledger(string guest) => Stand<LedgerInteractive>(Make(guest + "'s Ledger"), manager._conciergeLocation, 1, InteractiveItem.Ledger);
+            LedgerInteractive Ledger(string guest) => Stand<LedgerInteractive>(Make(guest + "'s Ledger"), manager._conciergeLocation, 2, InteractiveItem.Ledger);
             (day24._haroldLedgerInteractive, day24._bettyLedgerInteractive, day24._bunkLedgerInteractive, day24._sylviaLedgerInteractive) =
                 (Ledger("Harold"), Ledger("Betty"), Ledger("Bunk"), Ledger("Sylvia"));
             // Day 2.4's keycard waits hidden at the desk until Sylvia's revolver is picked up.
-            Interactive_RSPickup keycard = Stand<Interactive_RSPickup>(Make("Keycard 2.4", null, false), manager._conciergeLocation, 3, InteractiveItem.Keycard);
+            Interactive_RSPickup keycard = Stand<Interactive_RSPickup>(Make("Keycard 2.4", null, false), manager._conciergeLocation, 6, InteractiveItem.Keycard);
             day24._keycard = keycard;
 
             // The bar: the two mixing stations, and Bunk's drink of days 3.4 and 3.5.
             day32._mixingSetpieceInteractive = Stand<Interactive_Drinkmixing>((day32._mixingSetpeice = Make<DayItem>("Mixing Station 3.2")).gameObject, manager._barLocation, 0, InteractiveItem.DrinkMixing);
             day32._mixingSetpieceInteractive._isAct3D2 = true;
             // The guests' flags of day 3.5 are set by its Prime steps.
-            day35._drinkMixingInteractive = Stand<Interactive_Drinkmixing>(Make("Mixing Station 3.5"), manager._barLocation, 1, InteractiveItem.DrinkMixing);
+            day35._drinkMixingInteractive = Stand<Interactive_Drinkmixing>(Make("Mixing Station 3.5"), manager._barLocation, 2, InteractiveItem.DrinkMixing);
             day35._drinkMixingInteractive._isAct3D5 = true;
-            Interactive_BunkDrink drink34 = Stand<Interactive_BunkDrink>((day34._bunkDrink = Make<DayItem>("Bunk's Drink 3.4")).gameObject, manager._barLocation, 3, InteractiveItem.BunkDrink);
-            Interactive_BunkDrink drink35 = Stand<Interactive_BunkDrink>((day35._bunkDrink = Make<DayItem>("Bunk's Drink 3.5")).gameObject, manager._barLocation, 2, InteractiveItem.BunkDrink);
+            Interactive_BunkDrink drink34 = Stand<Interactive_BunkDrink>((day34._bunkDrink = Make<DayItem>("Bunk's Drink 3.4")).gameObject, manager._barLocation, 6, InteractiveItem.BunkDrink);
+            Interactive_BunkDrink drink35 = Stand<Interactive_BunkDrink>((day35._bunkDrink = Make<DayItem>("Bunk's Drink 3.5")).gameObject, manager._barLocation, 4, InteractiveItem.BunkDrink);
             day35._bunkDrinkInteractive = drink35;
 
             // The pool: the filter of day 3.2 and the towels of day 3.4.
             Interactive_SetpiecePoolFilterA3D2 filter = Stand<Interactive_SetpiecePoolFilterA3D2>((day32._poolFilter = Make<DayItem>("Pool Filter")).gameObject, manager._poolLocation, 0, InteractiveItem.PoolFilter);
             day32._poolFilterInteractive = filter;
-            day34._towel1Interactive = Stand<Interactive_RSPickup>((day34._towel1 = Make<DayItem>("Towel 1")).gameObject, manager._poolLocation, 1, InteractiveItem.Towel);
-            day34._towel2Interactive = Stand<Interactive_RSPickup>((day34._towel2 = Make<DayItem>("Towel 2")).gameObject, manager._poolLocation, 3, InteractiveItem.Towel);
+            day34._towel1Interactive = Stand<Interactive_RSPickup>((day34._towel1 = Make<DayItem>("Towel 1")).gameObject, manager._poolLocation, 2, InteractiveItem.Towel);
+            day34._towel2Interactive = Stand<Interactive_RSPickup>((day34._towel2 = Make<DayItem>("Towel 2")).gameObject, manager._poolLocation, 6, InteractiveItem.Towel);
 
             // The villas: the boiler of day 3.3, the governor's door and Harold of day 4.1.
             Interactive_BoilerPanel boiler = day33._boilerInteractive = Stand<Interactive_BoilerPanel>(Make("Boiler Panel"), manager._villasLocation, 0, InteractiveItem.BoilerPanel);
-            Behaviour_Event governorOpens = Stand<Interactive_GovernorDoor>((day41._governorDoor = Make<DayItem>("Governor's Door")).gameObject, manager._villasLocation, 1, InteractiveItem.GovernorDoor)
+            Behaviour_Event governorOpens = Stand<Interactive_GovernorDoor>((day41._governorDoor = Make<DayItem>("Governor's Door")).gameObject, manager._villasLocation, 2, InteractiveItem.GovernorDoor)
                 .gameObject.AddComponent<Behaviour_Event>();
-            Stand<Interactive_DeadHarold>((day41._deadHarold = Make<DayItem>("Dead Harold")).gameObject, manager._villasLocation, 3, InteractiveItem.DeadHarold);
+            Stand<Interactive_DeadHarold>((day41._deadHarold = Make<DayItem>("Dead Harold")).gameObject, manager._villasLocation, 6, InteractiveItem.DeadHarold);
 
             // The boardwalk: day 2.2's toolbox and backdoor set piece, and the carpark's keycard door with its
             // screwdriver panel below the reader.
             Interactive_RSToolbox toolbox = Stand<Interactive_RSToolbox>((day22._toolBox = Make<DayItem>("Toolbox")).gameObject, manager._boardwalkLocation, 0, InteractiveItem.Toolbox);
-            Interactive_SetpieceDoorA2D2 setpiece = Stand<Interactive_SetpieceDoorA2D2>((day22._carparkDoorsSetpiece = Make<DayItem>("Carpark Doors Set Piece")).gameObject, manager._boardwalkLocation, 1, InteractiveItem.None);
-            Interactive_RSKeycardDoor door = Stand<Interactive_RSKeycardDoor>(Make("Carpark Keycard Door"), manager._boardwalkLocation, 3, InteractiveItem.KeycardDoor);
-            Interactive_RSKeycardDoorScrewdriver screwdriver = Stand<Interactive_RSKeycardDoorScrewdriver>(Make("Screwdriver Panel"), manager._boardwalkLocation, 3, InteractiveItem.ScrewdriverDoor);
+            Interactive_SetpieceDoorA2D2 setpiece = Stand<Interactive_SetpieceDoorA2D2>((day22._carparkDoorsSetpiece = Make<DayItem>("Carpark Doors Set Piece")).gameObject, manager._boardwalkLocation, 2, InteractiveItem.None);
+            Interactive_RSKeycardDoor door = Stand<Interactive_RSKeycardDoor>(Make("Carpark Keycard Door"), manager._boardwalkLocation, 6, InteractiveItem.KeycardDoor);
+            Interactive_RSKeycardDoorScrewdriver screwdriver = Stand<Interactive_RSKeycardDoorScrewdriver>(Make("Screwdriver Panel"), manager._boardwalkLocation, 6, InteractiveItem.ScrewdriverDoor);
             screwdriver.transform.position += Vector3.down;
             door._screwdriverDoorInteractive = screwdriver;
             day24._carparkSetpieceInteractives = new[] { door };
@@ -87,19 +87,20 @@ namespace Host
             Interactive_RSElevatorPanel top = Panel(day43._elevatorTopPanel = Make<DayItem>("Elevator Top Panel"), manager._terraceLocation, "Press Down");
             Interactive_RSElevatorPanel bottom = Panel(day43._elevatorBottomPanel = Make<DayItem>("Elevator Bottom Panel"), manager._courtyardLocation, "Press Up");
 
-            // Day 3.5's fetch items, around the terrace and the courtyard.
-            (string name, string field, InteractiveItem item)[] fetches =
+            // Day 3.5's fetch items, at the places the day takes the player to fetch them.
+            (string name, string field, InteractiveItem item, string place, int side)[] fetches =
             {
-                ("Whiskey", "_fetch1WhiskeyInteractive", InteractiveItem.Whiskey), ("Keycard", "_feth2KeycardInteractive", InteractiveItem.Keycard),
-                ("Manuscript", "_fetch3ManuscriptInteractive", InteractiveItem.Manuscript), ("Bucket", "_fetch4BucketInteractive", InteractiveItem.Bucket),
-                ("Package", "_fetch5PackageInteractive", InteractiveItem.Package), ("Keys", "_fetch6KeysInteractive", InteractiveItem.Keys),
+                ("Whiskey", "_fetch1WhiskeyInteractive", InteractiveItem.Whiskey, "Bar", 1), ("Keycard", "_feth2KeycardInteractive", InteractiveItem.Keycard, "Lobby", 2),
+                ("Manuscript", "_fetch3ManuscriptInteractive", InteractiveItem.Manuscript, "Pool", 4), ("Bucket", "_fetch4BucketInteractive", InteractiveItem.Bucket, "Bar", 3),
+                ("Package", "_fetch5PackageInteractive", InteractiveItem.Package, "Lobby", 6), ("Keys", "_fetch6KeysInteractive", InteractiveItem.Keys, "Bar", 5),
             };
+            Transform Place(string place) => (Transform)typeof(DayManager).GetField("_" + place.ToLower() + "Location").GetValue(manager);
             Interactive_RSPickup[] pickups = new Interactive_RSPickup[fetches.Length];
             for (int i = 0; i < fetches.Length; i++)
             {
                 DayItem fetch = Make<DayItem>("Fetch " + fetches[i].name);
                 typeof(FIXEDDayA3D5).GetField("_fetch" + (i + 1) + fetches[i].name).SetValue(day35, fetch);
-                pickups[i] = Stand<Interactive_RSPickup>(fetch.gameObject, i < 3 ? manager._terraceLocation : manager._courtyardLocation, 1 + i % 3, fetches[i].item);
+                pickups[i] = Stand<Interactive_RSPickup>(fetch.gameObject, Place(fetches[i].place), fetches[i].side, fetches[i].item);
                 typeof(FIXEDDayA3D5).GetField(fetches[i].field).SetValue(day35, pickups[i]);
             }
 
@@ -127,6 +128,10 @@ namespace Host
                 // Day 3.2 shows its ledger when it takes the player to the concierge; day 4.3's elevator runs
                 // between the terrace and the courtyard.
                 day32._playerConciergeRelocate.position = manager._conciergeLocation.position;
+                // Day 3.5 takes the player to each fetch item's place, whether the fetch is taken on or turned down.
+                for (int i = 0; i < 5; i++)
+                    foreach (string answer in new[] { "Accept", "Reject" })
+                        ((Transform)typeof(FIXEDDayA3D5).GetField("_fetch" + (i + 1) + answer + "Relocate" + fetches[i].place).GetValue(day35)).position = Place(fetches[i].place).position;
                 day43._elevatorTopSpawn.position = manager._terraceLocation.position;
                 day43._elevatorBottomSpawn.position = manager._courtyardLocation.position;
 
@@ -159,12 +164,12 @@ namespace Host
 
         /// <summary>
         /// An interactive of that class on the object, at arm's length and eye height beside the place (side 0 ahead,
-        /// 1 right, 2 behind, 3 left), facing it, with its collider and description key.
+        /// then clockwise in eighths of a turn: 2 right, 4 behind, 6 left), facing it, with its collider and description key.
         /// </summary>
         static T Stand<T>(GameObject go, Transform place, int side, InteractiveItem item) where T : Interactive_OneState
         {
-            go.transform.position = place.position + Quaternion.Euler(0, 90 * side, 0) * new Vector3(0, 1.8f, 1.2f);
-            go.transform.rotation = Quaternion.Euler(0, 90 * side + 180, 0);
+            go.transform.position = place.position + Quaternion.Euler(0, 45 * side, 0) * new Vector3(0, 1.8f, 1.2f);
+            go.transform.rotation = Quaternion.Euler(0, 45 * side + 180, 0);
             BoxCollider box = go.AddComponent<BoxCollider>();
             box.isTrigger = true;
             box.size = Vector3.one * 0.4f;
