@@ -362,6 +362,8 @@ namespace Host
         static void BuildSystems()
         {
             DayManager manager = Make<DayManager>("DayManager");
+            // What the fill makes for the days stands under the manager, away from every place the player is taken to.
+            manager.transform.position = new Vector3(-50, 0, 50);
             Day previous = null;
             foreach ((string id, Type type) in Days)
             {
@@ -474,7 +476,7 @@ namespace Host
             day41._flitSetpiece.transform.SetParent(day41._flits.transform, false);
             // Days 4.1 to 7.1: the animators a day switches on and the post-processing passthroughs (one per flit) start
             // off, with the flit clips 2 s long; setpiece animators sit on their setpiece; the standoff spawn lies between its two
-            // thresholds, every other place of these days stands somewhere of its own; the carpark fade and the seat are set.
+            // thresholds; the carpark fade and the seat are set.
             DayA4D2 day42 = manager.GetComponent<DayA4D2>();
             DayA4D3 day43 = manager.GetComponent<DayA4D3>();
             DayA5D1 day51 = manager.GetComponent<DayA5D1>();
@@ -494,20 +496,29 @@ namespace Host
             day43._gunSetpieceAnimator.transform.SetParent(day43._gunSetpiece.transform, false);
             day43._drowningAnimator.transform.SetParent(day43._drowningSetpiece.transform, false);
             day51._doomAnimator.transform.SetParent(day51._doomSetpiece.transform, false);
-            int spot = 0;
-            foreach (Day d in new Day[] { day41, day42, day43, day51, day52, day71 })
-                foreach (FieldInfo f in d.GetType().GetFields().Where(f => f.DeclaringType == d.GetType() && f.FieldType == typeof(Transform)))
-                    ((Transform)f.GetValue(d)).position = new Vector3(-100 + 1.5f * ++spot, 0, -50);
+            // Every other place of a day stands somewhere of its own, in a row of the day's.
+            Day[] days = manager.GetComponents<Day>();
+            for (int row = 0; row < days.Length; row++)
+            {
+                int spot = 0;
+                foreach (FieldInfo f in days[row].GetType().GetFields().Where(f => f.DeclaringType == days[row].GetType() && f.FieldType == typeof(Transform)))
+                    ((Transform)f.GetValue(days[row])).position = new Vector3(-100 + 1.5f * ++spot, 0, -50 - 4 * row);
+                // The guests a day places at its start stand a few steps from the player's spawn, each in its own direction and
+                // facing it, as on day 1's beach: the couple to the left, Bunk to the right, Sylvia and Kara behind; the couple's
+                // focus between them.
+                foreach ((string guest, Vector3 beside) in new[] { ("harold", new Vector3(-2, 0, 2)), ("betty", new Vector3(-3, 0, 2)),
+                    ("bunk", new Vector3(2, 0, 2.5f)), ("sylvia", new Vector3(3, 0, -1.5f)), ("kara", new Vector3(-2.5f, 0, -2.5f)) })
+                    if (days[row].GetType().GetField("_" + guest + "Spawn")?.GetValue(days[row]) is Transform guestSpawn)
+                    {
+                        guestSpawn.position = days[row]._playerSpawn.position + beside;
+                        guestSpawn.rotation = Quaternion.LookRotation(-beside);
+                    }
+                if (days[row].GetType().GetField("_coupleFocus")?.GetValue(days[row]) is Transform focus)
+                    focus.position = days[row]._playerSpawn.position + new Vector3(-2.5f, 1.6f, 2);
+            }
             day42._playerStandoffSpawn.position = new Vector3(3.6f, 0, 0);
             manager.GetComponent<DayA5D2>()._enterFadeTime = 1f;
             manager.GetComponent<DayA7D1>()._sitdownCameraMount.position = new Vector3(0, 1.2f, 3);
-
-            // Day 1's beach: the couple to the left of the spawn, Bunk to the right.
-            DayA1D2 day12 = manager.GetComponent<DayA1D2>();
-            day12._haroldSpawn.position = new Vector3(-2, 0, 2);
-            day12._bettySpawn.position = new Vector3(-3, 0, 2);
-            day12._bunkSpawn.position = new Vector3(2, 0, 2.5f);
-            day12._coupleFocus.position = new Vector3(-2.5f, 1.6f, 2);
 
             // The pool flits: targets ahead of where the player wakes, the sequence's flit, and the ritual's throbbing light.
             A4D1Flits flits = day41._flitSetpiece;

@@ -168,6 +168,16 @@ namespace Host
                 Transform p = PlayerProxy.motor.transform;
                 s.AppendLine("player at " + p.position + " facing " + p.eulerAngles.y.ToString("0", CultureInfo.InvariantCulture)
                     + (PlayerProxy.camera != null ? " pitch " + PlayerProxy.camera.transform.localEulerAngles.x.ToString("0", CultureInfo.InvariantCulture) : ""));
+                // The guests in view, each with its direction from the player's facing and its distance, so a player finds whom to talk to.
+                foreach (AM.DaySystem.DayItemNPC guest in Object.FindObjectsOfType<AM.DaySystem.DayItemNPC>())
+                {
+                    Vector3 view = PlayerProxy.camera != null ? PlayerProxy.camera.WorldToViewportPoint(guest.transform.position) : Vector3.zero;
+                    Vector3 local = Quaternion.Inverse(p.rotation) * (guest.transform.position - p.position);
+                    int angle = Mathf.RoundToInt(Mathf.Atan2(local.x, local.z) * Mathf.Rad2Deg);
+                    if (view.z > 0 && view.x >= 0 && view.x <= 1)
+                        s.AppendLine("guest " + guest.name + " " + (angle == 0 ? "ahead" : Mathf.Abs(angle) + (angle < 0 ? " left" : " right"))
+                            + ", " + new Vector2(local.x, local.z).magnitude.ToString("0.0", CultureInfo.InvariantCulture) + " m");
+                }
             }
             s.AppendLine("time scale " + Time.timeScale.ToString(CultureInfo.InvariantCulture));
             s.AppendLine("fog " + RenderSettings.fogColor + ", ambient " + RenderSettings.ambientLight);

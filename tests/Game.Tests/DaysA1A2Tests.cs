@@ -1,4 +1,4 @@
-using System;
+using System.Globalization;
 using System.Linq;
 using AM.DaySystem;
 using AM.UI;
@@ -20,19 +20,11 @@ namespace Game.Tests
             return Object.FindObjectOfType<DayManager>().GetComponent<T>();
         }
 
-        /// <summary>Gives each spot its own place, so one placement can be told from another.</summary>
-        static void Spread(params Transform[] spots)
-        {
-            for (int i = 0; i < spots.Length; i++)
-                spots[i].position = new Vector3(10 + 3 * i, 0, 5 + i);
-        }
-
-        /// <summary>A running game moved to the day through the console, its spots spread first.</summary>
-        static T Begin<T>(string id, Func<T, Transform[]> spots) where T : Day
+        /// <summary>A running game moved to the day through the console.</summary>
+        static T Begin<T>(string id) where T : Day
         {
             NewGame();
             T day = Day<T>();
-            Spread(spots(day));
             Run("DayManager.SetDay " + id);
             Wait(6);
             Assert.Equal(id, DayManager.currentDay);
@@ -77,6 +69,31 @@ namespace Game.Tests
             Run("wait 0.5");
         }
 
+        /// <summary>
+        /// The player turns until `screen` names the guest ("guest _bunk 39 right, 3.2 m"), faces it by the angle shown
+        /// (`look 22.5 0` is an eighth of a turn), walks up to it and interacts: its conversation opens.
+        /// </summary>
+        static void TalkTo(DayItemNPC guest)
+        {
+            string seen = null;
+            for (int turns = 0; seen == null && turns < 8; turns++)
+            {
+                seen = Run("screen").Split('\n').FirstOrDefault(l => l.StartsWith("guest " + guest.name + " "));
+                if (seen == null)
+                    Run("look 22.5 0");
+                Wait(0.5f);
+            }
+            Assert.NotNull(seen);
+            string[] words = seen.Replace(",", "").Split(' ');
+            float angle = words[2] == "ahead" ? 0 : float.Parse(words[2], CultureInfo.InvariantCulture) * (words[3] == "left" ? -1 : 1);
+            Run("look " + (angle / 2).ToString(CultureInfo.InvariantCulture) + " 0");
+            Wait(0.5f);
+            Run("hold W " + ((float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture) - 1.3f) / 1.5f).ToString(CultureInfo.InvariantCulture));
+            Assert.Contains("selected: " + guest.name, Run("screen"));
+            Run("mouse 0");
+            Talked(guest._dialogueTrigger.conversation);
+        }
+
         void EndsIn(string next)
         {
             WaitUntil(() => DayManager.currentDay == next, 5);
@@ -89,7 +106,6 @@ namespace Game.Tests
         {
             NewGame();
             DayA1D1 day = Day<DayA1D1>();
-            Spread(day._opCamera, day._haroldSpawn, day._bettySpawn, day._bunkSpawn, day._playerSpawn);
             Assert.True(PlayerProxy.motor.freeze);
             Shown(true, day._keycard);
 
@@ -108,6 +124,8 @@ namespace Game.Tests
             Assert.False(day._betty._headLook._canPlayerLook);
             Shown(true, day._haroldRedBook, day._coupleClutter, day._terraceMotifTrigger);
             Shown(false, day._keycard, day._disableJumps);
+            TalkTo(day._bunk);
+            TalkTo(day._harold);
 
             Assert.Equal("Credits", Run("Day.A1D1.Credits"));
             Assert.True(Object.FindObjectOfType<Credits>()._creditsHolder.activeSelf);
@@ -123,7 +141,7 @@ namespace Game.Tests
         [Fact]
         public void Day12PlacesTheBeachThenBothConversationsEndIt()
         {
-            DayA1D2 day = Begin<DayA1D2>("1.2", d => new[] { d._playerSpawn, d._haroldSpawn, d._bettySpawn, d._bunkSpawn });
+            DayA1D2 day = Begin<DayA1D2>("1.2");
             Assert.False(PlayerProxy.motor.freeze);
             AssertAt(day._playerSpawn, PlayerProxy.motor);
             AssertPlaced(day._harold, day._haroldSpawn, day._coupleConversation);
@@ -145,9 +163,7 @@ namespace Game.Tests
         [Fact]
         public void Day21TentaclesMoveInsideThenTheElevatorLoopsUntilTheBoomers()
         {
-            DayA2D1 day = Begin<DayA2D1>("2.1", d => new[] { d._playerSpawn, d._haroldSpawn, d._bettySpawn, d._bunkSpawn, d._playerRelocateInside,
-                d._haroldRelocateInside, d._bettyRelocateInside, d._bunkRelocateInside, d._elevatorResetPoint, d._haroldRelocateElevator,
-                d._bettyRelocateElevator, d._bunkRelocateElevator, d._elevatorConversationFocus });
+            DayA2D1 day = Begin<DayA2D1>("2.1");
             Assert.False(PlayerProxy.motor.properties.interaction.enabled);
             AssertPlaced(day._betty, day._bettySpawn, day._coupleConversation);
             Shown(true, day._headBeach, day._tentacleTrigger, day._haroldRedBook);
@@ -190,7 +206,7 @@ namespace Game.Tests
         [Fact]
         public void Day22ToolboxElevatorThenTheBackdoorAnimationEndsIt()
         {
-            DayA2D2 day = Begin<DayA2D2>("2.2", d => new[] { d._playerSpawn, d._haroldSpawn, d._bettySpawn, d._bunkSpawn, d._doorGroupLCamera });
+            DayA2D2 day = Begin<DayA2D2>("2.2");
             Assert.False(PlayerProxy.motor.freeze);
             AssertPlaced(day._harold, day._haroldSpawn, day._coupleConversation);
             AssertPlaced(day._bunk, day._bunkSpawn, day._bunkConversation);
@@ -219,7 +235,7 @@ namespace Game.Tests
         [Fact]
         public void Day23FetchPestAndLightsThenThreeQuestsEndIt()
         {
-            DayA2D3 day = Begin<DayA2D3>("2.3", d => new[] { d._playerSpawn, d._haroldSpawn, d._bettySpawn, d._bunkSpawn, d._pestRelocate, d._elevatorRelocate });
+            DayA2D3 day = Begin<DayA2D3>("2.3");
             AssertPlaced(day._harold, day._haroldSpawn, day._haroldConversation);
             AssertPlaced(day._betty, day._bettySpawn, day._bettyConversation);
             AssertPlaced(day._bunk, day._bunkSpawn, day._bunkConversation);
@@ -265,9 +281,7 @@ namespace Game.Tests
         [Fact]
         public void Day24ConciergeLedgersRevolverAndCarparkToTheEnd()
         {
-            DayA2D4 day = Begin<DayA2D4>("2.4", d => new[] { d._playerSpawn, d._haroldConciergeSpawn, d._bettyConciergeSpawn, d._bunkConciergeSpawn,
-                d._sylviaConciergeSpawn, d._sylviaSalt1, d._sylviaSalt4, d._playerSylviaRelocate, d._playerHaroldRelocate, d._bunkArgumentRelocate,
-                d._sylviaArgumentRelocate, d._haroldAftermathSpawn, d._sylviaAftermathSpawn, d._carparkDoorReposition, d._tentacleTeleportL });
+            DayA2D4 day = Begin<DayA2D4>("2.4");
             Shown(true, day._handbag1, day._handbagTrigger, day._tentacleTrigger, day._salt1, day._lightsHolder);
             Assert.False(day._handbag1.enabled || Lit(day._sylviaLight1) || PlayerProxy.motor.freeze);
             Run("Day.A2D4.SpawnSaltTentacles");

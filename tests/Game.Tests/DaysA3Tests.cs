@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using AM.Audio;
 using AM.DaySystem;
 using AM.Interactives;
@@ -18,18 +17,11 @@ namespace Game.Tests
     /// </summary>
     public class DaysA3Tests : GameTest
     {
-        /// <summary>
-        /// A new game set to the day from the console, past its title card. The day's points are
-        /// spread apart first, as a scene holds them (the wiring leaves them all at the origin), so
-        /// placements can be told apart.
-        /// </summary>
+        /// <summary>A new game set to the day from the console, past its title card.</summary>
         static T Begin<T>() where T : Day
         {
             NewGame();
             T day = UnityEngine.Object.FindObjectOfType<T>();
-            int i = 0;
-            foreach (FieldInfo f in typeof(T).GetFields().Where(f => f.FieldType == typeof(Transform)))
-                ((Transform)f.GetValue(day)).position = new Vector3(3 * ++i, 0, 7);
             Run("DayManager.SetDay " + day.dayID);
             Wait(6);
             return day;
@@ -84,15 +76,12 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The player looks at the mixing station, clicks it, mixes the glass, liquor and mixer first
-        /// shown and collects the drink.
+        /// The player goes to the bar and turns to the mixing station (`look` as the README gives it), clicks it, mixes
+        /// the glass, liquor and mixer first shown and collects the drink.
         /// </summary>
-        static void Mix(Interactive_Drinkmixing station)
+        static void Mix(int look)
         {
-            Wait(0.5f);
-            Transform eye = PlayerProxy.camera.transform;
-            station.transform.position = eye.position + eye.forward * 1.2f;
-            Wait(0.2f);
+            InteractiveTests.Go("Bar", look);
             Run("mouse 0");
             Wait(0.5f);
             Run("click Mix a drink");
@@ -179,7 +168,7 @@ namespace Game.Tests
 
             // A wrong cocktail (no green mixer) uses the station up; the retry makes it usable again.
             Run("Day.A3D2.PrimeBettyCocktails");
-            Mix(day._mixingSetpieceInteractive);
+            Mix(0);
             Assert.True(Lua(day._hasWrongCocktailVar));
             Assert.False(Lua(day._hasRightCocktailVar) || day._mixingSetpieceInteractive.interactive.isActiveAndEnabled);
             Run("Day.A3D2.ResetBettyCocktails");
@@ -328,7 +317,7 @@ namespace Game.Tests
 
             // Dialogue steps: Bunk's drink mixed (wrong: no whiskey), Kara hands it over, the poison left.
             day.PrimeBunkMixing();
-            Mix(day._drinkMixingInteractive);
+            Mix(45);
             Assert.Equal(QuestState.Active, Quest("A3/D5/BunkMixResults"));
             Assert.Equal(day._karaConversation, Talked(1));
             day.EndDrinkMixing();

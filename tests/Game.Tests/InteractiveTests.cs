@@ -34,7 +34,7 @@ namespace Game.Tests
 
         /// <summary>
         /// An object before the player's eyes with a small collider, as a scene holds an interactive;
-        /// the player first steps away from the day's objects that stand at the origin.
+        /// the player first steps away from the day's guests around the spawn.
         /// </summary>
         internal static GameObject Spot(string name)
         {

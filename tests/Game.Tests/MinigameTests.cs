@@ -407,19 +407,17 @@ namespace Game.Tests
                     break;
                 case "Tentacles":
                     DayA2D1 day = UnityEngine.Object.FindObjectOfType<DayA2D1>();
-                    day._midTentacleRelocate.position = new Vector3(5, 0, 5);
-                    day._playerRelocateInside.position = new Vector3(-5, 0, -5);
                     Material sky = RenderSettings.skybox;
                     Run("Day.A2D1.TentacleSetpiece");
                     Assert.True(day._tentacleSetpiece._flareSun.activeSelf);
                     Assert.Equal(day._tentacleSetpiece._flareSkyMaterial, RenderSettings.skybox);
                     Wait(2.2f);
-                    Assert.Equal(5, PlayerProxy.motor.transform.position.x, 2);
+                    Assert.Equal(day._midTentacleRelocate.position.x, PlayerProxy.motor.transform.position.x, 2);
                     Wait(2);
                     Assert.False(day._tentacleSetpiece.gameObject.activeSelf || day._tentacleSetpiece._flareSun.activeSelf);
                     Assert.Equal(sky, RenderSettings.skybox);
                     Assert.Equal(CameraClearFlags.Skybox, PlayerProxy.camera.clearFlags);
-                    Assert.Equal(-5, PlayerProxy.motor.transform.position.x, 2);
+                    Assert.Equal(day._playerRelocateInside.position.x, PlayerProxy.motor.transform.position.x, 2);
                     done = 1;
                     break;
             }

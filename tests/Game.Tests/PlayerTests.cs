@@ -318,9 +318,10 @@ namespace Game.Tests
             Run("mouse 0");
             Assert.Equal(0, used);
 
+            Vector3 beach = Position;
             Run("Day.A2D1.MoveInside");
-            foreach (AM.DaySystem.DayItemNPC guest in UnityEngine.Object.FindObjectsOfType<AM.DaySystem.DayItemNPC>())
-                guest.transform.position = new Vector3(20, 0, 20);
+            // The crate goes along, before the player's eyes where the day takes the player.
+            crate.transform.position += Position - beach;
             Run("wait 0.5");
             Assert.True(outline.enabled);
             Assert.True(crosshair._selected.activeSelf);
