@@ -500,21 +500,22 @@ namespace Host
             Day[] days = manager.GetComponents<Day>();
             for (int row = 0; row < days.Length; row++)
             {
+                Day d = days[row];
                 int spot = 0;
-                foreach (FieldInfo f in days[row].GetType().GetFields().Where(f => f.DeclaringType == days[row].GetType() && f.FieldType == typeof(Transform)))
-                    ((Transform)f.GetValue(days[row])).position = new Vector3(-100 + 1.5f * ++spot, 0, -50 - 4 * row);
+                foreach (FieldInfo f in d.GetType().GetFields().Where(f => f.DeclaringType == d.GetType() && f.FieldType == typeof(Transform)))
+                    ((Transform)f.GetValue(d)).position = new Vector3(-100 + 1.5f * ++spot, 0, -50 - 4 * row);
                 // The guests a day places at its start stand a few steps from the player's spawn, each in its own direction and
                 // facing it, as on day 1's beach: the couple to the left, Bunk to the right, Sylvia and Kara behind; the couple's
                 // focus between them.
                 foreach ((string guest, Vector3 beside) in new[] { ("harold", new Vector3(-2, 0, 2)), ("betty", new Vector3(-3, 0, 2)),
                     ("bunk", new Vector3(2, 0, 2.5f)), ("sylvia", new Vector3(3, 0, -1.5f)), ("kara", new Vector3(-2.5f, 0, -2.5f)) })
-                    if (days[row].GetType().GetField("_" + guest + "Spawn")?.GetValue(days[row]) is Transform guestSpawn)
+                    if (d.GetType().GetField("_" + guest + "Spawn")?.GetValue(d) is Transform guestSpawn)
                     {
-                        guestSpawn.position = days[row]._playerSpawn.position + beside;
+                        guestSpawn.position = d._playerSpawn.position + beside;
                         guestSpawn.rotation = Quaternion.LookRotation(-beside);
                     }
-                if (days[row].GetType().GetField("_coupleFocus")?.GetValue(days[row]) is Transform focus)
-                    focus.position = days[row]._playerSpawn.position + new Vector3(-2.5f, 1.6f, 2);
+                if (d.GetType().GetField("_coupleFocus")?.GetValue(d) is Transform focus)
+                    focus.position = d._playerSpawn.position + new Vector3(-2.5f, 1.6f, 2);
             }
             day42._playerStandoffSpawn.position = new Vector3(3.6f, 0, 0);
             manager.GetComponent<DayA5D2>()._enterFadeTime = 1f;
