@@ -251,6 +251,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RebindingAMouseActionToATakenKeyHandsTheMouseButtonOver()
+        {
+            NewGame();
+            Pause();
+            Run("click Keybinds");
+            Wait(1.5f);
+            ClickOption("Interact");
+            Run("key W");
+            Wait(0.2f);
+
+            Assert.Equal(new[] { "W", "L Mouse" }, new[] { "Interact", "Forward" }.Select(Value));
+            Assert.Equal(0, PlayerPrefs.GetInt("ZALBERIO_kb_Forward_isMouse"));
+        }
+
+        [Fact]
         public void KeyboardAndMouseDriveThePlayerAndTheDebugCommandsTuneIt()
         {
             StartDay("1.2");

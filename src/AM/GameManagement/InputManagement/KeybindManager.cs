@@ -233,9 +233,9 @@ namespace AM.GameManagement.InputManagement
         }
 
         /// <summary>
-        /// Swap on conflict: any other binding already on newKeyCode takes the old key of the
-        /// binding being changed. For example, rebinding Forward (W) to S moves Back from S to W.
-        /// The reference check skips the binding being edited.
+        /// Swap on conflict: any other binding already on newKeyCode takes the old key or mouse
+        /// button of the binding being changed. For example, rebinding Forward (W) to S moves Back
+        /// from S to W. The reference check skips the binding being edited.
         /// </summary>
         static void HandleDuplicates(KeyCode newKeyCode, ref AssignedInput assignedInput)
         {
@@ -247,6 +247,7 @@ namespace AM.GameManagement.InputManagement
                 if (keybinds[i].assignedInput.key == newKeyCode)
                 {
                     keybinds[i].assignedInput.key = assignedInput.key;
+                    keybinds[i].assignedInput.isMouse = assignedInput.isMouse;
                 }
             }
         }
