@@ -217,6 +217,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SettingsApplyInFullWhenThePlayerCameraHasNoAura()
+        {
+            NewGame();
+            PlayerProxy.cameraProxy._aura = null;
+            Pause();
+            Run("click System");
+            Wait(1.5f);
+            ClickOption("Windowed");
+
+            Assert.Empty(errors);
+            Assert.False(Screen.fullScreen);
+            Assert.Equal("No", Value("Windowed"));
+        }
+
+        [Fact]
         public void RebindingTakesTheNextKeySwapsADuplicateCancelsOnEscapeAndMovesThePlayer()
         {
             StartDay("1.2");

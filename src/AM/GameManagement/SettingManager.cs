@@ -182,7 +182,10 @@ namespace AM.GameManagement
             PlayerProxy.motor.properties.movement.runToggle = runToggle;
             PlayerProxy.motor.properties.crouch.crouchToggle = crouchToggle;
 
-            PlayerProxy.cameraProxy._aura.enabled = isAura;
+            if (PlayerProxy.cameraProxy._aura)
+            {
+                PlayerProxy.cameraProxy._aura.enabled = isAura;
+            }
             // Every Aura light is switched off first, then switched back on only if the camera has
             // an Aura component and the option is on.
             for (int i = 0; i < AuraLight.auraLights.Count; i++)
