@@ -16,8 +16,9 @@ namespace AM.GameManagement.Menues
     public class MenuSelectible : MonoBehaviour
     {
         /// <summary>
-        /// Filled once from the first instance's root and shared by all instances after that,
-        /// including inactive ones.
+        /// Filled from the first instance's root and shared by all instances after that,
+        /// including inactive ones. An entry it does not hold, as in a reloaded or newly loaded
+        /// scene, fills it again from its own root.
         /// </summary>
         private static MenuSelectible[] s_all;
         /// <summary>
@@ -42,7 +43,7 @@ namespace AM.GameManagement.Menues
                 _eventTrigger = GetComponent<EventTrigger>();
             }
 
-            if (s_all == null)
+            if (s_all == null || !s_all.Contains(this))
             {
                 s_all = transform.root.GetComponentsInChildren<MenuSelectible>(true);
             }
