@@ -1147,9 +1147,8 @@ namespace AM.GameManagement.Menues
 		// ---------------------------------------------------------------------
 		public static string DebugFastDialogue(params string[] args)
 		{
-			// Needs at least one argument. Only "true" in any case enables it; any other text
-			// disables it.
-			bool enabled = args[0].ToLower() == "true" ? true : false;
+			// Only "true" in any case enables it; any other text, or none, disables it.
+			bool enabled = args.Length > 0 && args[0].ToLower() == "true" ? true : false;
 			MenuAnimatorLock.lockOverride = enabled;
 
 			return "Fast Dialogue set to " + enabled.ToString();
