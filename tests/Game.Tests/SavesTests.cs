@@ -33,11 +33,11 @@ namespace Game.Tests
             Assert.Equal("A1/D2/SpokenToBunk: true", Run("Dialogue.SetVariable A1/D2/SpokenToBunk true"));
             Assert.Equal("Saved to 4", Run("GameManager.Save 4"));
 
-            // Console slot 1 is save slot 3, written when day 1.2 started.
-            Assert.Equal("Loaded 1", Run("GameManager.Load 1"));
+            // Slot 3 was written when day 1.2 started.
+            Assert.Equal("Loaded 3", Run("GameManager.Load 3"));
             Assert.Equal("Current Day: 1.2", Run("DayManager.GetDay"));
             Assert.Equal("false", Variable("A1/D2/SpokenToBunk"));
-            Assert.Equal("Loaded 2", Run("GameManager.Load 2"));
+            Assert.Equal("Loaded 4", Run("GameManager.Load 4"));
             Assert.Equal("true", Variable("A1/D2/SpokenToBunk"));
         }
 

@@ -535,9 +535,8 @@ namespace AM.GameManagement
 		{
 			if (args != null && args.Length > 0 && int.TryParse(args[0], out int s))
 			{
-				// Console slots are offset by 2, so "Load 1" reads slot 3; this keeps the low
-				// slots out of reach from the console.
-				DoLoadGame(s + 2);
+				// Reads the same slot that "GameManager.Save" with that number writes.
+				DoLoadGame(s);
 				return "Loaded " + s;
 			}
 
