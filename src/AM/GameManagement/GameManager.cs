@@ -33,6 +33,7 @@ namespace AM.GameManagement
 		static Menu s_menu { get; set; }
 
 		System.Action m_startDayCallback;
+		List<string> m_loadingNames;
 
 		public string titlecardQuote { get; set; }
 
@@ -94,11 +95,13 @@ namespace AM.GameManagement
 			yield return null;
 
 			List<AsyncOperation> asyncOperations = new List<AsyncOperation>();
+			m_loadingNames = new List<string>();
 			for (int i = 0; i < _sceneNames.Length; i++)
 			{
 				if (!SceneManager.GetSceneByName(_sceneNames[i]).isLoaded)
 				{
 					asyncOperations.Add(SceneManager.LoadSceneAsync(_sceneNames[i], LoadSceneMode.Additive));
+					m_loadingNames.Add(_sceneNamesPublic[i]);
 				}
 			}
 
@@ -206,11 +209,9 @@ namespace AM.GameManagement
 					if (Mathf.Clamp01(asyncOperations[i].progress * 1.12f) >= 1)
 					{
 						currentLoadScene++;
-						// The label takes the public name at the same index as the operation, so
-						// _sceneNamesPublic must be at least as long as the list; when scenes are
-						// skipped as already loaded, the indices no longer line up with
-						// _sceneNames.
-						_loadingText.text = "Loading " + _sceneNamesPublic[i];
+						// The label takes the public name of the operation's scene, kept when the
+						// operation started, so scenes skipped as already loaded do not shift it.
+						_loadingText.text = "Loading " + m_loadingNames[i];
 					}
 				}
 			}
