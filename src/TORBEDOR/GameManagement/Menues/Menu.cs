@@ -807,7 +807,7 @@ namespace AM.GameManagement.Menues
 			text = text.GetComponent<MenuOptionPair>()._value;
 
 			PointerEventData eventData = baseData as PointerEventData;
-			if(eventData.button == PointerEventData.InputButton.Left)
+			if(eventData == null || eventData.button == PointerEventData.InputButton.Left)
 			{
 				SettingManager.mouseSensitivity += 0.05F;
 				// Left click steps up by 0.05. Going past 3.0 wraps to 0.25. Right click steps
@@ -835,7 +835,7 @@ namespace AM.GameManagement.Menues
 		{
 			text = text.GetComponent<MenuOptionPair>()._value;
 			PointerEventData eventData = baseData as PointerEventData;
-			if(eventData.button == PointerEventData.InputButton.Left)
+			if(eventData == null || eventData.button == PointerEventData.InputButton.Left)
 			{
 				SettingManager.fov += 5;
 				// FOV cycles from 65 to 105 in steps of 5. Leaving either end wraps to the other.
@@ -862,7 +862,7 @@ namespace AM.GameManagement.Menues
 		{
 			text = text.GetComponent<MenuOptionPair>()._value;
 			PointerEventData eventData = baseData as PointerEventData;
-			if(eventData.button == PointerEventData.InputButton.Left)
+			if(eventData == null || eventData.button == PointerEventData.InputButton.Left)
 			{
 				SettingManager.volume += 0.05F;
 				// The bound of 1.01 rather than 1 lets float drift from repeated 0.05 steps still
