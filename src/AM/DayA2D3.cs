@@ -13,7 +13,7 @@ namespace AM
         /// <summary>
         /// Drives the third story day. Harold, Betty and Bunk each have their own conversation and
         /// light. Dialogue-script calls drive the liquor fetch, Bunk's pest scene and the lights
-        /// going out. The day ends only when all three quests have succeeded.
+        /// going out. The day ends once Harold's quest has succeeded and the other two are over.
         /// </summary>
         public class DayA2D3 : Day
         {
@@ -583,10 +583,9 @@ namespace AM
             }
 
             /// <summary>
-            /// Ends the day only when the Harold, liquor and pest quests are all Success. A failed
-            /// quest, such as after FailBettyFetch or BunkElevator, means this call never ends the
-            /// day. EndBoomerDialogue is the only day end in this class, and it skips the
-            /// message-panel close that A2D2 does.
+            /// Ends the day only when the Harold quest is Success and the liquor and pest quests are
+            /// each Success or Failure (FailBettyFetch and BunkElevator fail them). EndBoomerDialogue
+            /// is the only day end in this class, and it skips the message-panel close that A2D2 does.
             /// </summary>
             void DoEndBoomerDialogue()
             {
@@ -594,8 +593,8 @@ namespace AM
                 if
                 (
                     (QuestLog.GetQuestState(_haroldQuest) == QuestState.Success)
-                    && (QuestLog.GetQuestState(_liquorQuest) == QuestState.Success)
-                    && (QuestLog.GetQuestState(_pestQuest) == QuestState.Success)
+                    && ((QuestLog.GetQuestState(_liquorQuest) & (QuestState.Success | QuestState.Failure)) != 0)
+                    && ((QuestLog.GetQuestState(_pestQuest) & (QuestState.Success | QuestState.Failure)) != 0)
                 )
                 {
                     // End the day...

@@ -268,12 +268,12 @@ namespace Game.Tests
 
             Assert.Equal("HaroldAudioSting", Run("Day.A2D3.HaroldAudioSting"));
             Assert.True(Playing("A2D3Harold"));
-            QuestLog.SetQuestState(day._haroldQuest, QuestState.Success);
+            QuestLog.SetQuestState(day._haroldQuest, QuestState.Active);
             Run("Day.A2D3.EndBoomerDialogue");
             Wait(1);
             Assert.Equal("2.3", DayManager.currentDay);
-            QuestLog.SetQuestState(day._liquorQuest, QuestState.Success);
-            QuestLog.SetQuestState(day._pestQuest, QuestState.Success);
+            // The failed fetch and pest scene are over, so Harold's success ends the day.
+            QuestLog.SetQuestState(day._haroldQuest, QuestState.Success);
             Run("Day.A2D3.EndBoomerDialogue");
             EndsIn("2.4");
         }
