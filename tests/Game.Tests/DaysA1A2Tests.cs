@@ -190,10 +190,14 @@ namespace Game.Tests
             Assert.True(PlayerProxy.motor.freeze && day._elevatorEmitter.IsPlaying());
             Wait(5);
             Assert.False(PlayerProxy.motor.freeze);
-            WaitUntil(() => day._triggerConciergeJump.gameObject.activeSelf, 20);
-            Shown(false, day._trapElevatorJump);
-            Shown(true, day._oldElevatorJump);
+            // The loop restarts with the trap still set; only ending the trap swaps the jumps.
+            WaitUntil(() => Playing("A2D1ElevatorResetShudder"), 20);
             AssertAt(day._elevatorResetPoint, PlayerProxy.motor);
+            Shown(true, day._trapElevatorJump);
+            Shown(false, day._oldElevatorJump, day._triggerConciergeJump);
+            Run("Day.A2D1.EndElevatorTrap");
+            Shown(false, day._trapElevatorJump);
+            Shown(true, day._oldElevatorJump, day._triggerConciergeJump);
 
             Run("Day.A2D1.ElevatorBoomers");
             AssertPlaced(day._harold, day._haroldRelocateElevator, day._elevatorConversation);

@@ -332,6 +332,7 @@ namespace AM.DaySystem
             // Env
             _oldElevatorJump.SetActive(false);
             _trapElevatorJump.SetActive(true);
+            m_onElevatorTrap = true;
             _boomerJump.SetActive(true);
 
             // Audio
