@@ -236,6 +236,7 @@ namespace Game.Tests
             Assert.True(day._gunSetpieceAnimator.GetCurrentAnimatorStateInfo(0).IsName("Shoot"));
             WaitUntil(() => !On(day._gunSetpiece), 8);
             Assert.True(!On(day._sylvia) && On(day._drowningSetpiece) && Playing(Sting.A4D3StartDrowning));
+            Assert.Equal(0f, Blackout);
             Assert.True(PlayerProxy.camera.transform.position == day._drowningCameraLock.position);
 
             // The drowning: Kara talks, then the dialogue's end drowns her and ends the day.

@@ -628,11 +628,12 @@ namespace AM.DaySystem
 			for ( float t = 0.0f; t < 5.0; t += Time.deltaTime )
 				yield return null;
 
-			// After the 5-second blackout, everyone in the shooting scene is hidden before the
-			// drowning begins.
+			// After the 5-second blackout, everyone in the shooting scene is hidden and the
+			// blackout is lifted before the drowning begins.
 			_sylvia.SetActive( false );
 			_kara.SetActive( false );
 			_gunSetpiece.SetActive( false );
+			PlayerProxy.cameraProxy._mspaceBlackoutPostFx.enabled = false;
 			StartDrowning();
 		}
 
