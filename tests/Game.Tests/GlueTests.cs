@@ -114,6 +114,37 @@ namespace Game.Tests
             Assert.Empty(errors);
         }
 
+        /// <summary>Job 32: a named emitter and a batch container destroyed with their scene give way to the ones that replace them.</summary>
+        [Fact]
+        public void ReplacedBridgesAndBatchesPlayTheNewEmitters()
+        {
+            StudioEventEmitter[] named = new StudioEventEmitter[2];
+            StudioEventEmitter[] on = new StudioEventEmitter[2];
+            for (int i = 0; i < 2; i++)
+            {
+                named[i] = Emitter("Glue Whoosh", "event:/Glue/Whoosh");
+                named[i].gameObject.AddComponent<EventEmitterBridge>();
+                on[i] = Emitter("Batch On", "event:/Glue/On");
+                on[i].PlayEvent = EmitterGameEvent.ObjectEnable;
+                on[i].enabled = false;
+                EventEmitterBatchContainer container = Place("Glue Batches", typeof(EventEmitterBatchContainer)).GetComponent<EventEmitterBatchContainer>();
+                container.batches.Add(new EventEmitterBatchContainer.EmitterBatch { name = "Night", enable = { on[i] } });
+                Wake(named[i].gameObject, on[i].gameObject, container.gameObject);
+                if (i == 0)
+                {
+                    UnityEngine.Object.Destroy(named[0].gameObject);
+                    UnityEngine.Object.Destroy(container.gameObject);
+                    Session.Step(1);
+                }
+            }
+
+            EventEmitterBridge.FindAndPlay("Glue Whoosh");
+            Assert.True(named[1].IsPlaying());
+            EventEmitterBatchContainer.ActivateBatch("Glue Batches", "Night");
+            Assert.True(on[1].IsPlaying());
+            Assert.Empty(errors);
+        }
+
         /// <summary>Job 32: the console's Events.SetLogging and EventBridge.CallBoltEvent's parse and lookup.</summary>
         [Fact]
         public void CallBoltEventFindsItsObjectAndLogsWhenLoggingIsOn()

@@ -56,6 +56,11 @@ namespace AM.Utilities
             eventID = gameObject.name.GetHashCode();
         }
 
+        private void OnDestroy()
+        {
+            s_all.Remove(this);
+        }
+
         public static void ActivateBatch (string containerName, string batchName)
         {
             // Must hash the same way as Awake for the IDs to match.

@@ -33,6 +33,11 @@ namespace AM.Utilities
             _eventEmitter = GetComponent<StudioEventEmitter>();
         }
 
+        void OnDestroy()
+        {
+            s_all.Remove(this);
+        }
+
         public static void FindAndPlay (string target)
         {
             // The position is ignored because moveItem is false.
