@@ -3,6 +3,7 @@ using AM.Bespoke;
 using AM.DaySystem;
 using AM.Utilities;
 using FMODUnity;
+using Host;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using Xunit;
@@ -31,6 +32,13 @@ namespace Game.Tests
             WaitUntil(() => Z >= z);
             Input.SetKey(KeyCode.W, false);
             Wait(0.1f);
+        }
+
+        /// <summary>The player is put at z, as a jump puts it, for one frame, so the zones there hear it enter or leave.</summary>
+        static void StandAt(float z)
+        {
+            PlayerProxy.motor.SetLocation(new Vector3(0, 0, z));
+            Session.Step(1);
         }
 
         /// <summary>Job 33: the walk through the zones ahead of day 1.2's spawn, each to its effect, then the day's reset.</summary>
@@ -119,6 +127,50 @@ namespace Game.Tests
             WalkTo(4);
             Wait(1.2f);
             Assert.Equal(Color.red, RenderSettings.fogColor);
+        }
+
+        /// <summary>A day start, or another zone taking over, cuts a fade and its queued change short; the zones still queue the next change.</summary>
+        [Fact]
+        public void ZonesQueueChangesAfterAFadeIsCutShort()
+        {
+            StartDay("1.2");
+            LightControlTrigger lights = Thing("Lights").GetComponent<LightControlTrigger>();
+            Light sun = Thing("Sun").GetComponent<SunControlTrigger>()._sunLight;
+            // Fog A, the lights and the sun, each entered and left within its fade.
+            float[] pass = { 5, 0, 11.5f, 0, 13.5f, 0 };
+            foreach (float z in pass)
+                StandAt(z);
+            Run("DayManager.SetDay 1.2");
+            Wait(6);
+            foreach (float z in pass)
+                StandAt(z);
+            Wait(3.5f);
+            Assert.Equal(DefaultEffectsContainer.fogColor, RenderSettings.fogColor);
+            Assert.False(lights._lights[0].gameObject.activeSelf);
+            Assert.True(sun.enabled);
+
+            // Fog B takes over while A's hide is queued; A's next hide is queued still.
+            foreach (float z in new[] { 5, 0, 8.5f })
+                StandAt(z);
+            Wait(1.2f);
+            StandAt(0);
+            Wait(1.2f);
+            StandAt(5);
+            StandAt(0);
+            Wait(2.5f);
+            Assert.Equal(DefaultEffectsContainer.fogColor, RenderSettings.fogColor);
+
+            // A day start inside a hide-on-enter light zone brings its lights back at full.
+            lights._enterIsHide = true;
+            Run("DayManager.SetDay 1.2");
+            Wait(6);
+            StandAt(11.5f);
+            Wait(1.2f);
+            Assert.False(lights._lights[0].gameObject.activeSelf);
+            Run("DayManager.SetDay 1.2");
+            Assert.True(lights._lights[0].gameObject.activeSelf);
+            Assert.Equal(2, lights._lights[0].intensity);
+            Assert.Empty(errors);
         }
 
         /// <summary>Job 34: day 4.1's concierge lamps, the pool flits and their sequence, the ritual's throb.</summary>

@@ -64,6 +64,7 @@ namespace AM.Utilities
 		public void ResetLights()
 		{
 			StopAllCoroutines();
+			m_waiting = false;
 
 			if (_fetchLightsOnReset)
 			{
@@ -79,6 +80,7 @@ namespace AM.Utilities
 			{
 				m_showState = ShowState.Shown;
 				SetLightsEnabled(true);
+				SetLightsIntensity(1f);
 
 				if (_fakeLight != null)
 				{

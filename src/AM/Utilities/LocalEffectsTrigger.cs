@@ -80,6 +80,7 @@ namespace AM.Utilities
 		public void ResetEffects()
 		{
 			StopAllCoroutines();
+			m_waiting = false;
 			m_enterCount = 0;
 
 			// Overwritten below in both branches.
@@ -184,6 +185,7 @@ namespace AM.Utilities
 			// the new trigger.
 			m_showState = ShowState.Hidden;
 			StopAllCoroutines();
+			m_waiting = false;
 		}
 
 

@@ -59,6 +59,7 @@ namespace AM.Utilities
 		void DoReset() {
 			// Stops any running fade and snaps to the shown state.
 			StopAllCoroutines();
+			m_waiting = false;
 			_sunLight.enabled = true;
 			_sunLight.intensity = m_sunIntensity;
 			_fakeSun.gameObject.SetActive(false);
