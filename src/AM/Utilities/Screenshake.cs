@@ -56,7 +56,7 @@ namespace AM.Utilities
 		void DoShake()
 		{
 			// Set the time of the next shake.
-			m_nextShakeTime += _shakeDelay;
+			m_nextShakeTime = Time.time + _shakeDelay;
 
 			// Sample a point on a sphere of radius 1, scale to the specified shake radius, add to the original position.
 			Vector3 randomPos = Random.onUnitSphere;
