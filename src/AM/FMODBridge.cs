@@ -6,7 +6,7 @@ using FMOD.Studio;
 namespace AM
 {
     /// <summary>
-    /// Caches parameter handles per event instance so each name is looked up only once.
+    /// Caches parameter handles per event instance so each name is found only once.
     /// </summary>
     public class FMODBridge
     {
@@ -26,8 +26,8 @@ namespace AM
 
 
         /// <summary>
-        /// The emitter's instance must exist; the handle for an unknown parameter is still cached
-        /// and used.
+        /// The emitter's instance must exist; a parameter that is not found is looked up again on
+        /// the next set.
         /// </summary>
         public static void SetParameterValue(StudioEventEmitter studioEventEmitter, string parameter, float value)
         {
@@ -78,11 +78,9 @@ namespace AM
             if (!m_eventParameterCache[eventInstance].ContainsKey(parameter))
             {
                 ParameterInstance parameterInstance = new ParameterInstance();
-                // The result of getParameter is ignored, so a failed lookup caches whatever handle
-                // is returned.
-                eventInstance.getParameter(parameter, out parameterInstance);
-
-                m_eventParameterCache[eventInstance].Add(parameter, parameterInstance);
+                // Only a handle that was found is cached.
+                if (eventInstance.getParameter(parameter, out parameterInstance) == FMOD.RESULT.OK)
+                    m_eventParameterCache[eventInstance].Add(parameter, parameterInstance);
                 return parameterInstance;
             }
 
