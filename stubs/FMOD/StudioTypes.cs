@@ -19,6 +19,7 @@ namespace FMOD.Studio
     [Flags]
     public enum EVENT_CALLBACK_TYPE : uint
     {
+        DESTROYED = 0x00000002,
         TIMELINE_MARKER = 0x00000800,
         TIMELINE_BEAT = 0x00001000
     }

@@ -90,7 +90,7 @@ namespace AM.Audio
             dynamicComposition.eventEmitter.EventInstance.setUserData(GCHandle.ToIntPtr(timelineHandle));
             dynamicComposition.eventEmitter.EventInstance.setCallback(
             dynamicComposition.beatCallback,
-            EVENT_CALLBACK_TYPE.TIMELINE_MARKER | EVENT_CALLBACK_TYPE.TIMELINE_BEAT);
+            EVENT_CALLBACK_TYPE.TIMELINE_MARKER | EVENT_CALLBACK_TYPE.TIMELINE_BEAT | EVENT_CALLBACK_TYPE.DESTROYED);
         }
 
 
@@ -134,6 +134,11 @@ namespace AM.Audio
                     }
 
                     Debug.LogError("Redundant Bolt signal being called");
+                }
+                else if (type == EVENT_CALLBACK_TYPE.DESTROYED)
+                {
+                    // The instance is gone, so its pinned TimelineInfo is released.
+                    timelineHandle.Free();
                 }
             }
             return FMOD.RESULT.OK;
