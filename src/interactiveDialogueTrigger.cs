@@ -70,8 +70,15 @@ public class InteractiveDialogueTrigger : global::PixelCrushers.DialogueSystem.D
     {
         PlayerProxy.motor.freeze = true;
 
-        // The camera turn starts at once, whether or not TryStart began a conversation.
+        // The camera turn starts at once when TryStart began a conversation; with none begun,
+        // OnConversationEnd never comes, so the player is released here.
         TryStart(null);
+        if (!global::PixelCrushers.DialogueSystem.DialogueManager.isConversationActive)
+        {
+            m_interactive.EndInteract();
+            PlayerProxy.motor.freeze = false;
+            return;
+        }
         StartCoroutine(AnimateCameraLookEnter(skipAnimation));
     }
 

@@ -236,6 +236,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TalkingWhenNoConversationBeginsGivesThePlayerBack()
+        {
+            StartDay("1.2");
+            GameObject go = Spot("Guest");
+            InteractiveDialogueTrigger trigger = go.AddComponent<InteractiveDialogueTrigger>();
+            Ready(go);
+            trigger.conversation = string.Empty;
+
+            Run("mouse 0");
+            Wait(0.5f);
+            Assert.False(DialogueManager.isConversationActive);
+            Assert.False(PlayerProxy.motor.freeze);
+            Assert.False(trigger.interactive.inUse);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void KeycardDoorStaysLockedUntilTheDoorsAreOpenedThenOpens()
         {
             StartDay("2.4");
