@@ -312,6 +312,25 @@ namespace Game.Tests
             Assert.Empty(errors);
         }
 
+        [Fact]
+        public void ScrewdriverPanelShowsTheUseMessageThenTheExpiredOne()
+        {
+            StartDay("2.2");
+            Interactive_RSKeycardDoorScrewdriver panel = (Interactive_RSKeycardDoorScrewdriver)UnityEngine.Object.FindObjectOfType<AM.DaySystem.DayA2D4>()._carparkSetpieceInteractives[0]._screwdriverDoorInteractive;
+            panel._panelAnimator.SetTrigger("Open");
+            Session.Step(1);
+
+            panel.SendMessage("Use");
+            Wait(0.2f);
+            Assert.Equal(panel._useMessage, Shown());
+            Wait(1.2f);
+            Assert.Equal(panel._expiredMessage, Shown());
+            Run("mouse 0");
+            Wait(0.2f);
+            Assert.Equal(string.Empty, Shown());
+            Assert.Empty(errors);
+        }
+
         /// <summary>The panel's option in that row, chosen with the menu keys and interact.</summary>
         internal static void Choose(int row)
         {

@@ -358,7 +358,7 @@ namespace AM.Interactives
 			//Show message
 			if(_expiredMessage != string.Empty)
 			{
-				MessagePanel.ShowMessage(_expiredMessage);
+				MessagePanel.ShowMessage(_useMessage);
 
 				PlayerProxy.cameraProxy.Whiteout();
 				_item.gameObject.SetActive(false);
