@@ -76,9 +76,7 @@ namespace AM.Interactives {
 
         private void DoLookAt (float t)
         {
-            // Slerp on positions arcs around the origin rather than moving in a straight line
-            // between the two points.
-            PlayerProxy.camera.transform.position = Vector3.Slerp(m_cameraStartingPosition, _cameraTarget.position, t);
+            PlayerProxy.camera.transform.position = Vector3.Lerp(m_cameraStartingPosition, _cameraTarget.position, t);
             PlayerProxy.camera.transform.rotation = Quaternion.Slerp(m_cameraStartingRotation, _cameraTarget.rotation, t);
         }
 

@@ -108,7 +108,7 @@ namespace AM.Interactives {
             {
                 // t*2 makes the camera finish its move by t 0.5 if the curve flattens at 1, while
                 // the item keeps moving.
-                PlayerProxy.camera.transform.position = Vector3.Slerp(m_cameraStartingPosition, _cameraTarget.position, _pickupAnim.Evaluate(t * 2f));
+                PlayerProxy.camera.transform.position = Vector3.Lerp(m_cameraStartingPosition, _cameraTarget.position, _pickupAnim.Evaluate(t * 2f));
                 PlayerProxy.camera.transform.rotation = Quaternion.Slerp(m_cameraStartingRotation, _cameraTarget.rotation, _pickupAnim.Evaluate(t * 2f));
             }
         }

@@ -118,7 +118,7 @@ namespace AM.Interactives
 
 			// The curve is sampled at t*2, so the camera reaches its target by half the pickup
 			// time if the curve holds at 1 beyond input 1.
-			PlayerProxy.camera.transform.position = Vector3.Slerp(m_cameraStartingPosition, m_cameraTargetPosition, _pickupAnim.Evaluate(t*2)) ;
+			PlayerProxy.camera.transform.position = Vector3.Lerp(m_cameraStartingPosition, m_cameraTargetPosition, _pickupAnim.Evaluate(t*2)) ;
 			PlayerProxy.camera.transform.rotation = Quaternion.Slerp(m_cameraStartingRotation, m_cameraTargetRotation, _pickupAnim.Evaluate(t*2));
 		}
 

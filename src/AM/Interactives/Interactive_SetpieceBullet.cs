@@ -98,7 +98,7 @@ namespace AM.Interactives
 
 			// The camera runs on t * 2, so it finishes its move in the first half of the pickup
 			// time, provided the curve holds its end value past 1.
-			PlayerProxy.camera.transform.position = Vector3.Slerp(m_cameraStartingPosition, _cameraTarget.position, _pickupAnim.Evaluate(t * 2));
+			PlayerProxy.camera.transform.position = Vector3.Lerp(m_cameraStartingPosition, _cameraTarget.position, _pickupAnim.Evaluate(t * 2));
 			PlayerProxy.camera.transform.rotation = Quaternion.Slerp(m_cameraStartingRotation, _cameraTarget.rotation, _pickupAnim.Evaluate(t * 2));
 		}
 

@@ -190,7 +190,8 @@ namespace AM.Interactives
             }
 
             MessagePanel.ShowMessage(m_currentitem._name, true);
-            // Starts the move from the side the camera looked from.
+            // Starts the move from the side the camera looked from; input waits until it ends.
+            m_onAnimation = true;
             StartCoroutine(ChangeSelection(playerInFront ? _cameraTargetReverse : _cameraTarget, m_currentitem._cameraTarget));
         }
 
