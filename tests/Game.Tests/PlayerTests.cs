@@ -274,6 +274,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PlayerSpawnedHighAboveTheFloorDipsTheViewOnItsFirstLanding()
+        {
+            StartDay("1.2");
+            Transform spawn = new GameObject("High Spawn").transform;
+            spawn.position = new Vector3(0, 6, 3);
+            GameManager.ResetPlayer(spawn);
+            Run("wait 0.1");
+            float eye = View.localPosition.y;
+            Assert.True(Watch(2, () => View.localPosition.y).min < eye - 0.2f);
+            Assert.Equal(1.08f, Position.y, 2);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void FreezeStopsThePlayerAndPlacementSetsItsPositionAndView()
         {
             StartDay("1.2");

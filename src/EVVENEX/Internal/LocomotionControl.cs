@@ -45,7 +45,7 @@ namespace EVVENEX.Internal {
         /// Holds the world height at the top of the current fall. A negative value means no top is
         /// recorded yet, and landing sets it back to -1.
         /// </summary>
-        private float m_fallTopPosition;
+        private float m_fallTopPosition = -1f;
 
         #endregion
 
