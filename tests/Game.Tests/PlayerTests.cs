@@ -274,6 +274,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HeadbobOnASlopeStaysInRangeWhileAScriptLocksTheControls()
+        {
+            StartDay("1.2");
+            // A designer's slope curve: slower uphill, faster downhill.
+            Motor.properties.slopes._SpeedCurve = AnimationCurve.Linear(-90, 2, 90, 0);
+            Box("Gentle Slope", new Vector3(0, 0, 1.29f), new Vector3(2, 0.2f, 8), -20);
+            float eye = View.localPosition.y;
+            Input.SetKey(KeyCode.W, true);
+            Run("wait 1");
+            Motor.lockControls = true;
+            (float min, float max) bobY = Watch(3, () => View.localPosition.y);
+            Input.SetKey(KeyCode.W, false);
+            Assert.InRange(bobY.min, eye - 0.15f, eye + 0.15f);
+            Assert.InRange(bobY.max, eye - 0.15f, eye + 0.15f);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void PlayerSpawnedHighAboveTheFloorDipsTheViewOnItsFirstLanding()
         {
             StartDay("1.2");

@@ -114,13 +114,14 @@ namespace EVVENEX.Internal
 		{
 			base.ProgressBehaviour();
 
-			if (!Mathf.Approximately(properties.locomotion.slopeBobModifier, 1f))
+			float slopeBobModifier = properties.locomotion.slopeBobModifier;
+			if (!Mathf.Approximately(slopeBobModifier, 1f))
 			{
-				// Doubles the slope value in the shared properties every frame it differs from 1,
-				// and Update reads it back through magFinal.
-				properties.locomotion.slopeBobModifier *= 2f;
+				// Doubles the slope value for the vertical range only; the shared value stays as
+				// Slopes set it.
+				slopeBobModifier *= 2f;
 			}
-			m_yRangeMod = Mathf.MoveTowards(m_yRangeMod, properties.locomotion.slopeBobModifier, Time.deltaTime / 0.25f);
+			m_yRangeMod = Mathf.MoveTowards(m_yRangeMod, slopeBobModifier, Time.deltaTime / 0.25f);
 
 			// Footsteps reads stepCycle, so it must be written here before the Post behaviours
 			// run.
