@@ -102,12 +102,14 @@ namespace EVVENEX
 		{
 			if (m_onFrob) return;
 			m_onFrob = true;
+			SetOutlines(true);
 		}
 
 		public virtual void StopFrob()
 		{
 			if (!m_onFrob) return;
 			m_onFrob = false;
+			SetOutlines(false);
 		}
 
 		public virtual void DoAnimation()

@@ -371,5 +371,28 @@ namespace Game.Tests
             Assert.False(crosshair._selected.activeSelf);
             Assert.Empty(errors);
         }
+
+        [Fact]
+        public void GuestInViewIsOutlinedOnlyWhileSelected()
+        {
+            StartDay("1.2");
+            InteractiveDialogueTrigger bunk = Array.Find(UnityEngine.Object.FindObjectsOfType<InteractiveDialogueTrigger>(), t => t.name == "_bunk");
+            Outline outline = bunk._outlines[0];
+            Crosshair crosshair = UnityEngine.Object.FindObjectOfType<Crosshair>();
+            Run("hold D 1.33"); // beside Bunk, then up to him
+            Run("hold W 1");
+            Run("wait 0.5");
+            Assert.True(crosshair._selected.activeSelf);
+            Assert.True(outline.enabled);
+
+            Run("look 90 0");
+            Run("wait 0.5");
+            Assert.False(crosshair._selected.activeSelf);
+            Assert.False(outline.enabled);
+            Run("look -90 0");
+            Run("wait 0.5");
+            Assert.True(outline.enabled);
+            Assert.Empty(errors);
+        }
     }
 }
