@@ -65,11 +65,11 @@ namespace EVVENEX.Internal
 				bool held = AM.GameManagement.InputManagement.GlobalInput.crouch;
 				// In hold mode the wanted stance follows the button; the actual change still waits
 				// for StanceUpdate.
-				if (crouching && !held)
+				if (m_wantsCrouch && !held)
 				{
 					Toggle();
 				}
-				else if (!crouching && held)
+				else if (!m_wantsCrouch && held)
 				{
 					Toggle();
 				}
