@@ -121,12 +121,12 @@ namespace EVVENEX.Internal {
                 else if (camEuler <= -180)
                     camEuler += 360;
 
-                // Trims the step so pitch stops at ±90. At 85 with input 10, the 5 over is removed
-                // and the step is 5.
-                if (m_camInput > 0 && m_camInput + camEuler >= 90f)
-                    m_camInput -= (m_camInput + camEuler) - 90f;
-                else if (m_camInput < 0 && m_camInput + camEuler <= -90f)
-                    m_camInput -= (m_camInput + camEuler) + 90f;
+                // Trims the step so pitch stops at _minimumX and _maximumX (±90 by default). At 85
+                // with input 10, the 5 over is removed and the step is 5.
+                if (m_camInput > 0 && m_camInput + camEuler >= _maximumX)
+                    m_camInput -= (m_camInput + camEuler) - _maximumX;
+                else if (m_camInput < 0 && m_camInput + camEuler <= _minimumX)
+                    m_camInput -= (m_camInput + camEuler) - _minimumX;
             }
 
             // Targets accumulate by multiplication, so per-frame input adds to the existing
@@ -151,7 +151,8 @@ namespace EVVENEX.Internal {
 
         // Lock cursor within application. If this doesn't fire it will be assumed that locked Properties happened externally
         private void UpdateCursorLock () {
-            InternalLockUpdate();
+            if (_lockCursor)
+                InternalLockUpdate();
         }
 
         // Internal locking
