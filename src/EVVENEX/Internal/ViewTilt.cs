@@ -11,7 +11,7 @@ namespace EVVENEX.Internal
 		[Tooltip("Rotation animation curve")]
 		public AnimationCurve _Curve;
 
-		private float m_animPos = 0;
+		private float m_animPos = 0.5f;
 		private float m_sprintModifier = 0;
 		private float m_resetVelocity = 0;
 
