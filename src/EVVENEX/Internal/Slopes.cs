@@ -89,11 +89,10 @@ namespace EVVENEX.Internal
             for (int i = 0; i < keyframes.Length; i++)
             {
 				float t = keyframes[i].time;
-				// Each key time t becomes 0.5t + 1.5. For example, 0 becomes 1.5 and 10 becomes
-				// 6.5. This shifts and compresses the curve used while sprinting.
-				// _SprintMultiplier is only compared to see whether to rebuild, not used in the
-				// remap.
-				t = 1 + (t - 1) * 0.5f;
+				// Each key time t becomes 1 + (t - 1) × _SprintMultiplier, plus 1. With 0.5, 0
+				// becomes 1.5 and 10 becomes 6.5. This shifts and compresses the curve used while
+				// sprinting.
+				t = 1 + (t - 1) * _SprintMultiplier;
 				t += 1;
 				keyframes[i].time = t;
             }
