@@ -22,7 +22,7 @@ namespace Host
             DayA3D2 day32 = manager.GetComponent<DayA3D2>();
             DayA3D3 day33 = manager.GetComponent<DayA3D3>();
             DayA3D4 day34 = manager.GetComponent<DayA3D4>();
-            FIXEDDayA3D5 day35 = manager.GetComponent<FIXEDDayA3D5>();
+            DayA3D5 day35 = manager.GetComponent<DayA3D5>();
             DayA4D1 day41 = manager.GetComponent<DayA4D1>();
             DayA4D3 day43 = manager.GetComponent<DayA4D3>();
 
@@ -99,9 +99,9 @@ namespace Host
             for (int i = 0; i < fetches.Length; i++)
             {
                 DayItem fetch = Make<DayItem>("Fetch " + fetches[i].name);
-                typeof(FIXEDDayA3D5).GetField("_fetch" + (i + 1) + fetches[i].name).SetValue(day35, fetch);
+                typeof(DayA3D5).GetField("_fetch" + (i + 1) + fetches[i].name).SetValue(day35, fetch);
                 pickups[i] = Stand<Interactive_RSPickup>(fetch.gameObject, Place(fetches[i].place), fetches[i].side, fetches[i].item);
-                typeof(FIXEDDayA3D5).GetField(fetches[i].field).SetValue(day35, pickups[i]);
+                typeof(DayA3D5).GetField(fetches[i].field).SetValue(day35, pickups[i]);
             }
 
             // After the fill: the map's places and the counters, the spots the days take the player to, what
@@ -131,7 +131,7 @@ namespace Host
                 // Day 3.5 takes the player to each fetch item's place, whether the fetch is taken on or turned down.
                 for (int i = 0; i < 5; i++)
                     foreach (string answer in new[] { "Accept", "Reject" })
-                        ((Transform)typeof(FIXEDDayA3D5).GetField("_fetch" + (i + 1) + answer + "Relocate" + fetches[i].place).GetValue(day35)).position = Place(fetches[i].place).position;
+                        ((Transform)typeof(DayA3D5).GetField("_fetch" + (i + 1) + answer + "Relocate" + fetches[i].place).GetValue(day35)).position = Place(fetches[i].place).position;
                 day43._elevatorTopSpawn.position = manager._terraceLocation.position;
                 day43._elevatorBottomSpawn.position = manager._courtyardLocation.position;
 

@@ -29,7 +29,7 @@ namespace Host
         {
             ("1.1", typeof(DayA1D1)), ("1.2", typeof(DayA1D2)),
             ("2.1", typeof(DayA2D1)), ("2.2", typeof(DayA2D2)), ("2.3", typeof(DayA2D3)), ("2.4", typeof(DayA2D4)),
-            ("3.1", typeof(DayA3D1)), ("3.2", typeof(DayA3D2)), ("3.3", typeof(DayA3D3)), ("3.4", typeof(DayA3D4)), ("3.5", typeof(FIXEDDayA3D5)),
+            ("3.1", typeof(DayA3D1)), ("3.2", typeof(DayA3D2)), ("3.3", typeof(DayA3D3)), ("3.4", typeof(DayA3D4)), ("3.5", typeof(DayA3D5)),
             ("4.1", typeof(DayA4D1)), ("4.2", typeof(DayA4D2)), ("4.3", typeof(DayA4D3)),
             ("5.1", typeof(DayA5D1)), ("5.2", typeof(DayA5D2)), ("7.1", typeof(DayA7D1)),
         };

@@ -309,7 +309,7 @@ namespace Game.Tests
         [Fact]
         public void Day35PoisonSixFetchesAndTheFinale()
         {
-            FIXEDDayA3D5 day = Begin<FIXEDDayA3D5>();
+            DayA3D5 day = Begin<DayA3D5>();
             Assert.True(Lua(day._doorVar) && On(day._drinkMixing) && On(day._bunkBottle) && On(day._bunkManuscript) && On(day._karaRelocateTrigger));
             Assert.False(day._drinkMixingInteractive.interactive.enabled);
             At(day._sylviaSpawn, day._sylvia, day._sylviaAnimation, day._sylviaConversation);

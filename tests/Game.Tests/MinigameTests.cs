@@ -67,7 +67,7 @@ namespace Game.Tests
             StartDay(day);
             PastOpeningConversation();
             DayA3D2 a3d2 = UnityEngine.Object.FindObjectOfType<DayA3D2>();
-            FIXEDDayA3D5 a3d5 = UnityEngine.Object.FindObjectOfType<FIXEDDayA3D5>();
+            DayA3D5 a3d5 = UnityEngine.Object.FindObjectOfType<DayA3D5>();
             if (day == "3.2")
             {
                 Run("Day.A3D2.KaraShudderOut");

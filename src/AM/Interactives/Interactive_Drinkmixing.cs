@@ -126,7 +126,7 @@ namespace AM.Interactives
         /// Only used when _isAct3D5 is set; A3D5Results always starts its conversation, whatever
         /// the outcome.
         /// </summary>
-        public DaySystem.FIXEDDayA3D5 _A3D5;
+        public DaySystem.DayA3D5 _A3D5;
         /// <summary>
         /// Quest keys must match the quest names in the Dialogue System database exactly.
         /// </summary>

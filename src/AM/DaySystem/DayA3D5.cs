@@ -14,13 +14,13 @@ namespace AM.DaySystem
     /// Force, and End, before a finale conversation with Kara. Most public entry points forward
     /// through the static instance, so only one instance of this day should be live at a time.
     /// </summary>
-    public class FIXEDDayA3D5 : Day
+    public class DayA3D5 : Day
     {
         /// <summary>
         /// Set in DoInitializeDay and read by every public entry point and debug command. Before
         /// that runs it is null, so any of those calls throws a NullReferenceException.
         /// </summary>
-        static FIXEDDayA3D5 s_instance;
+        static DayA3D5 s_instance;
 
         [Header("Overheads")]
         public Day _nextDay;
