@@ -12,7 +12,7 @@ namespace AM.DaySystem
 		{
 			// The jump waits for the camera animation to call back, so the move happens when it
 			// finishes rather than on contact.
-			PlayerProxy.cameraProxy.AnimateGeneric(new System.Action(DoJump));
+			PlayerProxy.cameraProxy.AnimateGeneric(DoJump);
 		}
 
 		void DoJump()
