@@ -187,7 +187,6 @@ namespace AM.Bespoke
             {
                 var index = Random.Range(0, m_flitTargets.Length);
                 var dist = Vector3.SqrMagnitude(playerPos - m_flitTargets[index].position);
-                var relativePos = m_flitTargets[index].position - PlayerProxy.camera.transform.position;
                 
                 // A target must differ from the last one, lie between 3 units and _distanceLimit
                 // away, and sit within 70 degrees of the camera's forward.
