@@ -57,7 +57,7 @@ namespace AM.GameManagement.Menues
 		// ---------------------------------------------------------------------
 
 		[Space]
-		public float _spacingHighlight = 1F * 17F;
+		public float _spacingHighlight = 17F;
 
 		// ---------------------------------------------------------------------
 		[Space]
@@ -65,7 +65,7 @@ namespace AM.GameManagement.Menues
 
 		// ---------------------------------------------------------------------
 		[Space]
-		public float _spacingClick = 1.0F * 10F;
+		public float _spacingClick = 10F;
 
 		// ---------------------------------------------------------------------
 		[Space]
