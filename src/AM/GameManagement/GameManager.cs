@@ -442,7 +442,7 @@ namespace AM.GameManagement
 			if (location != null)
 			{
 				// The cast gives null if _playerHolder is not a GameObject prefab.
-				GameObject g = Instantiate(s_instance._playerHolder, location.position, location.rotation) as GameObject;
+				GameObject player = Instantiate(s_instance._playerHolder, location.position, location.rotation) as GameObject;
 				// The view is forced to the spawn rotation so the new player faces the way the
 				// spawn point does.
 				Internal.MouseLook.ForceRotation();
@@ -457,7 +457,7 @@ namespace AM.GameManagement
 					}
 				}
 
-				return g;
+				return player;
 			}
 
 			return null;
@@ -523,10 +523,10 @@ namespace AM.GameManagement
 
 		public static string DebugSaveGame(params string[] args)
 		{
-			if (args != null && args.Length > 0 && int.TryParse(args[0], out int s))
+			if (args != null && args.Length > 0 && int.TryParse(args[0], out int slot))
 			{
-				DoSaveGame(s);
-				return "Saved to " + s;
+				DoSaveGame(slot);
+				return "Saved to " + slot;
 			}
 
 			return "SAVE FAILED: Please enter a valid integer.";
@@ -534,11 +534,11 @@ namespace AM.GameManagement
 
 		public static string DebugLoadGame(params string[] args)
 		{
-			if (args != null && args.Length > 0 && int.TryParse(args[0], out int s))
+			if (args != null && args.Length > 0 && int.TryParse(args[0], out int slot))
 			{
 				// Reads the same slot that "GameManager.Save" with that number writes.
-				DoLoadGame(s);
-				return "Loaded " + s;
+				DoLoadGame(slot);
+				return "Loaded " + slot;
 			}
 
 			return "LOAD FAILED: Please enter a valid integer.";
