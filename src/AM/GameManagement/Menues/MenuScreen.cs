@@ -12,11 +12,11 @@ namespace AM.GameManagement.Menues
         /// </summary>
         private void OnEnable()
         {
-            EventTrigger[] _eventTriggers = GetComponentsInChildren<EventTrigger>();
+            EventTrigger[] eventTriggers = GetComponentsInChildren<EventTrigger>();
 
-            for (int i = 0; i < _eventTriggers.Length; i++)
+            for (int i = 0; i < eventTriggers.Length; i++)
             {
-                _eventTriggers[i].OnUpdateSelected(null);
+                eventTriggers[i].OnUpdateSelected(null);
             }
         }
     }
