@@ -58,26 +58,26 @@ namespace PixelCrushers
                 return;
             }
 
-            bool pointerInput = false;
+            bool optionInput = false;
 
             // Only option IDs 1 to 4 map to an input; any other value never triggers.
             switch (optionID)
             {
                 case 1:
-                    pointerInput = GlobalInput.dialogue1;
+                    optionInput = GlobalInput.dialogue1;
                     break;
                 case 2:
-                    pointerInput = GlobalInput.dialogue2;
+                    optionInput = GlobalInput.dialogue2;
                     break;
                 case 3:
-                    pointerInput = GlobalInput.dialogue3;
+                    optionInput = GlobalInput.dialogue3;
                     break;
                 case 4:
-                    pointerInput = GlobalInput.dialogue4;
+                    optionInput = GlobalInput.dialogue4;
                     break;
             }
 
-            if (pointerInput && !m_hadInput)
+            if (optionInput && !m_hadInput)
             {
                 // Nothing clears this except OnEnable, so the button fires at most once per
                 // enable.
