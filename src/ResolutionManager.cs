@@ -119,10 +119,7 @@ public class ResolutionManager : MonoBehaviour
     }
     public static int IndexOf(ShortRes res)
     {
-        List<ShortRes> availRes = GetList();
-        int i = FindIndex(res, availRes);
-
-        return i;
+        return FindIndex(res, GetList());
     }
 
 

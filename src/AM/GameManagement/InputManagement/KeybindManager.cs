@@ -261,12 +261,7 @@ namespace AM.GameManagement.InputManagement
         {
             Event e = GetEvent();
             
-            bool foundInput = Identify(e, ref assignedInput);
-
-            if (!foundInput)
-                return false;
-
-            return true;
+            return Identify(e, ref assignedInput);
         }
 
         #region Find Assignments
