@@ -198,7 +198,7 @@ namespace AM.Interactives {
             if (DaySystem.DayManager.currentDay == "4.1" && PixelCrushers.DialogueSystem.QuestLog.GetQuestState("A4/D1/TalkOutsideGovernor") == PixelCrushers.DialogueSystem.QuestState.Success)
             {
                 m_panelProxy.Prime(this,
-                    new UI.InteractionOption(UNLOCKED_TRIGGER,OpenDoorLocked),
+                    new UI.InteractionOption("Open",OpenDoorLocked),
                     new UI.InteractionOption("Peek",LookAtWindow),
                     new UI.InteractionOption("Unlock with key", OpenDoor)
                 );
@@ -207,7 +207,7 @@ namespace AM.Interactives {
             else 
             {
                 m_panelProxy.Prime(this,
-                    new UI.InteractionOption(UNLOCKED_TRIGGER,OpenDoorLocked),
+                    new UI.InteractionOption("Open",OpenDoorLocked),
                     new UI.InteractionOption("Peek",LookAtWindow)
                 );
             }
