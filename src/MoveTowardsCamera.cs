@@ -62,9 +62,8 @@ public class MoveTowardsCamera : MonoBehaviour
 
     private void DoMove(Vector3 startPos, float t)
     {
-        // Subtracting Vector3.down raises the end point 0.2 units above the camera, reusing
-        // MOVE_TIME as that offset.
-        transform.position = Vector3.Lerp(startPos, PlayerProxy.camera.transform.position - Vector3.down * MOVE_TIME, Mathf.SmoothStep(0f, 1f, t));
+        // Subtracting Vector3.down raises the end point 0.2 units above the camera.
+        transform.position = Vector3.Lerp(startPos, PlayerProxy.camera.transform.position - Vector3.down * 0.2f, Mathf.SmoothStep(0f, 1f, t));
     }
 
     private void Callbacks()
