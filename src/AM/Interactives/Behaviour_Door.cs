@@ -21,9 +21,7 @@ namespace AM.Interactives
         {
             base.Init();
 
-            System.Type type = interactive.GetType();
-
-            if (type != typeof(Interactive_TwoState))
+            if (interactive.GetType() != typeof(Interactive_TwoState))
             {
                 Debug.LogError("WARNING: Behaviour_Door requires a TwoState interactive to function.");
             }

@@ -171,12 +171,11 @@ namespace AM.Interactives
 
         void DoLookAt(float t)
         {
-            Transform targetTransform = _cameraTarget;
             // SmoothStep eases both ends of the glide; the curve-driven moves elsewhere use an
             // AnimationCurve instead.
             t = Mathf.SmoothStep(0, 1, t);
-            PlayerProxy.camera.transform.position = Vector3.Lerp(m_cameraStartingPosition, targetTransform.position, t);
-            PlayerProxy.camera.transform.rotation = Quaternion.Slerp(m_cameraStartingRotation, targetTransform.rotation, t);
+            PlayerProxy.camera.transform.position = Vector3.Lerp(m_cameraStartingPosition, _cameraTarget.position, t);
+            PlayerProxy.camera.transform.rotation = Quaternion.Slerp(m_cameraStartingRotation, _cameraTarget.rotation, t);
         }
 
         void EndInteract()

@@ -74,8 +74,7 @@ namespace AM.Interactives {
             if (_useAudio != null) {
                 _useAudio.Play();
             }
-            Vector3 originalPos = transform.position;
-            StartCoroutine(UseAnimation(originalPos));
+            StartCoroutine(UseAnimation(transform.position));
         }
 
         /// <summary>
