@@ -57,8 +57,6 @@ namespace AM.Interactives
 
         [Space] public InteractiveItem _interactiveItem;
 
-        public InteractiveMap() { }
-
         public override void Interact()
         {
             PrimePanel();
