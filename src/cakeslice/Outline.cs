@@ -22,11 +22,11 @@ namespace cakeslice
         {
             // Camera.allCameras lists only enabled cameras. A camera whose effect is enabled later
             // picks this outline up only after the outline is re-enabled.
-            var cameras = Camera.allCameras.AsEnumerable()
+            var effects = Camera.allCameras.AsEnumerable()
                 .Select(c => c.GetComponent<OutlineEffect>())
                 .Where(e => e != null);
 
-            foreach (var effect in cameras)
+            foreach (var effect in effects)
             {
                 effect.AddOutline(this);
             }
@@ -34,11 +34,11 @@ namespace cakeslice
 
         private void OnDisable()
         {
-            var cameras = Camera.allCameras.AsEnumerable()
+            var effects = Camera.allCameras.AsEnumerable()
                 .Select(c => c.GetComponent<OutlineEffect>())
                 .Where(e => e != null);
 
-            foreach (var effect in cameras)
+            foreach (var effect in effects)
             {
                 effect.RemoveOutline(this);
             }
