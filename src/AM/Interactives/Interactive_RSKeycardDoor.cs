@@ -375,7 +375,7 @@ namespace AM.Interactives
 				{
 	
 					InteractionOption useOption = new InteractionOption("Use" , UseKey);
-					InteractionOption screwdriverOption = new InteractionOption("Use Screwdriver" , UseScrewdriver);;
+					InteractionOption screwdriverOption = new InteractionOption("Use Screwdriver" , UseScrewdriver);
 
 					m_panelProxy.Prime(this , useOption , screwdriverOption);
 				}
