@@ -132,7 +132,7 @@ namespace AM.Utilities
 			{
 				// Only a state at rest starts a fade; mid-fade requests are queued in m_wantState
 				// and applied once the fade ends.
-				StartCoroutine(ShowSun());
+				StartCoroutine(ShowLights());
 			}
 			else if (m_showState != ShowState.Shown)
 			{
@@ -150,7 +150,7 @@ namespace AM.Utilities
 		{
 			if (m_showState == ShowState.Shown)
 			{
-				StartCoroutine(HideSun());
+				StartCoroutine(HideLights());
 			}
 			else if (m_showState != ShowState.Hidden)
 			{
@@ -164,7 +164,7 @@ namespace AM.Utilities
 		}
 
 
-		private IEnumerator ShowSun()
+		private IEnumerator ShowLights()
 		{
 			m_showState = ShowState.Showing;
 
@@ -191,7 +191,7 @@ namespace AM.Utilities
 		}
 
 
-		private IEnumerator HideSun()
+		private IEnumerator HideLights()
 		{
 			m_showState = ShowState.Hiding;
 
@@ -232,12 +232,12 @@ namespace AM.Utilities
 			// Uses the latest request only, so show-then-hide during a fade gives a single hide.
 			if (m_wantState == ShowState.Hidden && m_showState != ShowState.Hidden)
 			{
-				StartCoroutine(HideSun());
+				StartCoroutine(HideLights());
 			}
 
 			else if (m_wantState == ShowState.Shown && m_showState != ShowState.Shown)
 			{
-				StartCoroutine(ShowSun());
+				StartCoroutine(ShowLights());
 			}
 
 			m_waiting = false;
