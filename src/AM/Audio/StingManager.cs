@@ -149,8 +149,8 @@ namespace AM.Audio
                 PlayerProxy.cameraProxy._shudderEmitter.Play();
 
             //Standard process
-            AudioSting _sting = GetSting(sting);
-            if (_sting != null) _sting.Play();
+            AudioSting audioSting = GetSting(sting);
+            if (audioSting != null) audioSting.Play();
         }
 
 
@@ -167,14 +167,14 @@ namespace AM.Audio
                 PlayerProxy.cameraProxy._shudderEmitter.Stop();
 
             //Standard process
-            AudioSting _sting = GetSting(sting);
-            if (_sting != null) _sting.Stop();
+            AudioSting audioSting = GetSting(sting);
+            if (audioSting != null) audioSting.Stop();
         }
 
 
         AudioSting GetSting(Sting sting)
         {
-            AudioSting _sting = null;
+            AudioSting audioSting = null;
 
             if (_audioStings == null)
             {
@@ -186,18 +186,18 @@ namespace AM.Audio
                 {
                     if (_audioStings[i].sting == sting)
                     {
-                        _sting = _audioStings[i];
+                        audioSting = _audioStings[i];
                         break;
                     }
                 }
 
                 // A missing sting is reported only while debug output is on; a missing table
                 // always logs.
-                if (_sting == null && DayManager.showDebug)
+                if (audioSting == null && DayManager.showDebug)
                     Debug.LogError("Audio Sting " + sting + " not found.");
             }
 
-            return _sting;
+            return audioSting;
         }
     }
 }
