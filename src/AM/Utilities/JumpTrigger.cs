@@ -82,15 +82,15 @@ namespace AM.Utilities
 			// Use the opposite of the player's direction (so we offset the position backwards)
 			Vector3 travelDirection = PlayerProxy.motor.properties.locomotion.moveDirection;
 			travelDirection.y = 0f;
-			// Flattened and flipped into a point 2 units behind the player's travel, for the start
+			// Flattened and flipped into a point _distance behind the player's travel, for the start
 			// of the lerp. If moveDirection is zero, Normalize gives zero and the start is the
 			// target itself.
-			travelDirection = Vector3.Normalize(travelDirection) * -2f;
+			travelDirection = Vector3.Normalize(travelDirection) * -_distance;
 
 			PlayerProxy.motor.freeze = true;
-			// With _setRotation the start is 2 units behind the target's facing instead of behind
+			// With _setRotation the start is _distance behind the target's facing instead of behind
 			// the player's movement.
-			StartCoroutine(JumpAnimation(_setRotation ? _target.position + (_target.forward * -2f) : _target.position + travelDirection, callback));
+			StartCoroutine(JumpAnimation(_setRotation ? _target.position + (_target.forward * -_distance) : _target.position + travelDirection, callback));
 
 			Stings.Play(Sting.Jump);
 		}
