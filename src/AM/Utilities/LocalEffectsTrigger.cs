@@ -413,7 +413,7 @@ namespace AM.Utilities
 			}
 
 			// Fade in new PP volume
-			_postProcessVolume.weight = t * 1f;
+			_postProcessVolume.weight = t;
 
 			// Enable volume while makes sense
 			bool isEnabled = t != 0f;
