@@ -141,7 +141,7 @@ namespace EVVENEX.Internal
 				// sphere.
 				float dist = m_originalHeight * 0.5f + properties.character.controller.skinWidth - properties.character.controller.radius;
 				Ray ray = new Ray(m_parent.transform.position, Vector3.down);
-				bool res = Physics.SphereCast(ray, properties.character.controller.radius, out m_hit, dist, (int)properties.character.collisionLayers);
+				bool res = Physics.SphereCast(ray, properties.character.controller.radius, out m_hit, dist, properties.character.collisionLayers);
 				//Ground is hit, register camera position transition
 				if (res) //We need to know when we land on a surface.
 				{
@@ -193,7 +193,7 @@ namespace EVVENEX.Internal
 				float zPos = (m_originalHeight - m_crouchHeight) * 0.5f + (m_originalHeight - m_crouchHeight) * -1f * _TallShift + camPos;
 				// Checks the space around the crouched camera; when it is blocked the shift eases
 				// toward _ShortShift and jumping is turned off.
-				blocked = Physics.CheckSphere(m_parent.transform.position + Vector3.up * zPos - Vector3.up * properties.character.controller.radius, properties.character.controller.radius * 1.3f, (int)properties.character.collisionLayers);
+				blocked = Physics.CheckSphere(m_parent.transform.position + Vector3.up * zPos - Vector3.up * properties.character.controller.radius, properties.character.controller.radius * 1.3f, properties.character.collisionLayers);
 			}
 
 			m_shiftPos = Mathf.MoveTowards(m_shiftPos, blocked ? 1 : 0, Time.deltaTime / 0.25f);
@@ -206,7 +206,7 @@ namespace EVVENEX.Internal
 			// Casts from the bottom of the capsule up to standing height; any hit means there is
 			// no room to stand.
 			return !Physics.SphereCast(m_parent.transform.position + Vector3.down * properties.character.controller.height * 0.5f,
-				properties.character.controller.radius, Vector3.up, out m_hit, m_originalHeight - properties.character.controller.radius, (int)properties.character.collisionLayers);
+				properties.character.controller.radius, Vector3.up, out m_hit, m_originalHeight - properties.character.controller.radius, properties.character.collisionLayers);
 		}
 
 		#endregion

@@ -153,7 +153,7 @@ namespace EVVENEX.Internal
 					if(sqrDist < closestOffCenter)
 					{
 						// First test - test linecast from point on collider closest to player, back to camera origin
-						if(!Physics.Linecast(worldPoint, properties.character.camera.transform.position, (int)properties.character.collisionLayers))
+						if(!Physics.Linecast(worldPoint, properties.character.camera.transform.position, properties.character.collisionLayers))
 						{
 							closestOffCenter = sqrDist;
 							newSelection = interactive;
@@ -164,7 +164,7 @@ namespace EVVENEX.Internal
 							Vector3 offset = properties.character.camera.transform.position - worldPoint;
 							// Moving 1% of the way toward the camera lifts the start off the
 							// collider's own surface when that surface blocks the first cast.
-							if(!Physics.Linecast(worldPoint + offset * 0.01f, properties.character.camera.transform.position, (int)properties.character.collisionLayers))
+							if(!Physics.Linecast(worldPoint + offset * 0.01f, properties.character.camera.transform.position, properties.character.collisionLayers))
 							{
 								closestOffCenter = sqrDist;
 								newSelection = interactive;

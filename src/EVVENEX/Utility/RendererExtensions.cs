@@ -39,26 +39,26 @@ namespace EVVENEX.Utility
             var screenPoint = camera.WorldToScreenPoint(new Vector3(center.x + extents.x, center.y - extents.y, center.z - extents.z));
             // Each pair keeps the smaller x and y in min and the larger in max, e.g. corners at x
             // 100 and 140 give min.x 100 and max.x 140.
-            min = new Vector2(!(min.x < (double) screenPoint.x) ? screenPoint.x : min.x, !(min.y < (double) screenPoint.y) ? screenPoint.y : min.y);
-            max = new Vector2(!(max.x > (double) screenPoint.x) ? screenPoint.x : max.x, !(max.y > (double) screenPoint.y) ? screenPoint.y : max.y);
+            min = new Vector2(!(min.x < screenPoint.x) ? screenPoint.x : min.x, !(min.y < screenPoint.y) ? screenPoint.y : min.y);
+            max = new Vector2(!(max.x > screenPoint.x) ? screenPoint.x : max.x, !(max.y > screenPoint.y) ? screenPoint.y : max.y);
             screenPoint = camera.WorldToScreenPoint(new Vector3(center.x - extents.x, center.y - extents.y, center.z + extents.z));
-            min = new Vector2(!(min.x < (double) screenPoint.x) ? screenPoint.x : min.x, !(min.y < (double) screenPoint.y) ? screenPoint.y : min.y);
-            max = new Vector2(!(max.x > (double) screenPoint.x) ? screenPoint.x : max.x, !(max.y > (double) screenPoint.y) ? screenPoint.y : max.y);
+            min = new Vector2(!(min.x < screenPoint.x) ? screenPoint.x : min.x, !(min.y < screenPoint.y) ? screenPoint.y : min.y);
+            max = new Vector2(!(max.x > screenPoint.x) ? screenPoint.x : max.x, !(max.y > screenPoint.y) ? screenPoint.y : max.y);
             screenPoint = camera.WorldToScreenPoint(new Vector3(center.x + extents.x, center.y - extents.y, center.z + extents.z));
-            min = new Vector2(!(min.x < (double) screenPoint.x) ? screenPoint.x : min.x, !(min.y < (double) screenPoint.y) ? screenPoint.y : min.y);
-            max = new Vector2(!(max.x > (double) screenPoint.x) ? screenPoint.x : max.x, !(max.y > (double) screenPoint.y) ? screenPoint.y : max.y);
+            min = new Vector2(!(min.x < screenPoint.x) ? screenPoint.x : min.x, !(min.y < screenPoint.y) ? screenPoint.y : min.y);
+            max = new Vector2(!(max.x > screenPoint.x) ? screenPoint.x : max.x, !(max.y > screenPoint.y) ? screenPoint.y : max.y);
             screenPoint = camera.WorldToScreenPoint(new Vector3(center.x - extents.x, center.y + extents.y, center.z - extents.z));
-            min = new Vector2(!(min.x < (double) screenPoint.x) ? screenPoint.x : min.x, !(min.y < (double) screenPoint.y) ? screenPoint.y : min.y);
-            max = new Vector2(!(max.x > (double) screenPoint.x) ? screenPoint.x : max.x, !(max.y > (double) screenPoint.y) ? screenPoint.y : max.y);
+            min = new Vector2(!(min.x < screenPoint.x) ? screenPoint.x : min.x, !(min.y < screenPoint.y) ? screenPoint.y : min.y);
+            max = new Vector2(!(max.x > screenPoint.x) ? screenPoint.x : max.x, !(max.y > screenPoint.y) ? screenPoint.y : max.y);
             screenPoint = camera.WorldToScreenPoint(new Vector3(center.x + extents.x, center.y + extents.y, center.z - extents.z));
-            min = new Vector2(!(min.x < (double) screenPoint.x) ? screenPoint.x : min.x, !(min.y < (double) screenPoint.y) ? screenPoint.y : min.y);
-            max = new Vector2(!(max.x > (double) screenPoint.x) ? screenPoint.x : max.x, !(max.y > (double) screenPoint.y) ? screenPoint.y : max.y);
+            min = new Vector2(!(min.x < screenPoint.x) ? screenPoint.x : min.x, !(min.y < screenPoint.y) ? screenPoint.y : min.y);
+            max = new Vector2(!(max.x > screenPoint.x) ? screenPoint.x : max.x, !(max.y > screenPoint.y) ? screenPoint.y : max.y);
             screenPoint = camera.WorldToScreenPoint(new Vector3(center.x - extents.x, center.y + extents.y, center.z + extents.z));
-            min = new Vector2(!(min.x < (double) screenPoint.x) ? screenPoint.x : min.x, !(min.y < (double) screenPoint.y) ? screenPoint.y : min.y);
-            max = new Vector2(!(max.x > (double) screenPoint.x) ? screenPoint.x : max.x, !(max.y > (double) screenPoint.y) ? screenPoint.y : max.y);
+            min = new Vector2(!(min.x < screenPoint.x) ? screenPoint.x : min.x, !(min.y < screenPoint.y) ? screenPoint.y : min.y);
+            max = new Vector2(!(max.x > screenPoint.x) ? screenPoint.x : max.x, !(max.y > screenPoint.y) ? screenPoint.y : max.y);
             screenPoint = camera.WorldToScreenPoint(new Vector3(center.x + extents.x, center.y + extents.y, center.z + extents.z));
-            min = new Vector2(!(min.x < (double) screenPoint.x) ? screenPoint.x : min.x, !(min.y < (double) screenPoint.y) ? screenPoint.y : min.y);
-            max = new Vector2(!(max.x > (double) screenPoint.x) ? screenPoint.x : max.x, !(max.y > (double) screenPoint.y) ? screenPoint.y : max.y);
+            min = new Vector2(!(min.x < screenPoint.x) ? screenPoint.x : min.x, !(min.y < screenPoint.y) ? screenPoint.y : min.y);
+            max = new Vector2(!(max.x > screenPoint.x) ? screenPoint.x : max.x, !(max.y > screenPoint.y) ? screenPoint.y : max.y);
             // Corners behind the camera still project, so the box is only meaningful while the
             // whole collider is in front of it.
             return new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
