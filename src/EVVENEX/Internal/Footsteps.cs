@@ -107,8 +107,7 @@ namespace EVVENEX.Internal
 
 		public int GetSurface(Collider col)
 		{
-			int i = GetSolidSurface(col);
-			return i;
+			return GetSolidSurface(col);
 		}
 
 		private int GetSolidSurface(Collider col)

@@ -60,9 +60,8 @@ namespace EVVENEX.Internal
 			}
 
 			float magFinal = horzMove.magnitude * properties.locomotion.slopeBobModifier;
-			float magClamped = magFinal;
 
-			if (properties.locomotion.grounded && magClamped > 0f)
+			if (properties.locomotion.grounded && magFinal > 0f)
 			{
 				float mod = m_parent.transform.InverseTransformDirection(horzMove).normalized.z;
 				// Gives 1 when moving straight ahead and 0 when about 53 degrees off forward or
@@ -73,7 +72,7 @@ namespace EVVENEX.Internal
 				
 				// Walking and running use different rates, blended by speed; faster movement moves
 				// the phase further.
-				CycleAnimation(magClamped / Mathf.Lerp(_WalkRate, _RunRate, g), mod);
+				CycleAnimation(magFinal / Mathf.Lerp(_WalkRate, _RunRate, g), mod);
 				ProgressBehaviour();
 			}
 		}

@@ -31,8 +31,6 @@ namespace EVVENEX.Utility
             var bounds = collider.bounds;
             var center = bounds.center;
             var extents = bounds.extents;
-            // positionY is not used by the calculation.
-            var positionY = Screen.height;
             // The first corner seeds both min and max; each further corner widens them per axis.
             var min = (Vector2) camera.WorldToScreenPoint(new Vector3(center.x - extents.x, center.y - extents.y, center.z - extents.z));
             var max = min;
