@@ -415,7 +415,7 @@ namespace EVVENEX.Internal {
             }
 
             // probably highly unreliable
-            if (grounded && m_falling && m_falling) {
+            if (grounded && m_falling) {
                 OnLanding();
                 // Example: top at 10 and landing at 7 gives a fallHeight of 3.
                 _fallHeight = m_fallTopPosition - transform.position.y;
