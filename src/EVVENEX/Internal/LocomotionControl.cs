@@ -139,7 +139,7 @@ namespace EVVENEX.Internal {
             // speed 1.5 that still allows at least 0.225 m/s of air control after a standing jump.
             GetDesiredMovement();
             ApplyDesired();
-            Applygravity();
+            ApplyGravity();
             ApplyMovement();
         }
 
@@ -220,9 +220,9 @@ namespace EVVENEX.Internal {
             // if we're not on the ground, don't let desired speed change
             if (!grounded) {
                 // always get the best last 
-                float angMag = Mathf.Max(m_moveDesiredLast.magnitude, speed * 0.15f);
+                float maxAirSpeed = Mathf.Max(m_moveDesiredLast.magnitude, speed * 0.15f);
                 // reapply jump speed
-                m_moveDesired = Vector3.ClampMagnitude(m_moveDesired, angMag);
+                m_moveDesired = Vector3.ClampMagnitude(m_moveDesired, maxAirSpeed);
             }
             else {
                 // save off last vector
@@ -267,7 +267,7 @@ namespace EVVENEX.Internal {
         }
 
         // Gravity, jump handlers and fall tracker
-        private void Applygravity () {
+        private void ApplyGravity () {
             // Apply gravity	
             if (grounded) {
                 // Decay default gravity and player slide
