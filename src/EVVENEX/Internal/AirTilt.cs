@@ -73,8 +73,8 @@ namespace EVVENEX.Internal
 		protected override void ProgressBehaviour()
 		{
 			base.ProgressBehaviour();
-			float add = Mathf.Clamp01(0.5f + properties.locomotion.moveDirection.y / properties.jump.jumpHeightActual * 0.5f);
-			m_animPos = Mathf.MoveTowards(m_animPos, add, Time.deltaTime / 0.0125f);
+			float targetPos = Mathf.Clamp01(0.5f + properties.locomotion.moveDirection.y / properties.jump.jumpHeightActual * 0.5f);
+			m_animPos = Mathf.MoveTowards(m_animPos, targetPos, Time.deltaTime / 0.0125f);
 			m_tilt = Mathf.Lerp(-_Range, _Range, _Curve.Evaluate(m_animPos) * 0.5f + 0.5f) * (m_onMirror ? 1 : -1);
 		}
 

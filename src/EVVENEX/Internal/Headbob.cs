@@ -68,11 +68,11 @@ namespace EVVENEX.Internal
 				// more (1.66 × (1 − cos) ≥ 1).
 				mod = Mathf.Clamp01(1f - (1.66f * (1f - mod)));
 
-				float g = Mathf.InverseLerp(properties.movement.walkSpeed, properties.movement.runSpeed, magFinal);
+				float runBlend = Mathf.InverseLerp(properties.movement.walkSpeed, properties.movement.runSpeed, magFinal);
 				
 				// Walking and running use different rates, blended by speed; faster movement moves
 				// the phase further.
-				CycleAnimation(magFinal / Mathf.Lerp(_WalkRate, _RunRate, g), mod);
+				CycleAnimation(magFinal / Mathf.Lerp(_WalkRate, _RunRate, runBlend), mod);
 				ProgressBehaviour();
 			}
 		}
